@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses MenuDescriptionBox behaviour unchanged, under an inventory-specific type.
+/// </summary>
+public class InventoryDescriptionBox : MenuDescriptionBox
+{
+	
+}
