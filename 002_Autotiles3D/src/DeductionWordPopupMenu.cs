@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using IxviVex.ExtraTools;
 using IxviVex.InputSystem;
 using DG.Tweening;
 using UnityEngine;

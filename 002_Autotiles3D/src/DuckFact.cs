@@ -1,7 +1,6 @@
 using IxviVex.InputSystem;
 using System.Collections.Generic;
 using System.Linq;
-using IxviVex.ExtraTools;
 using UnityEngine;
 
 /// <summary>

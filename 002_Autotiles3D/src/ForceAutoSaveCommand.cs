@@ -1,4 +1,3 @@
-using IxviVex.Services;
 using DG.Tweening;
 
 public class ForceAutoSaveCommand : SequenceCommand

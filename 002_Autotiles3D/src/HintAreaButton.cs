@@ -1,7 +1,6 @@
 using System;
 using IxviVex.InputSystem;
 using DG.Tweening;
-using Febucci.UI.Core;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

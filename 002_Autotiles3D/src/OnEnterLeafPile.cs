@@ -1,4 +1,3 @@
-using IxviVex.Audio;
 using UnityEngine;
 
 public class OnEnterLeafPile : OnEnterTrigger

@@ -1,4 +1,3 @@
-using IxviVex.Services;
 using UnityEngine;
 
 public class OnEnterPushable : OnEnterTrigger

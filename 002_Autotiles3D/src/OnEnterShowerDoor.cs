@@ -1,4 +1,3 @@
-using IxviVex.Audio;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using IxviVex.Input;
-using IxviVex.Services;
 using UnityEngine;
 using UnityEngine.Events;
 

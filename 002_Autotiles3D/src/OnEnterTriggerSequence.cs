@@ -1,5 +1,4 @@
 using UnityEngine;
-using IxviVex.Services;
 using UnityEngine.Events;
 
 public class OnEnterTriggerSequence : OnEnterTrigger

@@ -1,4 +1,3 @@
-using IxviVex.Input;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.InputSystem;

@@ -1,0 +1,204 @@
+// Stand-in for the FMOD Studio sound device and its Unity glue (FMOD, FMOD.Studio, FMODUnity); not FMOD's code.
+// Nothing is heard: everything that plays is recorded so a test can read it.
+// Record API (all on FMODUnity.RuntimeManager, cleared on Engine.Reset):
+//   List<string> Started                 event paths started, in order (emitters, instances, one-shots)
+//   List<string> Stopped                 event paths stopped, in order (stop() or an emitter's Stop())
+//   Dictionary<string,float> GlobalParameters   last value set through StudioSystem.setParameterByName
+//   List<EventInstance> Playing          instances started and not yet stopped/ended
+//   Dictionary<string,float> Lengths     optional length in seconds per event path (set by a test or
+//                                        the audio service); such an event ends by itself once that
+//                                        much unscaled time has passed. Events without a length play
+//                                        until stopped, except released ones (one-shots), which end on
+//                                        the next frame.
+// A StudioEventEmitter also keeps its own Parameters dictionary.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace FMOD
+{
+    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_EVENT_NOTFOUND, ERR_INVALID_PARAM }
+}
+
+namespace FMOD.Studio
+{
+    public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+
+    public struct System
+    {
+        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        {
+            FMODUnity.RuntimeManager.GlobalParameters[name] = value;
+            return RESULT.OK;
+        }
+
+        public RESULT getParameterByName(string name, out float value)
+        {
+            return FMODUnity.RuntimeManager.GlobalParameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
+        }
+    }
+
+    internal class EventState
+    {
+        public string Path;
+        public bool Playing, Released;
+        public float Elapsed;
+        public Dictionary<string, float> Parameters = new Dictionary<string, float>();
+    }
+
+    public struct EventInstance
+    {
+        internal EventState state;
+
+        public string Path => state?.Path;
+        public bool isValid() => state != null && !state.Released;
+
+        public RESULT start()
+        {
+            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
+            if (state.Playing) FMODUnity.RuntimeManager.Playing.Remove(this);
+            state.Playing = true;
+            state.Elapsed = 0f;
+            FMODUnity.RuntimeManager.Started.Add(state.Path);
+            FMODUnity.RuntimeManager.Playing.Add(this);
+            return RESULT.OK;
+        }
+
+        public RESULT stop(STOP_MODE mode)
+        {
+            if (state == null) return RESULT.ERR_INVALID_HANDLE;
+            if (state.Playing)
+            {
+                state.Playing = false;
+                FMODUnity.RuntimeManager.Stopped.Add(state.Path);
+                FMODUnity.RuntimeManager.Playing.Remove(this);
+            }
+            return RESULT.OK;
+        }
+
+        public RESULT release()
+        {
+            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
+            state.Released = true;
+            return RESULT.OK;
+        }
+
+        public RESULT getPlaybackState(out PLAYBACK_STATE s)
+        {
+            s = state != null && state.Playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
+            return state == null ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+        }
+
+        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        {
+            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
+            state.Parameters[name] = value;
+            return RESULT.OK;
+        }
+
+        public RESULT getParameterByName(string name, out float value)
+        {
+            value = 0f;
+            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
+            return state.Parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
+        }
+
+        public override bool Equals(object o) => o is EventInstance e && e.state == state;
+        public override int GetHashCode() => state == null ? 0 : state.GetHashCode();
+    }
+}
+
+namespace FMODUnity
+{
+    using FMOD.Studio;
+
+    public static class RuntimeManager
+    {
+        public static List<string> Started = new List<string>();
+        public static List<string> Stopped = new List<string>();
+        public static Dictionary<string, float> GlobalParameters = new Dictionary<string, float>();
+        public static List<EventInstance> Playing = new List<EventInstance>();
+        public static Dictionary<string, float> Lengths = new Dictionary<string, float>();
+
+        public static FMOD.Studio.System StudioSystem => default;
+
+        static RuntimeManager()
+        {
+            Engine.LateTick += Tick;
+            Engine.ResetHooks += () =>
+            {
+                Started.Clear(); Stopped.Clear(); GlobalParameters.Clear(); Playing.Clear(); Lengths.Clear();
+            };
+        }
+
+        public static EventInstance CreateInstance(string eventPath)
+        {
+            return new EventInstance { state = new EventState { Path = eventPath } };
+        }
+
+        public static void PlayOneShot(string eventPath, Vector3 position = default)
+        {
+            var e = CreateInstance(eventPath);
+            e.start();
+            e.release();
+        }
+
+        static void Tick()
+        {
+            foreach (var e in Playing.ToArray())
+            {
+                e.state.Elapsed += Time.unscaledDeltaTime;
+                float len = 0f;
+                bool timed = e.Path != null && Lengths.TryGetValue(e.Path, out len);
+                if (timed ? e.state.Elapsed >= len : e.state.Released)
+                {
+                    // Ended on its own: no longer playing, but not a stop().
+                    e.state.Playing = false;
+                    Playing.Remove(e);
+                }
+            }
+        }
+    }
+
+    public class StudioEventEmitter : MonoBehaviour
+    {
+        public string EventPath;
+        public bool AllowFadeout = true;
+        public Dictionary<string, float> Parameters = new Dictionary<string, float>();
+        public EventInstance EventInstance;
+
+        public void Play()
+        {
+            if (string.IsNullOrEmpty(EventPath)) return;
+            if (EventInstance.isValid()) { EventInstance.stop(STOP_MODE.IMMEDIATE); EventInstance.release(); }
+            EventInstance = RuntimeManager.CreateInstance(EventPath);
+            foreach (var p in Parameters) EventInstance.setParameterByName(p.Key, p.Value);
+            EventInstance.start();
+        }
+
+        public void Stop()
+        {
+            if (!EventInstance.isValid()) return;
+            EventInstance.stop(AllowFadeout ? STOP_MODE.ALLOWFADEOUT : STOP_MODE.IMMEDIATE);
+            EventInstance.release();
+            EventInstance = default;
+        }
+
+        public bool IsPlaying()
+        {
+            EventInstance.getPlaybackState(out PLAYBACK_STATE s);
+            return s == PLAYBACK_STATE.PLAYING;
+        }
+
+        public void SetParameter(string name, float value, bool ignoreseekspeed = false)
+        {
+            Parameters[name] = value;
+            if (EventInstance.isValid()) EventInstance.setParameterByName(name, value, ignoreseekspeed);
+        }
+
+        void OnDestroy()
+        {
+            Stop();
+        }
+    }
+}
