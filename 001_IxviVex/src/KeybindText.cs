@@ -51,6 +51,6 @@ public class KeybindText : MonoBehaviour
         
         text.text = overrideKeyboardText != ""
             ? overrideKeyboardText
-            : GetKeyDisplayString(inputKey);
+            : GetKeyDisplayString(inputKey, false);
     }
 }

@@ -136,7 +136,7 @@ public class CharacterAnimator : MonoBehaviour
             {
                 if (footstep != null)
                 {
-                    AudioInstance instance = AudioService.PlaySound(footstep, transform.position);
+                    AudioClipPlayer instance = AudioService.PlaySound(footstep, transform.position);
                     instance.fmodEventEmitter.SetParameter("Surface", (int) _currentFloorType, false);
                 }
             }

@@ -93,7 +93,7 @@ public class CustomPather : MonoBehaviour
             // The first waypoint is dropped because it lies at the unit's own start position.
             path.vectorPath.RemoveAt(0);
             
-            unit.StartPath(path.vectorPath.ToArray(), endDirection);
+            unit.StartPath(path.vectorPath.ToArray(), endDirection, false, false, false, false);
         }
         else
         {

@@ -14,7 +14,7 @@ public class DescriptionScrollGrid : BaseScrollGridMenu {
     protected override void OnDisable() {
         base.OnDisable();
         // Refreshing on disable keeps the description box from showing stale info.
-        descriptionBox.UpdateInfo();
+        descriptionBox.UpdateInfo(null);
     }
 
     protected override void UpdatePosition(Vector2Int position) {

@@ -67,7 +67,7 @@ public class DifficultyModeButton : ChangeColorButton
                     .Join(recommendedText.DOColor(bannerLabelEnteredColor, 0f))
                     .Join(transform.DOScale(1f, 0.4f));
                 break;
-            case StateButton.ButtonState.Pressed:
+            case StateButton.ButtonState.Clicked:
                 _colorSequence?.Kill();
                 // Pressing shrinks slightly to 1.01 over 0.2s, leaving colours as they were.
                 _colorSequence = DOTween.Sequence()

@@ -69,7 +69,7 @@ public class InteractDotButton : GameplayInput, IPointerEnterHandler, IPointerEx
         player.TryInteractWithObject(interactType);
         break;
       case ExtraAction.Npc:
-        player.pather.FindAndStartPath(walkPosition);
+        player.pather.FindAndStartPath(walkPosition, MovingUnit.FacingDirection.None);
         break;
       case ExtraAction.Door:
         // An active path is stopped before the new door path starts.
@@ -79,7 +79,7 @@ public class InteractDotButton : GameplayInput, IPointerEnterHandler, IPointerEx
         }
 
         // Door walk always targets this object, ignoring walkPosition.
-        player.pather.FindAndStartPath(transform.position);
+        player.pather.FindAndStartPath(transform.position, MovingUnit.FacingDirection.None);
         player.OnFinishPath += OnFinishPath;
         player.OnCancelPath += OnCancelPath;
         break;

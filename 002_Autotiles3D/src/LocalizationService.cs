@@ -264,7 +264,7 @@ public static class LocalizationService
 		InputKey inputKey = InputKey.Interact;
 		text = text.Replace("%interact", "<b>" + AddTurquoiseColor(KeybindDisplay.GetKeyDisplayString(inputKey, InputService.Instance.IsGamepad())) + "</b>");
 
-		inputKey = InputKey.Tick;
+		inputKey = InputKey.Decline;
 		text = text.Replace("%decline", "<b>" + AddTurquoiseColor(KeybindDisplay.GetKeyDisplayString(inputKey, InputService.Instance.IsGamepad())) + "</b>");
 
 
@@ -274,7 +274,7 @@ public static class LocalizationService
 		inputKey = InputKey.Evidence;
 		text = text.Replace("%evidence", "<b>" + AddTurquoiseColor(KeybindDisplay.GetKeyDisplayString(inputKey, InputService.Instance.IsGamepad())) + "</b>");
 
-		inputKey = InputKey.PlayerMenuToggle;
+		inputKey = InputKey.PlayerMenu;
 		text = text.Replace("%playerMenu", "<b>" + AddTurquoiseColor(KeybindDisplay.GetKeyDisplayString(inputKey, InputService.Instance.IsGamepad())) + "</b>");
 
 		// On gamepad the hint shows a binding icon from a fixed action index instead of a key

@@ -196,12 +196,12 @@ public class PasswordMenu : HorizontalListMenu
         }
         else
         {
-            _buttons[0].SetStrokeColor(corr1 ? DeductionWordButton.ResultType.Green : DeductionWordButton.ResultType.Red);
-            _buttons[1].SetStrokeColor(corr2 ? DeductionWordButton.ResultType.Green : DeductionWordButton.ResultType.Red);
-            _buttons[2].SetStrokeColor(corr3 ? DeductionWordButton.ResultType.Green : DeductionWordButton.ResultType.Red);
+            _buttons[0].SetStrokeColor(corr1 ? DeductionWordButton.ResultType.Correct : DeductionWordButton.ResultType.Incorrect);
+            _buttons[1].SetStrokeColor(corr2 ? DeductionWordButton.ResultType.Correct : DeductionWordButton.ResultType.Incorrect);
+            _buttons[2].SetStrokeColor(corr3 ? DeductionWordButton.ResultType.Correct : DeductionWordButton.ResultType.Incorrect);
             if (Use4Index)
             {
-                _buttons[3].SetStrokeColor(corr4 ? DeductionWordButton.ResultType.Green : DeductionWordButton.ResultType.Red);
+                _buttons[3].SetStrokeColor(corr4 ? DeductionWordButton.ResultType.Correct : DeductionWordButton.ResultType.Incorrect);
             }
             AudioService.Instance.PlaySound("audio_ui_general_error");
             WrongShake();

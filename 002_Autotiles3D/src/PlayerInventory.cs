@@ -109,7 +109,7 @@ public static class PlayerInventory
     /// <param name="count">How many to add</param>
     /// <param name="delayNotification">Whether we should delay the notification of adding item (usually for story stuff)</param>
     /// <param name="forceNotification">Whether we should forcefully show a notification (usually for conversations)</param>
-    public static void AddItem(InventoryItem item, int count, bool delayNotification = false, bool forceNotification = false, bool killNotification = false)
+    public static void AddItem(InventoryItem item, int count = 1, bool delayNotification = false, bool forceNotification = false, bool killNotification = false)
     {
         // The get-item menu opens before any early return, so an already owned word still shows
         // it.

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public class SplashScreen : MonoBehaviour
 {
     private Sequence _sequence;
+    public static bool isFinished;
 
     public Transform scaler;
     public CanvasGroup canvasGroup;
@@ -61,7 +62,7 @@ public class SplashScreen : MonoBehaviour
 
         // Menu change time is 10 s with the demo notice and 5.3 s without; CutsceneForceNoMenu
         // must be cleared before the change.
-        _sequence.Insert(demoOn ? 10f : 5.3f, DOVirtual.DelayedCall(0f, () => { MenuService.Instance.CutsceneForceNoMenu = false; InstanceService.ChangeToMainMenu(true); }));
+        _sequence.Insert(demoOn ? 10f : 5.3f, DOVirtual.DelayedCall(0f, () => { MenuService.Instance.CutsceneForceNoMenu = false; isFinished = true; InstanceService.ChangeToMainMenu(true); }));
     }
 
     private void ClearTexture()

@@ -305,7 +305,7 @@ public class SuspectNameVerticalList : VerticalListMenu
         wordSelectMenu.rectTransform.anchoredPosition += new Vector2(100f, 50f);
 
         // Slot 0 lists first names and any other slot last names.
-        wordSelectMenu.SetupGrid(_currentWordIndex == 0 ? InventoryItem.WordType.First : InventoryItem.WordType.Last);
+        wordSelectMenu.SetupGrid(_currentWordIndex == 0 ? InventoryItem.WordType.FirstName : InventoryItem.WordType.LastName);
     }
 
     public void CloseMenu(bool useSound = true)

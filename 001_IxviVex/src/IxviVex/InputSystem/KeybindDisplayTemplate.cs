@@ -4,7 +4,7 @@ namespace IxviVex.InputSystem
 {
     public partial class KeybindDisplayTemplate
     {
-        public static string GetKeyDisplayString(InputKey key, bool isGamepad)
+        public static string GetKeyDisplayString(KeybindDisplay.InputKey key, bool isGamepad)
         {
             int bindingIndex = 0;
             // The key enum name must match an action name in the PlayerInput asset, otherwise the
