@@ -59,8 +59,9 @@ public static class Scenes
     }
 
     /// <summary>
-    /// Scene_Services: the services that read the settings, languages and saves, and the screen
-    /// fade. Loaded by GameInit after the splash; kept across area changes.
+    /// Scene_Services: the services that read the settings, languages and saves, dialogue, triggers,
+    /// fades, pools and the other services. Loaded by GameInit after the splash; kept across area
+    /// changes.
     /// </summary>
     static void BuildServices()
     {
@@ -72,10 +73,19 @@ public static class Scenes
         main.FontService = Asset<FontService>("FontService");
         main.EnglishUI = new TextAsset(File.ReadAllText(DataFile("EnglishUI.txt"))) { name = "EnglishUI" };
 
-        Add<DialogueService>(root.transform);
+        var dialogue = Add<DialogueService>(root.transform);
+        var canvas = Add<CanvasFinder>(root.transform);
+        canvas.cutscene = dialogue.dialogueCutscene;
+        canvas.speech = dialogue.dialogueSpeechBubble;
         Add<CharactersService>(root.transform);
         Add<TriggerService>(root.transform);
         Add<FadeAnimation>(root.transform);
+        Add<CutsceneBars>(root.transform);
+        Add<PoolService>(root.transform);
+        Add<WegoSystem.VoiceOverService>(root.transform);
+        Add<NotificationService>(root.transform);
+        Add<MouseService>(root.transform);
+        Add<WordButtonColorsService>(root.transform);
 
         root.SetActive(true);
     }

@@ -38,6 +38,25 @@ public static class Boot
         }
     }
 
+    /// <summary>
+    /// Runs frames for the given game seconds.
+    /// </summary>
+    public static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 1f / 30) Engine.Frame(1f / 30);
+    }
+
+    /// <summary>
+    /// Presses and releases a control such as "<Keyboard>/escape", a frame each.
+    /// </summary>
+    public static void Press(string control)
+    {
+        Engine.Press(control);
+        Engine.Frame(1f / 30);
+        Engine.Release(control);
+        Engine.Frame(1f / 30);
+    }
+
     static List<(FieldInfo, object, object[])> Snapshot()
     {
         var fields = typeof(GameInit).Assembly.GetTypes()
