@@ -16,12 +16,15 @@ public static class Boot
     static readonly List<(FieldInfo field, object value, object[] items)> Statics = Snapshot();
 
     /// <summary>
-    /// Boots into the main-menu area, its menu shown, with the data folder given or a new one.
+    /// Boots into the main-menu area, its menu shown, with the data folder given or a new one, and
+    /// the conversation files (name, text) given on the dialogue service's list.
     /// </summary>
-    public static string Start(string dataFolder = null)
+    public static string Start(string dataFolder = null, params (string name, string text)[] conversations)
     {
         Engine.Reset();
         Restore();
+        Scenes.Conversations.Clear();
+        foreach (var (name, text) in conversations) Scenes.Conversations.Add(new TextAsset(text) { name = name });
         dataFolder ??= Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Scenes.Register(dataFolder);
         Scenes.LoadBoot();
@@ -62,7 +65,7 @@ public static class Boot
         var fields = typeof(GameInit).Assembly.GetTypes()
             .Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<"))
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            .Where(f => !f.IsLiteral && !f.Name.Contains("<"));
+            .Where(f => !f.IsLiteral);
         return fields.Select(f =>
         {
             object value = f.GetValue(null);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the game's data assets and sets up the services when the services scene starts: the
-/// languages first, then SaveService, which reads the settings (and with them the language) and
+/// languages first, the inventory's items, then SaveService, which reads the settings (and with them the language) and
 /// the saves.
 /// </summary>
 [RequireComponent(typeof(SettingsService))]
@@ -29,6 +29,8 @@ public class MainService : MonoBehaviour
     private void Start()
     {
         LocalizationService.LoadAvailableLanguages();
+        // The item assets are read before any save, whose inventory is counted against them.
+        PlayerInventory.SetupInventory();
         SaveService.Setup();
     }
 }

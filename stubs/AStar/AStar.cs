@@ -1,5 +1,6 @@
 // Stand-in for the A* Pathfinding Project (Seeker, Path, AstarPath); own grid search, not the library's code.
-// Grid on the XZ plane, cells of 0.5. A cell is blocked when it overlaps the XZ bounds of an enabled,
+// Grid on the XZ plane, cells of 0.5. A cell is blocked when it overlaps the XZ bounds (widened by the radius
+// of the walker's CharacterController, found in the seeker's parents) of an enabled,
 // non-trigger collider on an active object that stands in the walker's height band (its top above
 // feet + 0.3 and its bottom below feet + 2; feet = the seeker's own collider bottom, else start.y), so
 // floors do not block. Ignored: the seeker's own object, objects tagged "Player", objects holding a
@@ -77,12 +78,15 @@ namespace Pathfinding
             Vector3 start = p.startPoint, end = p.endPoint;
             var own = GetComponent<Collider>();
             float feet = own != null ? own.bounds.min.y : start.y;
+            // Like the graph's collision diameter, obstacles are widened by the walker's radius so paths keep it clear of them.
+            var walker = GetComponentInParent<CharacterController>();
+            float radius = walker != null ? walker.radius : 0f;
 
             // With an AstarPath the graph is what was last scanned; without one the colliders are read afresh.
             var all = AstarPath.active == null ? ReadColliders() : (scanned ??= ReadColliders());
             var obstacles = new List<Bounds>();
             foreach (var (go, b) in all)
-                if (go != gameObject && b.max.y > feet + Step && b.min.y < feet + Height) obstacles.Add(b);
+                if (go != gameObject && b.max.y > feet + Step && b.min.y < feet + Height) obstacles.Add(new Bounds(b.center, b.size + new Vector3(2 * radius, 0, 2 * radius)));
 
             float minX = Mathf.Min(start.x, end.x), maxX = Mathf.Max(start.x, end.x);
             float minZ = Mathf.Min(start.z, end.z), maxZ = Mathf.Max(start.z, end.z);

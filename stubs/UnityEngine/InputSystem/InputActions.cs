@@ -201,9 +201,17 @@ namespace UnityEngine.InputSystem
         public ReadOnlyArray<InputBinding> bindings
             => new ReadOnlyArray<InputBinding>(Array.ConvertAll(m_BindingIndices, i => m_Map.m_Bindings[i]));
 
-        public event Action<CallbackContext> started;
-        public event Action<CallbackContext> performed;
-        public event Action<CallbackContext> canceled;
+        // Each handler is kept once, as the Input System's callback lists keep them: adding a
+        // handler already there does nothing, so enabling a menu's input twice fires it once.
+        Action<CallbackContext> m_Started, m_Performed, m_Canceled;
+        public event Action<CallbackContext> started { add => AddOnce(ref m_Started, value); remove => m_Started -= value; }
+        public event Action<CallbackContext> performed { add => AddOnce(ref m_Performed, value); remove => m_Performed -= value; }
+        public event Action<CallbackContext> canceled { add => AddOnce(ref m_Canceled, value); remove => m_Canceled -= value; }
+
+        static void AddOnce(ref Action<CallbackContext> handlers, Action<CallbackContext> handler)
+        {
+            if (handlers == null || Array.IndexOf(handlers.GetInvocationList(), handler) < 0) handlers += handler;
+        }
 
         public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(m_Value);
 
@@ -247,7 +255,7 @@ namespace UnityEngine.InputSystem
         internal void OnMapDisabled()
         {
             m_NeedsCheck = false;
-            if (inProgress) { m_Value = Vector2.zero; Fire(canceled, InputActionPhase.Canceled); }
+            if (inProgress) { m_Value = Vector2.zero; Fire(m_Canceled, InputActionPhase.Canceled); }
             m_Phase = InputActionPhase.Disabled;
             m_Value = Vector2.zero;
         }
@@ -263,7 +271,7 @@ namespace UnityEngine.InputSystem
             {
                 if (v.x == m_Value.x && v.y == m_Value.y) return;
                 m_Value = v;
-                Fire(performed, InputActionPhase.Performed);
+                Fire(m_Performed, InputActionPhase.Performed);
                 return;
             }
             bool actuated = type == InputActionType.Button ? v.magnitude >= InputSystem.PressPoint : v.sqrMagnitude > 0;
@@ -271,19 +279,19 @@ namespace UnityEngine.InputSystem
             {
                 if (!allowStart) return;
                 m_Value = v;
-                Fire(started, InputActionPhase.Started);
-                if (m_Phase == InputActionPhase.Started) Fire(performed, InputActionPhase.Performed);
+                Fire(m_Started, InputActionPhase.Started);
+                if (m_Phase == InputActionPhase.Started) Fire(m_Performed, InputActionPhase.Performed);
             }
             else if (actuated)
             {
                 bool changed = v.x != m_Value.x || v.y != m_Value.y;
                 m_Value = v;
-                if (changed && type == InputActionType.Value) Fire(performed, InputActionPhase.Performed);
+                if (changed && type == InputActionType.Value) Fire(m_Performed, InputActionPhase.Performed);
             }
             else if (inProgress)
             {
                 m_Value = Vector2.zero;
-                Fire(canceled, InputActionPhase.Canceled);
+                Fire(m_Canceled, InputActionPhase.Canceled);
                 if (m_Phase == InputActionPhase.Canceled) m_Phase = InputActionPhase.Waiting;
             }
         }
