@@ -42,6 +42,25 @@ public static class Boot
     }
 
     /// <summary>
+    /// An area asset, registered where the game finds areas, and its scene: build fills the scene's
+    /// root while it is inactive, so everything wakes once it is built.
+    /// </summary>
+    public static InstanceArea Area(string name, Action<Transform> build)
+    {
+        var area = ScriptableObject.CreateInstance<InstanceArea>();
+        area.name = area.sceneName = name;
+        Engine.AddResource("Areas/" + name, area);
+        Engine.AddScene(name, () =>
+        {
+            var root = new GameObject(name);
+            root.SetActive(false);
+            build(root.transform);
+            root.SetActive(true);
+        });
+        return area;
+    }
+
+    /// <summary>
     /// Runs frames for the given game seconds.
     /// </summary>
     public static void Run(float seconds)

@@ -270,31 +270,25 @@ public class CutsceneTests
     /// </summary>
     static void Area(Action<Transform> build)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = "T5Area";
-        Engine.AddResource("Areas/T5Area", area);
-        Engine.AddScene("T5Area", () =>
+        var area = Boot.Area("T5Area", root =>
         {
-            var root = new GameObject("T5Area");
-            root.SetActive(false);
-            var player = Scenes.Add<PlayerUnit>(root.transform, "Player");
+            var player = Scenes.Add<PlayerUnit>(root, "Player");
             player.tag = "Player";
             UnityEngine.Object.Destroy(player.characterController.gameObject);
             player.characterController = player.gameObject.AddComponent<CharacterController>();
             player.transform.position = new Vector3(0, 1.1f, 0);
             var floor = new GameObject("Floor").AddComponent<BoxCollider>();
-            floor.transform.SetParent(root.transform);
+            floor.transform.SetParent(root);
             floor.transform.position = new Vector3(0, -0.5f, 0);
             floor.size = new Vector3(30, 1, 30);
-            Scenes.Add<SetInputOnStart>(root.transform).dropdown = SetInputOnStart.InputType.Gameplay;
-            var follow = Scenes.Add<CameraFollow>(root.transform, "Camera");
+            Scenes.Add<SetInputOnStart>(root).dropdown = SetInputOnStart.InputType.Gameplay;
+            var follow = Scenes.Add<CameraFollow>(root, "Camera");
             follow.cam.tag = "MainCamera";
             follow.cam.transform.position = new Vector3(0, 0, -10);
             follow.cam.gameObject.AddComponent<UnityEngine.Rendering.Volume>();
-            Scenes.Add<CameraSepia>(root.transform).volume.profile.Add<UnityEngine.Rendering.Universal.ColorAdjustments>();
-            Scenes.Add<SceneDialogueCharacters>(root.transform).characters.Add(new SceneDialogueCharacter { character = Character("Duck"), unit = player });
-            build(root.transform);
-            root.SetActive(true);
+            Scenes.Add<CameraSepia>(root).volume.profile.Add<UnityEngine.Rendering.Universal.ColorAdjustments>();
+            Scenes.Add<SceneDialogueCharacters>(root).characters.Add(new SceneDialogueCharacter { character = Character("Duck"), unit = player });
+            build(root);
         });
         InstanceService.ChangeInstance(area);
         Boot.RunUntil(() => InstanceService.CurrentInstance == area && PlayerUnit.Instance != null);

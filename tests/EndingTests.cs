@@ -17,7 +17,7 @@ public class EndingTests
             Scenes.Add<SetInputOnStart>(root).dropdown = SetInputOnStart.InputType.Gameplay;
             Scenes.Add<PlayerUnit>(root);
         };
-        InstanceService.ChangeInstance(Area("Office", office));
+        InstanceService.ChangeInstance(Boot.Area("Office", office));
         Boot.RunUntil(() => PlayerUnit.Instance != null);
         Boot.Run(1);
 
@@ -51,7 +51,7 @@ public class EndingTests
         Scenes.Add<ForceAutoSaveCommand>(unlock.transform).FinishEarly();
         Boot.Start(data);
         Assert.False(AchievementService.IsUnlocked("Achievement.Snoop"));
-        Area("Office", office);
+        Boot.Area("Office", office);
         SaveService.LoadSave(0);
         Boot.RunUntil(() => InstanceService.CurrentInstance?.name == "Office");
         Assert.True(AchievementService.IsUnlocked("Achievement.Snoop"));
@@ -63,7 +63,7 @@ public class EndingTests
     {
         string data = Boot.Start();
         CanvasGroup fade = null;
-        var end = Area("TheEnd", root =>
+        var end = Boot.Area("TheEnd", root =>
         {
             fade = Scenes.Add<FadeTheEnd>(root).canvasGroup;
             var back = Scenes.Add<SequenceTrigger>(root);
@@ -72,8 +72,8 @@ public class EndingTests
             back.Commands.Add(Command(back, Scenes.Add<MainMenuCommand>(back.transform)));
         });
         ScrollRect scroll = null;
-        var credits = Area("Credits", root => scroll = Credits(root, end));
-        InstanceService.ChangeInstance(Area("Finale", root =>
+        var credits = Boot.Area("Credits", root => scroll = Credits(root, end));
+        InstanceService.ChangeInstance(Boot.Area("Finale", root =>
         {
             var trigger = Scenes.Add<SequenceTrigger>(root);
             var go = Scenes.Add<GoToCreditsOnEndCommand>(trigger.transform);
@@ -110,9 +110,9 @@ public class EndingTests
     public void Ending_StatsScreenTakesAcceptOnlyAfterItsRevealThenGoesToTheCredits()
     {
         string data = Boot.Start();
-        var credits = Area("Credits", root => Credits(root, null));
+        var credits = Boot.Area("Credits", root => Credits(root, null));
         EndStatsMenu stats = null;
-        InstanceService.ChangeInstance(Area("Finale", root =>
+        InstanceService.ChangeInstance(Boot.Area("Finale", root =>
         {
             stats = Scenes.Add<EndStatsMenu>(root);
             stats.creditsArea = credits;
@@ -160,21 +160,5 @@ public class EndingTests
         ((RectTransform)credits.scrollRect.transform).sizeDelta = new Vector2(100, 500);
         credits.baseObject.SetActive(true);
         return credits.scrollRect;
-    }
-
-    static InstanceArea Area(string name, Action<Transform> build)
-    {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = name;
-        area.sceneName = name;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () =>
-        {
-            var root = new GameObject(name);
-            root.SetActive(false);
-            build(root.transform);
-            root.SetActive(true);
-        });
-        return area;
     }
 }

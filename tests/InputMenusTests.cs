@@ -340,24 +340,18 @@ public class InputMenusTests
     /// </summary>
     static InstanceArea Area(string name, Action<Transform> build)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = name;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () =>
+        var area = Boot.Area(name, root =>
         {
-            var root = new GameObject(name);
-            root.SetActive(false);
-            Scenes.Add<SetInputOnStart>(root.transform).dropdown = SetInputOnStart.InputType.Gameplay;
+            Scenes.Add<SetInputOnStart>(root).dropdown = SetInputOnStart.InputType.Gameplay;
             var floor = new GameObject("Floor");
-            floor.transform.SetParent(root.transform);
+            floor.transform.SetParent(root);
             floor.transform.position = new Vector3(0, -1.5f, 0);
             floor.AddComponent<BoxCollider>().size = new Vector3(60, 1, 60);
-            var player = Scenes.Add<PlayerUnit>(root.transform, "Player");
+            var player = Scenes.Add<PlayerUnit>(root, "Player");
             player.tag = "Player";
             player.characterController = player.gameObject.AddComponent<CharacterController>();
             player.interactionChecker = player.gameObject.AddComponent<InteractionChecker>();
-            build(root.transform);
-            root.SetActive(true);
+            build(root);
         });
         InstanceService.ChangeInstance(area);
         Boot.RunUntil(() => InstanceService.CurrentInstance == area && PlayerUnit.Instance != null);

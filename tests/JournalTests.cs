@@ -11,16 +11,7 @@ public class JournalTests
     /// </summary>
     static InstanceArea EnterArea(string name = "Office", Action<Transform> build = null)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = name;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () =>
-        {
-            var root = new GameObject(name);
-            root.SetActive(false);
-            build?.Invoke(root.transform);
-            root.SetActive(true);
-        });
+        var area = Boot.Area(name, root => build?.Invoke(root));
         InstanceService.ChangeInstance(area);
         Boot.RunUntil(() => InstanceService.CurrentInstance == area && UnityEngine.Object.FindAnyObjectByType(typeof(MainMenu)) == null);
         Boot.Run(0.6f);

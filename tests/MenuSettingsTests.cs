@@ -207,11 +207,7 @@ public class MenuSettingsTests
 
     static InstanceArea Area(string name)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = name;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () => { });
-        return area;
+        return Boot.Area(name, root => { });
     }
 
     /// <summary>

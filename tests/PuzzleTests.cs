@@ -278,26 +278,20 @@ public class PuzzleTests
 
     static void Area(Action<Transform> build)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = "T7Area";
-        Engine.AddResource("Areas/T7Area", area);
-        Engine.AddScene("T7Area", () =>
+        var area = Boot.Area("T7Area", root =>
         {
-            var root = new GameObject("T7Area");
-            root.SetActive(false);
-            var player = Scenes.Add<PlayerUnit>(root.transform, "Player");
+            var player = Scenes.Add<PlayerUnit>(root, "Player");
             player.tag = "Player";
             player.characterController = player.gameObject.AddComponent<CharacterController>();
             player.interactionChecker = player.gameObject.AddComponent<InteractionChecker>();
             player.transform.position = new Vector3(0, 1.1f, 0);
             Drop(player.pather.unit);
             player.pather.unit = player;
-            var floor = Scenes.Add<BoxCollider>(root.transform, "Floor");
+            var floor = Scenes.Add<BoxCollider>(root, "Floor");
             floor.transform.position = new Vector3(0, -0.5f, 0);
             floor.size = new Vector3(20, 1, 20);
-            Scenes.Add<SetInputOnStart>(root.transform).dropdown = SetInputOnStart.InputType.Gameplay;
-            build(root.transform);
-            root.SetActive(true);
+            Scenes.Add<SetInputOnStart>(root).dropdown = SetInputOnStart.InputType.Gameplay;
+            build(root);
         });
         InstanceService.ChangeInstance(area);
         Boot.RunUntil(() => InstanceService.CurrentInstance == area && PlayerUnit.Instance != null);

@@ -181,7 +181,7 @@ public class SaveAreasTests
         key.name = "Key";
         Engine.AddResource("Items/Key", key);
         PlayerInventory.SetupInventory();
-        shed = Area("Shed", root =>
+        shed = Boot.Area("Shed", root =>
         {
             var camera = Scenes.Add<CameraFollow>(root);
             camera.target = Player(root, Vector3.up).transform;
@@ -190,7 +190,7 @@ public class SaveAreasTests
             Door(root, "TownDoor", "Town", Vector3.zero, false);
             Zone(Scenes.Add<OnEnterChangeRoom>(root, "ToHall"), new Vector3(3, 1, 1)).RoomID = "Hall";
         });
-        return Area("Town", root =>
+        return Boot.Area("Town", root =>
         {
             Player(root, Vector3.up);
             var door = Door(root, "ShedDoor", "Shed", new Vector3(2, 1, 1), true);
@@ -202,21 +202,6 @@ public class SaveAreasTests
         });
     }
 
-    static InstanceArea Area(string name, Action<Transform> build)
-    {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = name;
-        area.sceneName = name;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () =>
-        {
-            var root = new GameObject(name);
-            root.SetActive(false);
-            build(root.transform);
-            root.SetActive(true);
-        });
-        return area;
-    }
 
     static PlayerUnit Player(Transform parent, Vector3 at)
     {

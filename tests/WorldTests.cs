@@ -300,21 +300,15 @@ public class WorldTests
     // An area asset and its scene: a floor on layer 6, the Gameplay map and an opening cutscene.
     static InstanceArea Area(string name, bool outside, Action<Transform> build)
     {
-        var area = ScriptableObject.CreateInstance<InstanceArea>();
-        area.name = area.sceneName = name;
-        area.Outside = outside;
-        Engine.AddResource("Areas/" + name, area);
-        Engine.AddScene(name, () =>
+        var area = Boot.Area(name, root =>
         {
-            var root = new GameObject(name);
-            root.SetActive(false);
-            Scenes.Add<SetInputOnStart>(root.transform).dropdown = SetInputOnStart.InputType.Gameplay;
-            Box(new GameObject("WoodFloor"), root.transform, new Vector3(0, -1.5f, 0), new Vector3(60, 1, 60), false).gameObject.layer = 6;
-            build(root.transform);
+            Scenes.Add<SetInputOnStart>(root).dropdown = SetInputOnStart.InputType.Gameplay;
+            Box(new GameObject("WoodFloor"), root, new Vector3(0, -1.5f, 0), new Vector3(60, 1, 60), false).gameObject.layer = 6;
+            build(root);
             // The area's opening cutscene: it holds input and interactions until it ends.
-            Scenes.Add<SequenceTrigger>(root.transform, "Intro").DisableInputOnStart = true;
-            root.SetActive(true);
+            Scenes.Add<SequenceTrigger>(root, "Intro").DisableInputOnStart = true;
         });
+        area.Outside = outside;
         return area;
     }
 
