@@ -18,9 +18,6 @@ namespace Pathfinding
         public string errorLog = "";
         public List<Vector3> vectorPath = new List<Vector3>();
         public Vector3 startPoint, endPoint;
-        internal bool done;
-
-        public bool IsDone() => done;
     }
 
     public class Seeker : MonoBehaviour
@@ -45,8 +42,6 @@ namespace Pathfinding
             pending.Add(new Request { seeker = this, path = p, callback = callback });
             return p;
         }
-
-        public bool IsDone() => !pending.Exists(r => r.seeker == this);
 
         static void Deliver()
         {
@@ -74,7 +69,6 @@ namespace Pathfinding
 
         void Search(Path p)
         {
-            p.done = true;
             Vector3 start = p.startPoint, end = p.endPoint;
             var own = GetComponent<Collider>();
             float feet = own != null ? own.bounds.min.y : start.y;

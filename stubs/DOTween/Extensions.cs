@@ -52,8 +52,8 @@ namespace DG.Tweening
         {
             var tw = V3<QuaternionOptions>(tr, () => local ? tr.localEulerAngles : tr.eulerAngles,
                 v => { if (local) tr.localEulerAngles = v; else tr.eulerAngles = v; }, end, d);
-            if (mode == RotateMode.LocalAxisAdd || mode == RotateMode.WorldAxisAdd) tw.relative = true;
-            else if (mode == RotateMode.Fast)
+            if (mode == RotateMode.LocalAxisAdd) tw.relative = true;
+            else
                 tw.fix = (a, b) => new Vector3(a.x + Delta(a.x, b.x), a.y + Delta(a.y, b.y), a.z + Delta(a.z, b.z));
             return tw;
         }
@@ -199,11 +199,8 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween
-        {
-            if (t != null) { t.updateType = updateType; t.independent = isIndependentUpdate; }
-            return t;
-        }
+        public static T SetUpdate<T>(this T t, UpdateType updateType, bool isIndependentUpdate = false) where T : Tween =>
+            t.SetUpdate(isIndependentUpdate);
 
         public static T SetEase<T>(this T t, Ease ease, float overshoot = 1.70158f) where T : Tween
         {
@@ -271,7 +268,5 @@ namespace DG.Tweening
         }
 
         public static bool IsActive(this Tween t) => t != null && t.active;
-
-        public static bool IsPlaying(this Tween t) => t != null && t.active && t.playing;
     }
 }

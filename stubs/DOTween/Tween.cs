@@ -17,15 +17,14 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public delegate void TweenCallback<in T>(T value);
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, InExpo, OutExpo, InOutExpo, InBack, OutBack, InOutBack }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum UpdateType { Normal, Late, Fixed, Manual }
+    public enum Ease { Linear, InSine, OutSine, InOutSine, OutQuad, OutExpo, InBack, OutBack }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, LocalAxisAdd }
+    public enum UpdateType { Normal }
     public enum ShakeRandomnessMode { Full, Harmonic }
 
     public abstract class Tween
     {
-        internal UpdateType updateType;
         internal bool independent, active = true, playing = true, started, completed, relative;
         internal int loops = 1;
         internal LoopType loopType;
@@ -193,7 +192,6 @@ namespace DG.Tweening
                 float p = duration <= 0 ? 1 : local / duration;
                 if (loopType == LoopType.Yoyo && idx % 2 == 1) p = 1 - p;
                 float e = Eases.Eval(ease, p, overshoot);
-                if (loopType == LoopType.Incremental) e += idx;
                 Set(lerp(start, end, e));
             }
 
@@ -249,26 +247,10 @@ namespace DG.Tweening
                 case Ease.InSine: return 1 - (float)Math.Cos(t * Pi / 2);
                 case Ease.OutSine: return (float)Math.Sin(t * Pi / 2);
                 case Ease.InOutSine: return -((float)Math.Cos(Pi * t) - 1) / 2;
-                case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return 1 - (1 - t) * (1 - t);
-                case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1 - (1 - t) * (1 - t) * (1 - t);
-                case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - 4 * (1 - t) * (1 - t) * (1 - t);
-                case Ease.InExpo: return t <= 0 ? 0 : (float)Math.Pow(2, 10 * t - 10);
                 case Ease.OutExpo: return t >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * t);
-                case Ease.InOutExpo:
-                    if (t <= 0 || t >= 1) return t;
-                    return t < 0.5f ? (float)Math.Pow(2, 20 * t - 10) / 2 : (2 - (float)Math.Pow(2, -20 * t + 10)) / 2;
                 case Ease.InBack: return (s + 1) * t * t * t - s * t * t;
                 case Ease.OutBack: { float u = t - 1; return 1 + (s + 1) * u * u * u + s * u * u; }
-                case Ease.InOutBack:
-                {
-                    float c = s * 1.525f;
-                    return t < 0.5f
-                        ? 4 * t * t * ((c + 1) * 2 * t - c) / 2
-                        : ((2 * t - 2) * (2 * t - 2) * ((c + 1) * (2 * t - 2) + c) + 2) / 2;
-                }
                 default: return t;
             }
         }

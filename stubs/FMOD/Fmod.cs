@@ -1,14 +1,14 @@
 // Stand-in for the FMOD Studio sound device and its Unity glue (FMOD, FMOD.Studio, FMODUnity); not FMOD's code.
 // Nothing is heard: everything that plays is recorded so a test can read it.
 // Record API (all on FMODUnity.RuntimeManager, cleared on Engine.Reset):
-//   List<string> Started                 event paths started, in order (emitters, instances, one-shots)
+//   List<string> Started                 event paths started, in order (emitters, instances)
 //   List<string> Stopped                 event paths stopped, in order (stop() or an emitter's Stop())
 //   Dictionary<string,float> GlobalParameters   last value set through StudioSystem.setParameterByName
 //   List<EventInstance> Playing          instances started and not yet stopped/ended
 //   Dictionary<string,float> Lengths     optional length in seconds per event path (set by a test or
 //                                        the audio service); such an event ends by itself once that
 //                                        much unscaled time has passed. Events without a length play
-//                                        until stopped, except released ones (one-shots), which end on
+//                                        until stopped, except released ones, which end on
 //                                        the next frame.
 // A StudioEventEmitter also keeps its own Parameters dictionary.
 using System.Collections.Generic;
@@ -16,13 +16,13 @@ using UnityEngine;
 
 namespace FMOD
 {
-    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_EVENT_NOTFOUND, ERR_INVALID_PARAM }
+    public enum RESULT { OK, ERR_INVALID_HANDLE }
 }
 
 namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
 
     public struct System
     {
@@ -30,11 +30,6 @@ namespace FMOD.Studio
         {
             FMODUnity.RuntimeManager.GlobalParameters[name] = value;
             return RESULT.OK;
-        }
-
-        public RESULT getParameterByName(string name, out float value)
-        {
-            return FMODUnity.RuntimeManager.GlobalParameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
         }
     }
 
@@ -96,13 +91,6 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = 0f;
-            if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
-            return state.Parameters.TryGetValue(name, out value) ? RESULT.OK : RESULT.ERR_EVENT_NOTFOUND;
-        }
-
         public override bool Equals(object o) => o is EventInstance e && e.state == state;
         public override int GetHashCode() => state == null ? 0 : state.GetHashCode();
     }
@@ -134,13 +122,6 @@ namespace FMODUnity
         public static EventInstance CreateInstance(string eventPath)
         {
             return new EventInstance { state = new EventState { Path = eventPath } };
-        }
-
-        public static void PlayOneShot(string eventPath, Vector3 position = default)
-        {
-            var e = CreateInstance(eventPath);
-            e.start();
-            e.release();
         }
 
         static void Tick()

@@ -1,19 +1,13 @@
 // Stand-in for TextMesh Pro's text components (TMPro; own code, not the package's): rich-text parse and a fixed-width layout.
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    // Low byte: horizontal (1 left, 2 centre, 4 right, 8 justified); high byte: vertical (1 top, 2 middle, 4 bottom).
-    public enum TextAlignmentOptions
-    {
-        TopLeft = 0x101, Top = 0x102, TopRight = 0x104, TopJustified = 0x108,
-        Left = 0x201, Center = 0x202, Right = 0x204, Justified = 0x208,
-        BottomLeft = 0x401, Bottom = 0x402, BottomRight = 0x404, BottomJustified = 0x408,
-    }
+    // Low byte: horizontal (1 left, 2 centre); high byte: vertical (1 top, 2 middle).
+    public enum TextAlignmentOptions { TopLeft = 0x101, Left = 0x201, Center = 0x202 }
 
     public class TMP_FontAsset : ScriptableObject { }
 
@@ -32,9 +26,6 @@ namespace TMPro
     {
         public int linkTextfirstCharacterIndex;
         public int linkTextLength;
-        internal string id, linkText;
-        public string GetLinkID() => id;
-        public string GetLinkText() => linkText;
     }
 
     public class TMP_TextInfo
@@ -125,13 +116,10 @@ namespace TMPro
             float size = fontSize;
             bool noparse = false;
             int linkStart = -1;
-            string linkId = null;
             void CloseLink()
             {
                 if (linkStart < 0) return;
-                var sb = new StringBuilder();
-                for (int k = linkStart; k < chars.Count; k++) sb.Append(chars[k]);
-                links.Add(new TMP_LinkInfo { linkTextfirstCharacterIndex = linkStart, linkTextLength = chars.Count - linkStart, id = linkId, linkText = sb.ToString() });
+                links.Add(new TMP_LinkInfo { linkTextfirstCharacterIndex = linkStart, linkTextLength = chars.Count - linkStart });
                 linkStart = -1;
             }
             for (int i = 0; i < s.Length; i++)
@@ -150,7 +138,7 @@ namespace TMPro
                             case "size": size = closing ? fontSize : ParseSize(TagValue(s, i, end), size); break;
                             case "link":
                                 CloseLink();
-                                if (!closing) { linkStart = chars.Count; linkId = TagValue(s, i, end); }
+                                if (!closing) linkStart = chars.Count;
                                 break;
                         }
                         i = end;
@@ -234,13 +222,13 @@ namespace TMPro
             _preferredHeight = height;
 
             int h = (int)alignment & 0xFF, v = (int)alignment >> 8;
-            float top = v == 1 ? r.yMax : v == 4 ? r.yMin + height : r.yMin + r.height / 2f + height / 2f;
+            float top = v == 1 ? r.yMax : r.yMin + r.height / 2f + height / 2f;
             var info = new TMP_CharacterInfo[Mathf.Max(n, 1)];
             float minX = float.MaxValue, minY = float.MaxValue, maxX = float.MinValue, maxY = float.MinValue;
             for (int i = 0; i < n; i++)
             {
                 float lw = widths[lineOf[i]];
-                float left = r.xMin + xs[i] + (h == 2 ? (r.width - lw) / 2f : h == 4 ? r.width - lw : 0f);
+                float left = r.xMin + xs[i] + (h == 2 ? (r.width - lw) / 2f : 0f);
                 float right = left + sizes[i] * 0.5f;
                 float bottom = top - lineOf[i] * pitch - baseHeight;
                 float ctop = bottom + sizes[i] * 1.2f;

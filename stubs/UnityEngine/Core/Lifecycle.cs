@@ -20,8 +20,6 @@ namespace UnityEngine
             return cache[(type, name, argc)] = m;
         }
 
-        internal static bool Has(MonoBehaviour target, string name) => Find(target.GetType(), name, 0) != null;
-
         internal static object Send(MonoBehaviour target, string name)
         {
             MethodInfo m = Find(target.GetType(), name, 0);

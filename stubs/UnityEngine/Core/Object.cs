@@ -16,7 +16,6 @@ namespace UnityEngine
         internal virtual string GetName() => _name;
         internal virtual void SetName(string value) { _name = value ?? ""; }
 
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => id;
@@ -46,8 +45,6 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        public static void Destroy(Object obj, float t) { Destroy(obj); }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -59,8 +56,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Instantiate(original, parent);
-        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent);
 
         public static Object FindAnyObjectByType(Type type)
         {
@@ -74,22 +69,18 @@ namespace UnityEngine
         }
 
         public static T FindAnyObjectByType<T>() where T : Object => (T)FindAnyObjectByType(typeof(T));
-        public static T FindFirstObjectByType<T>() where T : Object => (T)FindAnyObjectByType(typeof(T));
     }
 
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
     }
 
     public class TextAsset : Object
     {
         readonly string _text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { _text = text ?? ""; }
         public string text => _text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(_text);
         public override string ToString() => _text;
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; internal set; }
 
         internal static void Advance(float seconds)
@@ -39,20 +37,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, WindowsEditor }
 
     public static class Application
     {
@@ -65,14 +56,8 @@ namespace UnityEngine
         }
         public static string persistentDataPath { get => persistent ??= Default("persistent"); set => persistent = value; }
         public static string streamingAssetsPath { get => streaming ??= Default("StreamingAssets"); set => streaming = value; }
-        public static string dataPath => Path.GetDirectoryName(streamingAssetsPath);
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Game";
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
 
         public static void Quit()
         {
@@ -83,24 +68,15 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
     }
 
-    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-
     public static class Screen
     {
         public static int width { get; set; } = 1920;
         public static int height { get; set; } = 1080;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode
-        {
-            get => fullScreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-            set => fullScreen = value != FullScreenMode.Windowed;
-        }
-        public static float dpi => 96f;
         public static Resolution[] resolutions { get; set; } = DefaultResolutions();
         public static Resolution currentResolution => new Resolution { width = width, height = height };
 
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
-        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; }
 
         internal static Resolution[] DefaultResolutions() => new[]
         {
@@ -117,7 +93,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
@@ -138,9 +114,6 @@ namespace UnityEngine
         public static Object[] LoadAll(string path, Type systemTypeInstance) =>
             assets.Where(a => InFolder(a.Key, path) && systemTypeInstance.IsInstanceOfType(a.Value)).Select(a => a.Value).ToArray();
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
         public static Object Load(string path, Type type) =>
             assets.Where(a => a.Key == path.Trim('/') && type.IsInstanceOfType(a.Value)).Select(a => a.Value).FirstOrDefault();
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
@@ -151,6 +124,6 @@ namespace UnityEngine
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
         Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
         Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese
     }
 }

@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int handle) { this.name = name; this.handle = handle; }
         public string name { get; }
         public int handle { get; }
-        public bool isLoaded => handle != 0;
-        public bool IsValid() => handle != 0;
     }
 
     public static class SceneManager
@@ -23,8 +21,6 @@ namespace UnityEngine.SceneManagement
         static int nextHandle;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {

@@ -34,7 +34,6 @@ namespace UnityEngine
         public Vector3 forward => Rotate(eulerAngles, Vector3.forward);
 
         public Transform parent { get => parentInternal; set => SetParent(value, true); }
-        public Transform root { get { Transform t = this; while (t.parentInternal != null) t = t.parentInternal; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
@@ -59,7 +58,6 @@ namespace UnityEngine
             if (owner != null && wasActive != owner.activeInHierarchy) Lifecycle.RefreshHierarchy(owner);
         }
 
-        public int GetSiblingIndex() => parentInternal == null ? 0 : parentInternal.children.IndexOf(this);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetSiblingIndex(int index)
@@ -68,12 +66,6 @@ namespace UnityEngine
             var list = parentInternal.children;
             list.Remove(this);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
-        }
-
-        public Transform Find(string n)
-        {
-            foreach (Transform c in children) if (c.owner.name == n) return c;
-            return null;
         }
 
         public bool IsChildOf(Transform p)

@@ -15,7 +15,6 @@ namespace UnityEngine.InputSystem
         internal readonly List<(string name, string[] layouts)> m_Schemes = new List<(string, string[])>();
 
         public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(m_Maps);
-        public bool enabled => Array.Exists(m_Maps, m => m.enabled);
 
         public InputAction this[string actionNameOrId]
             => FindAction(actionNameOrId) ?? throw new KeyNotFoundException($"Cannot find action '{actionNameOrId}' in '{this}'");
@@ -44,7 +43,6 @@ namespace UnityEngine.InputSystem
             return found;
         }
 
-        public void Enable() { foreach (InputActionMap m in m_Maps) m.Enable(); }
         public void Disable() { foreach (InputActionMap m in m_Maps) m.Disable(); }
 
         public static InputActionAsset FromJson(string json)
@@ -107,7 +105,6 @@ namespace UnityEngine.InputSystem
         internal InputAction[] m_Actions = new InputAction[0];
         internal InputBinding[] m_Bindings = new InputBinding[0];
 
-        public InputActionMap(string name = null) : this(name, null) { }
         internal InputActionMap(string name, string id) { this.name = name ?? ""; this.id = InputActionAsset.ParseId(id); }
 
         public string name { get; }
@@ -115,7 +112,6 @@ namespace UnityEngine.InputSystem
         public InputActionAsset asset => m_Asset;
         public bool enabled { get; private set; }
         public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(m_Actions);
-        public ReadOnlyArray<InputBinding> bindings => new ReadOnlyArray<InputBinding>(m_Bindings);
 
         // Gives each action its bindings in map order; composite parts follow their composite's action.
         internal void SetBindings(InputBinding[] bindings)
@@ -176,7 +172,6 @@ namespace UnityEngine.InputSystem
         internal bool m_NeedsCheck;
         InputActionPhase m_Phase = InputActionPhase.Disabled;
         Vector2 m_Value;
-        InputControl m_Control;
         readonly bool m_InitialStateCheck;
 
         internal InputAction(string name, InputActionType type, string id, string expectedControlType, bool initialStateCheck)
@@ -194,9 +189,7 @@ namespace UnityEngine.InputSystem
         public string expectedControlType { get; }
         public InputActionMap actionMap => m_Map;
         public bool enabled => m_Map != null && m_Map.enabled;
-        public InputActionPhase phase => m_Phase;
         public bool inProgress => m_Phase == InputActionPhase.Started || m_Phase == InputActionPhase.Performed;
-        public InputControl activeControl => inProgress ? m_Control : null;
 
         public ReadOnlyArray<InputBinding> bindings
             => new ReadOnlyArray<InputBinding>(Array.ConvertAll(m_BindingIndices, i => m_Map.m_Bindings[i]));
@@ -212,8 +205,6 @@ namespace UnityEngine.InputSystem
         {
             if (handlers == null || Array.IndexOf(handlers.GetInvocationList(), handler) < 0) handlers += handler;
         }
-
-        public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(m_Value);
 
         public override string ToString() => m_Map != null ? m_Map.name + "/" + name : name;
 
@@ -262,11 +253,10 @@ namespace UnityEngine.InputSystem
 
         // Re-reads the bound controls and moves the phase: started+performed on actuation,
         // performed on a value change (Value actions), canceled when back to rest.
-        internal void Evaluate(InputControl control, bool allowStart = true)
+        internal void Evaluate(bool allowStart = true)
         {
             if (!enabled) return;
             Vector2 v = ComputeValue();
-            if (control != null) m_Control = control;
             if (type == InputActionType.PassThrough)
             {
                 if (v.x == m_Value.x && v.y == m_Value.y) return;
@@ -300,7 +290,7 @@ namespace UnityEngine.InputSystem
         {
             m_Phase = newPhase;
             if (handlers == null) return;
-            var context = new CallbackContext { m_Action = this, m_Control = m_Control, m_Phase = newPhase, m_Value = m_Value };
+            var context = new CallbackContext { m_Action = this, m_Value = m_Value };
             foreach (Action<CallbackContext> h in handlers.GetInvocationList())
             {
                 try { h(context); }
@@ -359,16 +349,8 @@ namespace UnityEngine.InputSystem
         public struct CallbackContext
         {
             internal InputAction m_Action;
-            internal InputControl m_Control;
-            internal InputActionPhase m_Phase;
             internal Vector2 m_Value;
 
-            public InputAction action => m_Action;
-            public InputControl control => m_Control;
-            public InputActionPhase phase => m_Phase;
-            public bool started => m_Phase == InputActionPhase.Started;
-            public bool performed => m_Phase == InputActionPhase.Performed;
-            public bool canceled => m_Phase == InputActionPhase.Canceled;
             public TValue ReadValue<TValue>() where TValue : struct => m_Action == null ? default : m_Action.Convert<TValue>(m_Value);
         }
     }
@@ -378,10 +360,7 @@ namespace UnityEngine.InputSystem
         [Flags]
         public enum DisplayStringOptions
         {
-            DontUseShortDisplayNames = 1 << 0,
-            DontOmitDevice = 1 << 1,
             DontIncludeInteractions = 1 << 2,
-            IgnoreBindingOverrides = 1 << 3,
         }
 
         public string name { get; set; }
@@ -404,7 +383,6 @@ namespace UnityEngine.InputSystem
         InputAction m_Action;
 
         public InputAction action => m_Action;
-        public InputActionAsset asset => m_Action?.actionMap?.asset;
 
         public void Set(InputAction action)
         {
@@ -420,7 +398,6 @@ namespace UnityEngine.InputSystem
             return reference;
         }
 
-        public static implicit operator InputAction(InputActionReference reference) => reference?.action;
         public override string ToString() => m_Action == null ? base.ToString() : m_Action.ToString();
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.InputSystem
         public string layout { get; private set; }
         public InputDevice device { get; private set; }
         public string path => device == this ? "/" + name : "/" + device.name + "/" + m_Path;
-        public string displayName => InputActionRebindingExtensions.DisplayName(device.layout, m_Path, false);
 
         internal void Init(InputDevice owner, string relativePath, string layoutName)
         {
@@ -63,10 +62,7 @@ namespace UnityEngine.InputSystem.Controls
         internal override float Read() => InputSystem.ReadControl(device.name, m_Path).x;
     }
 
-    public class ButtonControl : AxisControl
-    {
-        public bool isPressed => ReadValue() >= InputSystem.PressPoint;
-    }
+    public class ButtonControl : AxisControl { }
 
     public class Vector2Control : InputControl<Vector2>
     {
@@ -92,7 +88,6 @@ namespace UnityEngine.InputSystem.Utilities
             return -1;
         }
 
-        public TValue[] ToArray() => m_Array == null ? new TValue[0] : (TValue[])m_Array.Clone();
         public IEnumerator<TValue> GetEnumerator() => ((IEnumerable<TValue>)(m_Array ?? new TValue[0])).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -46,15 +46,14 @@ namespace UnityEngine.InputSystem
 
         static string PathDisplay(InputBinding binding, InputBinding.DisplayStringOptions options, out string device, out string control)
         {
-            string path = (options & InputBinding.DisplayStringOptions.IgnoreBindingOverrides) != 0 ? binding.path : binding.effectivePath;
+            string path = binding.effectivePath;
             if (!InputSystem.ParsePath(path, out device, out control)) return path ?? "";
-            string text = DisplayName(device, control, (options & InputBinding.DisplayStringOptions.DontUseShortDisplayNames) == 0);
-            return (options & InputBinding.DisplayStringOptions.DontOmitDevice) != 0 ? $"{text} [{device}]" : text;
+            return DisplayName(device, control);
         }
 
         // "<Keyboard>/e" -> "E", "<Keyboard>/leftShift" -> "Left Shift", "<Gamepad>/buttonSouth" -> "A",
         // "<Gamepad>/leftStick/up" -> "LS Up"; controls of other devices keep their path ("touch9/tap").
-        internal static string DisplayName(string device, string control, bool shortNames)
+        internal static string DisplayName(string device, string control)
         {
             if (string.IsNullOrEmpty(control)) return device ?? "";
             bool keyboard = InputSystem.IsBasedOn(device, "Keyboard");
@@ -64,7 +63,7 @@ namespace UnityEngine.InputSystem
             {
                 if (keyboard && segment.Length == 1) words.Add(segment.ToUpperInvariant());
                 else if (keyboard && segment.Length == 6 && segment.StartsWith("digit", StringComparison.OrdinalIgnoreCase)) words.Add(segment.Substring(5));
-                else if (shortNames && s_ShortNames.TryGetValue(segment, out string s)) words.Add(s);
+                else if (s_ShortNames.TryGetValue(segment, out string s)) words.Add(s);
                 else words.Add(Words(segment));
             }
             return string.Join(" ", words);
@@ -89,14 +88,14 @@ namespace UnityEngine.InputSystem
             InputBinding[] all = action.actionMap.m_Bindings;
             int index = action.MapIndex(bindingIndex);
             all[index].overridePath = path;
-            action.Evaluate(null, false);
+            action.Evaluate(false);
             InputSystem.RaiseActionChange(action, InputActionChange.BoundControlsChanged);
         }
 
         public static void RemoveAllBindingOverrides(this InputActionMap map)
         {
             for (int i = 0; i < map.m_Bindings.Length; i++) map.m_Bindings[i].overridePath = null;
-            foreach (InputAction a in map.m_Actions) a.Evaluate(null, false);
+            foreach (InputAction a in map.m_Actions) a.Evaluate(false);
             InputSystem.RaiseActionChange(map, InputActionChange.BoundControlsChanged);
         }
 

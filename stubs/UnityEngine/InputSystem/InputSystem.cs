@@ -5,11 +5,7 @@ using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputActionChange
-    {
-        ActionEnabled, ActionDisabled, ActionMapEnabled, ActionMapDisabled,
-        ActionStarted, ActionPerformed, ActionCanceled, BoundControlsAboutToChange, BoundControlsChanged
-    }
+    public enum InputActionChange { ActionMapEnabled, ActionMapDisabled, BoundControlsChanged }
 
     public static class InputSystem
     {
@@ -187,7 +183,7 @@ namespace UnityEngine.InputSystem
         internal static void Update()
         {
             foreach (InputAction action in EnabledActions())
-                if (action.m_NeedsCheck) { action.m_NeedsCheck = false; action.Evaluate(null); }
+                if (action.m_NeedsCheck) { action.m_NeedsCheck = false; action.Evaluate(); }
             while (s_Queue.Count > 0) Deliver(s_Queue.Dequeue());
         }
 
@@ -220,7 +216,7 @@ namespace UnityEngine.InputSystem
             }
 
             foreach (InputAction action in EnabledActions())
-                if (action.enabled && action.Touches(e.device, e.control)) action.Evaluate(control);
+                if (action.enabled && action.Touches(e.device, e.control)) action.Evaluate();
         }
 
         static void AnyButtonPressed(InputControl control)

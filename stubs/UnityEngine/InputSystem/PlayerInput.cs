@@ -9,8 +9,6 @@ namespace UnityEngine.InputSystem
         internal static readonly List<PlayerInput> s_Enabled = new List<PlayerInput>();
 
         [SerializeField] InputActionAsset m_Actions;
-        [SerializeField] string m_DefaultActionMap;
-        [SerializeField] string m_DefaultControlScheme;
         InputActionMap m_CurrentActionMap;
         string m_CurrentControlScheme;
         bool m_Active;
@@ -31,9 +29,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public string defaultActionMap { get => m_DefaultActionMap; set => m_DefaultActionMap = value; }
-        public string defaultControlScheme { get => m_DefaultControlScheme; set => m_DefaultControlScheme = value; }
-
         // Makes the map the only enabled map of the actions.
         public InputActionMap currentActionMap
         {
@@ -49,7 +44,7 @@ namespace UnityEngine.InputSystem
         }
 
         public string currentControlScheme
-            => m_CurrentControlScheme ??= m_DefaultControlScheme ?? SchemeFor("Keyboard") ?? (m_Actions != null && m_Actions.m_Schemes.Count > 0 ? m_Actions.m_Schemes[0].name : null);
+            => m_CurrentControlScheme ??= SchemeFor("Keyboard") ?? (m_Actions != null && m_Actions.m_Schemes.Count > 0 ? m_Actions.m_Schemes[0].name : null);
 
         public void SwitchCurrentActionMap(string mapNameOrId)
         {
@@ -62,7 +57,6 @@ namespace UnityEngine.InputSystem
         {
             if (m_Actions == null) return;
             InputActionMap map = m_CurrentActionMap;
-            if (map == null && !string.IsNullOrEmpty(m_DefaultActionMap)) map = m_Actions.FindActionMap(m_DefaultActionMap);
             if (map == null && m_Actions.m_Maps.Length > 0) map = m_Actions.m_Maps[0];
             currentActionMap = map;
         }

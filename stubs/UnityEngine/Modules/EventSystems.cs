@@ -9,8 +9,6 @@ namespace UnityEngine.EventSystems
             if (gameObject != null && gameObject.transform != null && !(gameObject.transform is RectTransform))
                 gameObject.AddComponent<RectTransform>();
         }
-
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public interface IEventSystemHandler { }

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
-    public enum RenderTextureReadWrite { Default, Linear, sRGB }
-    public enum CustomRenderTextureUpdateMode { OnLoad, Realtime, OnDemand }
-    public enum CustomRenderTextureInitializationSource { TextureAndColor, Material }
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum RenderTextureReadWrite { Default }
+    public enum CustomRenderTextureUpdateMode { OnLoad, OnDemand }
+    public enum CustomRenderTextureInitializationSource { TextureAndColor }
+    public enum ScaleMode { StretchToFill }
 
     public class Camera : Behaviour
     {
@@ -28,7 +28,6 @@ namespace UnityEngine
             }
         }
 
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public RenderTexture targetTexture { get; set; }
         public float aspect => (float)Width / Height;
@@ -158,35 +157,20 @@ namespace UnityEngine
         Dictionary<string, int> _ints = new Dictionary<string, int>();
 
         internal Material(string name) { this.name = name; }
-        public Material(Material source)
-        {
-            name = source.name;
-            mainTexture = source.mainTexture;
-            _ints = new Dictionary<string, int>(source._ints);
-        }
 
         public Texture mainTexture { get; set; }
         public void SetInt(string name, int value) { _ints[name] = value; }
-        public int GetInt(string name) => _ints.TryGetValue(name, out int v) ? v : 0;
     }
 
     public class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
-    }
-
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-        public bool IsName(string name) => state == name;
     }
 
     public class Animator : Behaviour
     {
         string _state;
         public void Play(string stateName) { _state = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = _state };
     }
 
     public class ParticleSystem : Component
@@ -212,7 +196,6 @@ namespace UnityEngine
             readonly ParticleSystem _ps;
             internal MainModule(ParticleSystem ps) { _ps = ps; }
             public bool loop { get => _ps._loop; set => _ps._loop = value; }
-            public float duration { get => _ps._duration; set => _ps._duration = value; }
         }
     }
 

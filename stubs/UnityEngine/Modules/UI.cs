@@ -27,10 +27,7 @@ namespace UnityEngine.UI
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-    }
+    public class RawImage : MaskableGraphic { }
 
     public class Text : MaskableGraphic
     {
@@ -108,16 +105,11 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         public float preferredWidth { get; set; } = -1f;
-        public float preferredHeight { get; set; } = -1f;
     }
 
     public class Mask : UIBehaviour { }
 
-    public class Scrollbar : UIBehaviour
-    {
-        float _value;
-        public float value { get => _value; set => _value = Mathf.Clamp01(value); }
-    }
+    public class Scrollbar : UIBehaviour { }
 }
 
 namespace UnityEngine

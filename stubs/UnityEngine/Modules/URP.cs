@@ -4,14 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-    public enum CompareFunction { Disabled, Never, Less, Equal, LessEqual, Greater, NotEqual, GreaterEqual, Always }
+    public enum CompareFunction { NotEqual = 6 }
 
     public class Volume : MonoBehaviour
     {
         VolumeProfile _profile;
         public VolumeProfile sharedProfile;
-        public float weight = 1f;
-        public bool isGlobal = true;
 
         // Like Unity: the first read makes this volume's own copy of the shared profile.
         public VolumeProfile profile
@@ -33,8 +31,6 @@ namespace UnityEngine.Rendering
             return c;
         }
 
-        public bool Has<T>() where T : VolumeComponent => TryGet(out T _);
-
         public bool TryGet<T>(out T component) where T : VolumeComponent
         {
             foreach (VolumeComponent c in components)
@@ -54,8 +50,6 @@ namespace UnityEngine.Rendering
 
     public class VolumeComponent : ScriptableObject
     {
-        public bool active = true;
-
         // The VolumeParameter fields of this component, in declaration order.
         public IEnumerable<VolumeParameter> parameters
         {

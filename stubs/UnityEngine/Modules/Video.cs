@@ -5,7 +5,6 @@ namespace UnityEngine.Video
     {
         public double length { get; set; }
         public double frameRate { get; set; } = 30.0;
-        public ulong frameCount => (ulong)System.Math.Floor(length * frameRate);
     }
 
     // A Behaviour in Unity; a MonoBehaviour here so that the engine's Update message advances it.
@@ -34,7 +33,6 @@ namespace UnityEngine.Video
         public Camera targetCamera { get; set; }
         public bool isPrepared { get; private set; }
         public bool isPlaying => _playing;
-        public double time => _time;
         public double length => _clip != null ? _clip.length : 0.0;
         public float frameRate => _clip != null ? (float)_clip.frameRate : 30f;
         public long frame => (long)System.Math.Floor(_time * frameRate);
@@ -48,8 +46,6 @@ namespace UnityEngine.Video
             isPrepared = true;
             _playing = true;
         }
-
-        public void Pause() { _playing = false; }
 
         public void Stop()
         {
