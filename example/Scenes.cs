@@ -201,8 +201,8 @@ public static class Scenes
         Add<SetObjectActiveOnSceneStart>(root.transform, "Logo").stateCheck = Asset<StateCheck>("c_always");
 
         var loading = Add<LoadingScreenAnimation>(root.transform, "LoadingScreen");
-        loading.frames.Add(Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100));
-        loading.frames.Add(Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100));
+        loading.frames.Add(Blank());
+        loading.frames.Add(Blank());
         var fact = Add<DuckFact>(loading.transform);
         fact.factKeys.AddRange(new[] { "Loading.Fact1", "Loading.Fact2" });
         fact.text = Add<LocalizableTMPText>(fact.transform, "FactText");
@@ -269,8 +269,8 @@ public static class Scenes
         // The solved stamp's and the signature's animation frames.
         for (int i = 0; i < 3; i++)
         {
-            list.wordMenu.bigStampSprites.Add(Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100));
-            list.wordMenu.signatureSprites.Add(Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100));
+            list.wordMenu.bigStampSprites.Add(Blank());
+            list.wordMenu.signatureSprites.Add(Blank());
         }
         list.wordMenu.enabled = false;
         list.wordMenu.gameObject.SetActive(true);
@@ -341,6 +341,14 @@ public static class Scenes
         var portrait = Add<DialoguePortrait>(Root("Prefabs").transform, "Portrait");
         portrait.transform.parent.SetParent(dialogue.transform);
         dialogue.dialogueCutscene.characterPortraitPrefab = portrait.gameObject;
+    }
+
+    /// <summary>
+    /// A blank placeholder for a sprite of the game's art.
+    /// </summary>
+    static Sprite Blank()
+    {
+        return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero, 100);
     }
 
     public static string DataFile(string name)

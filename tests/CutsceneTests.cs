@@ -112,6 +112,38 @@ public class CutsceneTests
     }
 
     [Fact]
+    public void SpeechBubbleDialogue_AnItemPopupFromALineCommandGivesTheConversationItsKeysBack()
+    {
+        Boot.Start(null, ("T5_gift", "SPEECH\nsection start\n{\n[T5_Gift]\nDuck = Take this.\nDuck = Bye.\n}\n"));
+        var pipe = Asset<InventoryItem>("item_t5_pipe");
+        pipe.nameKey = "Item.item_t5_pipe";
+        Engine.AddResource("Items/Quest/item_t5_pipe", pipe);
+        PlayerInventory.SetupInventory();
+        Area(root =>
+        {
+            var gift = Step<AddRemoveItemCommand>(Trigger(root, "T5_Gift"));
+            gift.item = pipe;
+            gift.showNotificationNow = true;
+        });
+        var bubble = DialogueService.Instance.dialogueSpeechBubble;
+
+        DialogueService.Instance.PlayConversation("T5_gift");
+        Boot.Run(4f);
+        Assert.True(MenuService.Instance.getItemMenu.baseObject.activeSelf);
+        // The item also waits in the popup's queue while the line's trigger runs, so it shows twice.
+        for (int i = 0; i < 2; i++)
+        {
+            Boot.Press("<Keyboard>/space");
+            Boot.Run(4f);
+        }
+        Assert.False(MenuService.Instance.getItemMenu.baseObject.activeSelf);
+        Assert.Equal("Take this.", bubble.dialogueBoxText.text);
+        Boot.Press("<Keyboard>/space");
+        Boot.Run(0.5f);
+        Assert.Equal("Bye.", bubble.dialogueBoxText.text);
+    }
+
+    [Fact]
     public void SpeechBubbleDialogue_HoldingDeclineSkipsToTheLastLineAndAutoPlayEndsIt()
     {
         Boot.Start(null, ("T5_count", "SPEECH\nsection start\n{\nDuck = One.\n[T5_Skipped]\nDuck = Two.\nDuck = Three.\n}\n"));

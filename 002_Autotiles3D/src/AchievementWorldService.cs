@@ -1,6 +1,6 @@
 /// <summary>
 /// Progress counters toward achievements, kept in the game save: [0] inspections completed,
-/// [1] quacks. Counting starts once a game is loaded.
+/// [1] quacks. Counting starts when a game is first saved or loaded.
 /// </summary>
 public static class AchievementWorldService
 {

@@ -14,7 +14,7 @@ using WegoSystem;
 /// the chosen one runs its command and leads to the next section or to the end. Holding Decline
 /// skips to the last line of the section. The subclasses draw the box.
 /// It is a menu in the focus order, so a menu opened over the conversation (the options, an item
-/// popup, the pause menu) takes the input until it closes.
+/// popup) takes the input until it closes.
 /// </summary>
 public class BaseDialogue : MenuInput
 {

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the game's data assets and sets up the services when the services scene starts: the
-/// languages first, the inventory's items, then SaveService, which reads the settings (and with them the language) and
-/// the saves.
+/// languages first, the inventory's items, then SaveService, which reads the settings (and with
+/// them the language) and the saves.
 /// </summary>
 [RequireComponent(typeof(SettingsService))]
 public class MainService : MonoBehaviour

@@ -112,13 +112,19 @@ public class MenuService : HybridInput
 
     /// <summary>
     /// showHud is false where the HUD was never hidden (pause, inspection) or where a conversation
-    /// follows at once (a hidden interrogation).
+    /// follows at once (a hidden interrogation). A menu opened over a conversation (an item popup
+    /// from a line command) gives the conversation back its keys; the HUD waits for its end.
     /// </summary>
     public void ExitMenu(bool showHud = true)
     {
         _inMenu = false;
         Time.timeScale = 1f;
         bgFade.Off();
+        if (DialogueService.InDialogue)
+        {
+            InputService.SetActionMap("UI");
+            return;
+        }
         InputService.SetActionMap("Gameplay");
         if (showHud)
         {
@@ -164,7 +170,7 @@ public class MenuService : HybridInput
             pauseMenu.TurnOff();
             ExitMenu(false);
         }
-        else if (PauseMenuUsable && CanOpenMenu() && !DialogueService.InDialogue)
+        else if (PauseMenuUsable && CanOpenMenu())
         {
             EnterMenu(false);
             pauseMenu.TurnOn();
@@ -188,7 +194,7 @@ public class MenuService : HybridInput
             AudioService.Instance.PlaySound("audio_ui_book_close");
             ExitMenu();
         }
-        else if (PlayerMenuUsable && CanOpenMenu() && !DialogueService.InDialogue)
+        else if (PlayerMenuUsable && CanOpenMenu())
         {
             EnterMenu();
             playerMenu.TurnOn();
@@ -222,7 +228,7 @@ public class MenuService : HybridInput
 
     private bool CanOpenMenu()
     {
-        return !_inMenu && !CutsceneForceNoMenu && !InstanceService.IsMainMenu();
+        return !_inMenu && !CutsceneForceNoMenu && !DialogueService.InDialogue && !InstanceService.IsMainMenu();
     }
 
     /// <summary>

@@ -31,16 +31,11 @@ namespace WegoSystem
             Instance = this;
         }
 
-        public void PlayDialogue(string key)
-        {
-            PlayDialogue(key, null);
-        }
-
         /// <summary>
         /// The key alone names the line, so the speaker does not change what plays. Empty keys
         /// play nothing.
         /// </summary>
-        public void PlayDialogue(string key, DialogueCharacter speaker)
+        public void PlayDialogue(string key, DialogueCharacter speaker = null)
         {
             if (string.IsNullOrEmpty(key))
             {
