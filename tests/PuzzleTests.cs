@@ -295,8 +295,6 @@ public class PuzzleTests
         });
         InstanceService.ChangeInstance(area);
         Boot.RunUntil(() => InstanceService.CurrentInstance == area && PlayerUnit.Instance != null);
-        // The splash held interactions off; the game gives them back when its first cutscene ends.
-        InteractObject.DisableInteractions(false);
         Boot.Run(1f);
     }
 

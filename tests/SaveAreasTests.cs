@@ -54,6 +54,7 @@ public class SaveAreasTests
         Assert.True(AchievementService.IsUnlocked("Achievement.EarlyBird"));
         Assert.False(UnityEngine.Object.FindAnyObjectByType<DoorObject>().Locked);
         Assert.Equal(new Vector3(4, 1, 2), PlayerUnit.Instance.transform.position);
+        Assert.False(InteractObject.DisabledInteraction);
     }
 
     [Fact]

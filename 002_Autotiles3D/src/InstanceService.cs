@@ -67,6 +67,13 @@ public static class InstanceService
     /// </summary>
     private static void EnterInstance(InstanceArea area, Vector3 position, int room, bool fade, Action onLoaded, bool autoSave)
     {
+        // The splash holds interactions off until the game reaches a play area; an area's opening
+        // cutscene holds them again while it plays.
+        if (!IsMainMenu() && !TriggerService.InCutscene)
+        {
+            InteractObject.DisableInteractions(false);
+        }
+
         if (InstanceSaves.TryGetValue(area.name, out InstanceSave save))
         {
             Load(save.npcSaves, NPCUnit.savableNPCs);
