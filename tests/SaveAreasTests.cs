@@ -21,6 +21,7 @@ public class SaveAreasTests
         SuspectService.suspectCharacters["Mayor"] = new SuspectCharacter("Mae", "") { isMet = true };
         InvestigateMenu.CompletedInspections.Add("Inspect_Shed");
         InterrogateMenu.Load(new Dictionary<string, List<bool>> { ["Mayor"] = new List<bool> { true, false } });
+        HintAreaMenu.Load(new Dictionary<string, List<bool>> { ["deduction_theft"] = new List<bool> { true, false } });
         AchievementService.Load(new HashSet<string> { "Achievement.EarlyBird" });
 
         InstanceService.ChangeInstance(town, new Vector3(4, 1, 2));
@@ -51,6 +52,7 @@ public class SaveAreasTests
         Assert.True(SuspectService.suspectCharacters["Mayor"].isMet);
         Assert.Contains("Inspect_Shed", InvestigateMenu.Save());
         Assert.Equal(new List<bool> { true, false }, InterrogateMenu.Save()["Mayor"]);
+        Assert.Equal(new List<bool> { true, false }, HintAreaMenu.Save()["deduction_theft"]);
         Assert.True(AchievementService.IsUnlocked("Achievement.EarlyBird"));
         Assert.False(UnityEngine.Object.FindAnyObjectByType<DoorObject>().Locked);
         Assert.Equal(new Vector3(4, 1, 2), PlayerUnit.Instance.transform.position);

@@ -58,6 +58,7 @@ public class GameSave
         completedInspections = InvestigateMenu.Save();
         inventory = PlayerInventory.SaveInventory();
         interrogationSaves = InterrogateMenu.Save();
+        hintSaves = HintAreaMenu.Save();
 
         achievements = AchievementService.Save();
         achievementProgress = AchievementWorldService.SaveProgressData();
@@ -75,6 +76,7 @@ public class GameSave
         InvestigateMenu.Load(completedInspections);
         PlayerInventory.LoadInventory(inventory);
         InterrogateMenu.Load(interrogationSaves);
+        HintAreaMenu.Load(hintSaves);
 
         AchievementWorldService.LoadProgressData(achievementProgress);
         AchievementService.Load(achievements);
