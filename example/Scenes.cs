@@ -176,21 +176,24 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The main-menu area: the menu shown once the saves are read, the UI action map, the build
+    /// The main-menu area: the menu (continue, play, settings, achievements, credits, quit) shown
+    /// once the saves are read, the UI action map, the build
     /// label, the loading screen with its duck fact, and the logo kept by its state check.
     /// </summary>
     static void BuildMainMenu()
     {
         var root = Root("MainMenu");
         var menu = Add<MainMenu>(root.transform);
-        var row = new BaseButtonGroup { items = new System.Collections.Generic.List<BaseButton>() };
-        row.items.Add(Add<MainMenuContinueButton>(menu.transform));
-        row.items.Add(Add<MainMenuPlayButton>(menu.transform));
-        row.items.Add(Add<MainMenuQuitButton>(menu.transform));
-        foreach (var button in row.items)
+        var continueButton = Add<MainMenuContinueButton>(menu.transform);
+        var play = Add<MainMenuPlayButton>(menu.transform);
+        var settings = Add<MainMenuSettingsButton>(menu.transform);
+        var achievements = Add<MainMenuAchievementsButton>(menu.transform);
+        var credits = Add<MainMenuCreditsButton>(menu.transform);
+        settings.menu = achievements.menu = credits.menu = menu;
+        credits.credits.SetActive(false);
+        foreach (var button in new BaseButton[] { continueButton, play, settings, achievements, credits, Add<MainMenuQuitButton>(menu.transform) })
         {
-            var single = new BaseButtonGroup { items = new System.Collections.Generic.List<BaseButton> { button } };
-            menu.buttonRows.Add(single);
+            menu.buttonRows.Add(new BaseButtonGroup { items = new System.Collections.Generic.List<BaseButton> { button } });
         }
         menu.baseObject = menu.gameObject;
         menu.gameObject.SetActive(false);

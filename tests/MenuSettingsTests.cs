@@ -18,7 +18,7 @@ public class MenuSettingsTests
         var menu = Object.FindAnyObjectByType<MainMenu>();
         var difficulty = DifficultyMenu(menu);
         Boot.Run(1);
-        Assert.Equal(2, menu.buttonRows.Count); // no save: Continue is gone
+        Assert.Equal(5, menu.buttonRows.Count); // no save: Continue is gone
 
         Click(menu.GetComponentInChildren<MainMenuPlayButton>());
         var confirm = MenuService.Instance.confirmMenu;
@@ -45,7 +45,7 @@ public class MenuSettingsTests
         var menu = Object.FindAnyObjectByType<MainMenu>();
         var difficulty = DifficultyMenu(menu);
         Boot.Run(1);
-        Assert.Equal(3, menu.buttonRows.Count);
+        Assert.Equal(6, menu.buttonRows.Count);
 
         // Declining the overwrite opens no difficulty menu and gives the main menu its input back.
         Click(menu.GetComponentInChildren<MainMenuPlayButton>());
@@ -61,6 +61,29 @@ public class MenuSettingsTests
         Click(menu.GetComponentInChildren<MainMenuContinueButton>());
         Assert.False(menu.gameObject.activeSelf);
         Boot.RunUntil(() => InstanceService.CurrentInstance == intro, 5);
+    }
+
+    [Fact]
+    public void MainMenu_AchievementsAndCreditsOpenTheirsAndClosingAchievementsGoesBack()
+    {
+        Boot.Start();
+        var menu = Object.FindAnyObjectByType<MainMenu>();
+        Boot.Run(1);
+
+        Click(menu.GetComponentInChildren<MainMenuAchievementsButton>());
+        Boot.Run(1);
+        Assert.True(MenuService.Instance.achievementMenu.baseObject.activeSelf);
+        Assert.False(menu.baseObject.activeSelf);
+        MenuService.Instance.CloseAchievements();
+        Boot.Run(1);
+        Assert.False(MenuService.Instance.achievementMenu.baseObject.activeSelf);
+        Assert.True(menu.baseObject.activeSelf);
+
+        var credits = menu.GetComponentInChildren<MainMenuCreditsButton>();
+        Click(credits);
+        Boot.Run(1);
+        Assert.True(credits.credits.activeSelf);
+        Assert.False(menu.baseObject.activeSelf);
     }
 
     [Fact]
@@ -169,9 +192,8 @@ public class MenuSettingsTests
     static void OpenSettings()
     {
         var menu = Object.FindAnyObjectByType<MainMenu>();
-        var open = Fixture<MainMenuSettingsButton>(menu.transform, b => b.menu = menu);
         Boot.Run(1);
-        Click(open);
+        Click(menu.GetComponentInChildren<MainMenuSettingsButton>());
         Boot.Run(1);
         Assert.True(MenuService.Instance.settingsMenu.baseObject.activeSelf);
     }
