@@ -4,7 +4,6 @@ using UnityEngine;
 /// A character who speaks in conversations and, for the suspects, is named and described in the
 /// journal. Conversation files name the speaker by Id.
 /// </summary>
-[CreateAssetMenu(menuName = "SYRINIA/Dialogue Character")]
 public class DialogueCharacter : ScriptableObject
 {
     /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 /// <summary>
 /// The built-in translations; community languages from workshop folders are added at boot.
 /// </summary>
-[CreateAssetMenu(menuName = "SYRINIA/Language Service")]
 public class LanguageService : ScriptableObject
 {
     public List<LanguageData> Languages = new List<LanguageData>();

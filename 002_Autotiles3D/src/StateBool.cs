@@ -3,7 +3,6 @@ using UnityEngine;
 /// <summary>
 /// A story flag; the asset's name is the flag's name in BoolService.
 /// </summary>
-[CreateAssetMenu(menuName = "SYRINIA/State/Bool")]
 public class StateBool : ScriptableObject
 {
 }
