@@ -334,7 +334,6 @@ public class WorldTests
     static T Thing<T>(Transform root, string name, Vector3 at, Vector3 size, bool trigger) where T : Component
     {
         var t = Add<T>(root, name);
-        foreach (var c in t.GetComponents<Collider>()) if (!(c is BoxCollider)) c.enabled = false;
         Box(t.gameObject, root, at, size, trigger);
         return t;
     }

@@ -16,16 +16,12 @@ namespace TMPro
     public struct TMP_CharacterInfo
     {
         public char character;
-        public int lineNumber;
-        public bool isVisible;
-        public float pointSize;
-        public Vector3 bottomLeft, topLeft, topRight, bottomRight;
+        public Vector3 bottomLeft, topLeft, topRight;
     }
 
     public struct TMP_LinkInfo
     {
         public int linkTextfirstCharacterIndex;
-        public int linkTextLength;
     }
 
     public class TMP_TextInfo
@@ -119,7 +115,7 @@ namespace TMPro
             void CloseLink()
             {
                 if (linkStart < 0) return;
-                links.Add(new TMP_LinkInfo { linkTextfirstCharacterIndex = linkStart, linkTextLength = chars.Count - linkStart });
+                links.Add(new TMP_LinkInfo { linkTextfirstCharacterIndex = linkStart });
                 linkStart = -1;
             }
             for (int i = 0; i < s.Length; i++)
@@ -234,9 +230,9 @@ namespace TMPro
                 float ctop = bottom + sizes[i] * 1.2f;
                 bool visible = !Blank(chars[i]);
                 info[i] = new TMP_CharacterInfo {
-                    character = chars[i], lineNumber = lineOf[i], isVisible = visible, pointSize = sizes[i],
+                    character = chars[i],
                     bottomLeft = new Vector3(left, bottom, 0f), topLeft = new Vector3(left, ctop, 0f),
-                    topRight = new Vector3(right, ctop, 0f), bottomRight = new Vector3(right, bottom, 0f) };
+                    topRight = new Vector3(right, ctop, 0f) };
                 if (!visible) continue;
                 minX = Mathf.Min(minX, left); maxX = Mathf.Max(maxX, right);
                 minY = Mathf.Min(minY, bottom); maxY = Mathf.Max(maxY, ctop);

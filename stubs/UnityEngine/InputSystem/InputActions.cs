@@ -67,8 +67,7 @@ namespace UnityEngine.InputSystem
                     bindings.Add(new InputBinding
                     {
                         name = Str(b, "name") ?? "", id = ParseId(Str(b, "id")), path = Str(b, "path"),
-                        interactions = Str(b, "interactions") ?? "", processors = Str(b, "processors") ?? "",
-                        groups = Str(b, "groups") ?? "", action = Str(b, "action") ?? "",
+                        interactions = Str(b, "interactions") ?? "", action = Str(b, "action") ?? "",
                         isComposite = Bool(b, "isComposite"), isPartOfComposite = Bool(b, "isPartOfComposite"),
                     });
                 map.SetBindings(bindings.ToArray());
@@ -368,8 +367,6 @@ namespace UnityEngine.InputSystem
         public string path { get; set; }
         public string overridePath { get; set; }
         public string interactions { get; set; }
-        public string processors { get; set; }
-        public string groups { get; set; }
         public string action { get; set; }
         public bool isComposite { get; set; }
         public bool isPartOfComposite { get; set; }
