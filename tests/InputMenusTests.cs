@@ -271,19 +271,18 @@ public class InputMenusTests
     {
         Boot.Start();
         Area("ShakeRoom", root => Scenes.Add<CameraFollow>(root, "Camera").cam.transform.position = new Vector3(0, 0, -10));
-        var motor = typeof(InputService).GetField("_highFrequency", BindingFlags.Instance | BindingFlags.NonPublic);
 
         SettingsService.Instance.SetVibration(false);
         new ScreenshakeCommand().Execute();
         Boot.Run(0.1f);
-        Assert.Equal(0f, motor.GetValue(InputService.Instance));
+        Assert.Equal(0f, Gamepad.current.highFrequencyMotorSpeed);
 
         SettingsService.Instance.SetVibration(true);
         new ScreenshakeCommand().Execute();
         Boot.Run(0.1f);
-        Assert.Equal(0.15f, motor.GetValue(InputService.Instance));
+        Assert.Equal(0.15f, Gamepad.current.highFrequencyMotorSpeed);
         Boot.Run(0.3f);
-        Assert.Equal(0f, motor.GetValue(InputService.Instance));
+        Assert.Equal(0f, Gamepad.current.highFrequencyMotorSpeed);
     }
 
     // ---- fixture ----

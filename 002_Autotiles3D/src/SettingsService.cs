@@ -1,4 +1,5 @@
 using System;
+using FMODUnity;
 using UnityEngine;
 
 /// <summary>
@@ -53,18 +54,21 @@ public class SettingsService : MonoBehaviour
     public void SetVoiceVolume(int volume)
     {
         VoiceVolume = volume;
+        ApplyVolumes();
         Save();
     }
 
     public void SetMusicVolume(int volume)
     {
         MusicVolume = volume;
+        ApplyVolumes();
         Save();
     }
 
     public void SetSFXVolume(int volume)
     {
         SFXVolume = volume;
+        ApplyVolumes();
         Save();
     }
 
@@ -143,8 +147,8 @@ public class SettingsService : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty or null text (no settings file yet) keeps the defaults. The language and the screen
-    /// are applied afterwards; a language that is no longer available falls back to English.
+    /// Empty or null text (no settings file yet) keeps the defaults. The language, the screen and
+    /// the volumes are applied afterwards; a language that is no longer available falls back to English.
     /// </summary>
     public void LoadSettings(string text)
     {
@@ -186,5 +190,16 @@ public class SettingsService : MonoBehaviour
 
         LocalizationService.LoadLanguage(CurrentLanguage);
         Screen.SetResolution(Resolution.x, Resolution.y, !Windowed);
+        ApplyVolumes();
+    }
+
+    /// <summary>
+    /// Sets each sound bus to its volume, 10 being full volume.
+    /// </summary>
+    private void ApplyVolumes()
+    {
+        RuntimeManager.GetBus("bus:/Music").setVolume(MusicVolume / 10f);
+        RuntimeManager.GetBus("bus:/SFX").setVolume(SFXVolume / 10f);
+        RuntimeManager.GetBus("bus:/Voice").setVolume(VoiceVolume / 10f);
     }
 }

@@ -2,14 +2,10 @@
 // Nothing is heard: everything that plays is recorded so a test can read it.
 // Record API (all on FMODUnity.RuntimeManager, cleared on Engine.Reset):
 //   List<string> Started                 event paths started, in order (emitters, instances)
-//   List<string> Stopped                 event paths stopped, in order (stop() or an emitter's Stop())
-//   Dictionary<string,float> GlobalParameters   last value set through StudioSystem.setParameterByName
-//   List<EventInstance> Playing          instances started and not yet stopped/ended
-//   Dictionary<string,float> Lengths     optional length in seconds per event path (set by a test or
-//                                        the audio service); such an event ends by itself once that
-//                                        much unscaled time has passed. Events without a length play
-//                                        until stopped, except released ones, which end on
-//                                        the next frame.
+//   List<EventInstance> Playing          instances started and not yet stopped/ended; an event plays
+//                                        until stopped, except a released one, which ends on the
+//                                        next frame
+//   Dictionary<string,float> BusVolumes  volume set on each mixer bus, by its path
 // A StudioEventEmitter also keeps its own Parameters dictionary.
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,7 +24,17 @@ namespace FMOD.Studio
     {
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
         {
-            FMODUnity.RuntimeManager.GlobalParameters[name] = value;
+            return RESULT.OK;
+        }
+    }
+
+    public struct Bus
+    {
+        internal string path;
+
+        public RESULT setVolume(float volume)
+        {
+            FMODUnity.RuntimeManager.BusVolumes[path] = volume;
             return RESULT.OK;
         }
     }
@@ -37,7 +43,6 @@ namespace FMOD.Studio
     {
         public string Path;
         public bool Playing, Released;
-        public float Elapsed;
         public Dictionary<string, float> Parameters = new Dictionary<string, float>();
     }
 
@@ -53,7 +58,6 @@ namespace FMOD.Studio
             if (!isValid()) return RESULT.ERR_INVALID_HANDLE;
             if (state.Playing) FMODUnity.RuntimeManager.Playing.Remove(this);
             state.Playing = true;
-            state.Elapsed = 0f;
             FMODUnity.RuntimeManager.Started.Add(state.Path);
             FMODUnity.RuntimeManager.Playing.Add(this);
             return RESULT.OK;
@@ -65,7 +69,6 @@ namespace FMOD.Studio
             if (state.Playing)
             {
                 state.Playing = false;
-                FMODUnity.RuntimeManager.Stopped.Add(state.Path);
                 FMODUnity.RuntimeManager.Playing.Remove(this);
             }
             return RESULT.OK;
@@ -103,10 +106,8 @@ namespace FMODUnity
     public static class RuntimeManager
     {
         public static List<string> Started = new List<string>();
-        public static List<string> Stopped = new List<string>();
-        public static Dictionary<string, float> GlobalParameters = new Dictionary<string, float>();
         public static List<EventInstance> Playing = new List<EventInstance>();
-        public static Dictionary<string, float> Lengths = new Dictionary<string, float>();
+        public static Dictionary<string, float> BusVolumes = new Dictionary<string, float>();
 
         public static FMOD.Studio.System StudioSystem => default;
 
@@ -115,7 +116,7 @@ namespace FMODUnity
             Engine.LateTick += Tick;
             Engine.ResetHooks += () =>
             {
-                Started.Clear(); Stopped.Clear(); GlobalParameters.Clear(); Playing.Clear(); Lengths.Clear();
+                Started.Clear(); Playing.Clear(); BusVolumes.Clear();
             };
         }
 
@@ -124,14 +125,16 @@ namespace FMODUnity
             return new EventInstance { state = new EventState { Path = eventPath } };
         }
 
+        public static Bus GetBus(string path)
+        {
+            return new Bus { path = path };
+        }
+
         static void Tick()
         {
             foreach (var e in Playing.ToArray())
             {
-                e.state.Elapsed += Time.unscaledDeltaTime;
-                float len = 0f;
-                bool timed = e.Path != null && Lengths.TryGetValue(e.Path, out len);
-                if (timed ? e.state.Elapsed >= len : e.state.Released)
+                if (e.state.Released)
                 {
                     // Ended on its own: no longer playing, but not a stop().
                     e.state.Playing = false;

@@ -53,6 +53,25 @@ namespace UnityEngine.InputSystem
         internal Mouse() : base("Mouse") { }
         public static Mouse current => s_Current ?? (s_Current = new Mouse());
     }
+
+    /// <summary>
+    /// The one gamepad, always connected; it keeps the motor speeds it was last given.
+    /// </summary>
+    public class Gamepad : InputDevice
+    {
+        static Gamepad s_Current;
+        internal Gamepad() : base("Gamepad") { }
+        public static Gamepad current => s_Current ?? (s_Current = new Gamepad());
+
+        public float lowFrequencyMotorSpeed { get; private set; }
+        public float highFrequencyMotorSpeed { get; private set; }
+
+        public void SetMotorSpeeds(float lowFrequency, float highFrequency)
+        {
+            lowFrequencyMotorSpeed = lowFrequency;
+            highFrequencyMotorSpeed = highFrequency;
+        }
+    }
 }
 
 namespace UnityEngine.InputSystem.Controls

@@ -146,6 +146,7 @@ namespace UnityEngine.InputSystem
         internal static InputDevice GetDevice(string name)
         {
             if (Ci.Equals(name, "Mouse")) return Mouse.current;
+            if (Ci.Equals(name, "Gamepad")) return Gamepad.current;
             if (!s_Devices.TryGetValue(name, out InputDevice d)) s_Devices[name] = d = new InputDevice(name);
             return d;
         }
@@ -233,6 +234,7 @@ namespace UnityEngine.InputSystem
         {
             s_Queue.Clear();
             s_State.Clear();
+            Gamepad.current.SetMotorSpeeds(0f, 0f);
             s_AnyButtonObservers.Clear();
             s_Assets.Clear();
             PlayerInput.s_Enabled.Clear();

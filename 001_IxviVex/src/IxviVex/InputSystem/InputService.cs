@@ -50,11 +50,6 @@ namespace IxviVex.InputSystem
         private Vector2 _lastMousePosition;
         private IDisposable _anyButtonListener;
 
-        /// <summary>
-        /// Motor speeds of the current rumble; there is no gamepad haptics here, so they are only
-        /// kept.
-        /// </summary>
-        private float _lowFrequency, _highFrequency;
         private Tween _rumbleTween;
 
         private void Awake()
@@ -117,8 +112,7 @@ namespace IxviVex.InputSystem
         public void Rumble(float duration, float low, float high)
         {
             _rumbleTween?.Kill();
-            _lowFrequency = low;
-            _highFrequency = high;
+            Gamepad.current?.SetMotorSpeeds(low, high);
             if (duration >= 0)
             {
                 _rumbleTween = DOVirtual.DelayedCall(duration, KillRumble);
@@ -128,8 +122,7 @@ namespace IxviVex.InputSystem
         public void KillRumble()
         {
             _rumbleTween?.Kill();
-            _lowFrequency = 0f;
-            _highFrequency = 0f;
+            Gamepad.current?.SetMotorSpeeds(0f, 0f);
         }
 
         /// <summary>
