@@ -77,6 +77,7 @@ public static class Scenes
             entry.AchievementKey = "Achievement." + key;
             menus.achievementMenu.buttonRows.Add(new BaseButtonGroup { items = new System.Collections.Generic.List<BaseButton> { entry } });
         }
+        Add<AchievementMenuBackButton>(menus.achievementMenu.transform);
         // The inspection panel: its three clue boxes and the tutorial shown before the first one.
         for (int i = 0; i < 3; i++)
         {
@@ -110,6 +111,7 @@ public static class Scenes
             menus.confirmMenu.buttons.Add(Add<ConfirmButton>(menus.confirmMenu.transform, answer));
         }
         SettingsPages(menus.settingsMenu);
+        Add<SettingsMenuBackButton>(menus.settingsMenu.transform);
         JournalPages(menus.playerMenu);
         Add<AudioService>(persistent.transform);
 
@@ -162,6 +164,8 @@ public static class Scenes
         // inactive holder, copied for each notification.
         var toast = Add<NotificationService>(root.transform).notificationBoxPrefab;
         toast.gameObject.AddComponent<UnityEngine.UI.Image>();
+        // The toast builds its text from texts already localised.
+        toast.infoText.ignoreLocalisation = true;
         toast.transform.SetParent(Root("Prefabs").transform);
         toast.transform.parent.SetParent(root.transform);
         Add<MouseService>(root.transform);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using IxviVex.InputSystem;
+using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,7 +10,20 @@ using Xunit;
 public class EndingTests
 {
     [Fact]
-    public void Achievements_UnlockIsRecordedOnceNotifiedShownInTheMenuAndSaved()
+    public void Achievements_UnlockIsRecordedOnceNotifiedSentToSteamShownInTheMenuAndSaved()
+    {
+        var steam = SteamManager.Client = new SteamClient();
+        try
+        {
+            Unlock(steam);
+        }
+        finally
+        {
+            SteamManager.Client = null;
+        }
+    }
+
+    static void Unlock(SteamClient steam)
     {
         string data = Boot.Start();
         Action<Transform> office = root =>
@@ -32,20 +46,24 @@ public class EndingTests
         unlock.FinishEarly();
         Assert.True(AchievementService.IsUnlocked("Achievement.Snoop"));
         var toast = Assert.Single(Toasts());
+        Assert.Equal("Snoop: Achievement unlocked!", toast.infoText.GetText().text);
+        Assert.Equal(new[] { "Achievement.Snoop" }, steam.Achievements);
         Boot.Run(1);
         Assert.Equal(-90, toast.rectTransform.anchoredPosition.x, 1);
         Boot.Run(5);
         Assert.Empty(Toasts());
 
-        // The menu ticks it and fills its bar: 1 of 11.
+        // The menu (on the UI keys, as the main menu opens it) ticks it and fills its bar: 1 of 11.
         var menu = MenuService.Instance.achievementMenu;
+        InputService.SetActionMap("UI");
         menu.TurnOn();
         Boot.Run(1);
         var entry = menu.GetComponentsInChildren<AchievementButton>().Single(b => b.AchievementKey == "Achievement.Snoop");
         Assert.True(entry.isUnlocked && entry.tick.enabled);
         Assert.Equal("9%", menu.fillText.text);
-        MenuService.Instance.CloseAchievements();
+        Boot.Press("<Keyboard>/backspace");
         Boot.Run(1);
+        Assert.False(menu.baseObject.activeSelf);
 
         // Saved with the game and given back by Continue at the next boot.
         Scenes.Add<ForceAutoSaveCommand>(unlock.transform).FinishEarly();
@@ -107,9 +125,24 @@ public class EndingTests
     }
 
     [Fact]
-    public void Ending_StatsScreenTakesAcceptOnlyAfterItsRevealThenGoesToTheCredits()
+    public void Ending_WithSteamTheStatsScreenShowsThePickSharesTakesAcceptAfterItsRevealThenGoesToTheCredits()
+    {
+        var steam = SteamManager.Client = new SteamClient();
+        steam.GlobalStats = new System.Collections.Generic.Dictionary<string, long> { ["stat_pickT"] = 99, ["stat_pick1"] = 49, ["stat_pick2"] = 30, ["stat_pick3"] = 20 };
+        try
+        {
+            StatsScreen(steam);
+        }
+        finally
+        {
+            SteamManager.Client = null;
+        }
+    }
+
+    static void StatsScreen(SteamClient steam)
     {
         string data = Boot.Start();
+        BoolService.SetBool("b_act4_pick_manfred", true);
         var credits = Boot.Area("Credits", root => Credits(root, null));
         EndStatsMenu stats = null;
         InstanceService.ChangeInstance(Boot.Area("Finale", root =>
@@ -117,11 +150,19 @@ public class EndingTests
             stats = Scenes.Add<EndStatsMenu>(root);
             stats.creditsArea = credits;
             stats.gameObject.SetActive(false);
+            var trigger = Scenes.Add<SequenceTrigger>(root);
+            var go = Scenes.Add<GoToCreditsOnEndCommand>(trigger.transform);
+            go.trigger = trigger;
+            go.statsEndScreen = stats.gameObject;
+            trigger.Commands.Add(Command(trigger, go));
         }));
-        Boot.RunUntil(() => stats != null);
+        Boot.RunUntil(() => stats != null && stats.gameObject.activeSelf);
 
-        // As the end command shows it when Steam is up.
-        stats.gameObject.SetActive(true);
+        // This player's pick is counted on Steam once, and added to the global totals shown.
+        Assert.Equal(new[] { "50%", "30%", "20%" }, new[] { stats.manfredText.text, stats.sophieText.text, stats.borisText.text });
+        Assert.Equal((1, 1, 1), (steam.Stats["stat_pickT"], steam.Stats["stat_pick1"], steam.GlobalStatsRequests));
+        Assert.False(steam.Stats.ContainsKey("stat_pick2"));
+
         Boot.Press("<Keyboard>/space");
         Boot.Run(1);
         Assert.False(SettingsService.FinishedGame);

@@ -1,3 +1,4 @@
+using FMODUnity;
 using System;
 using System.IO;
 using System.Runtime.Serialization;
@@ -74,7 +75,7 @@ public class MenuSettingsTests
         Boot.Run(1);
         Assert.True(MenuService.Instance.achievementMenu.baseObject.activeSelf);
         Assert.False(menu.baseObject.activeSelf);
-        MenuService.Instance.CloseAchievements();
+        Boot.Press("<Keyboard>/backspace");
         Boot.Run(1);
         Assert.False(MenuService.Instance.achievementMenu.baseObject.activeSelf);
         Assert.True(menu.baseObject.activeSelf);
@@ -109,14 +110,17 @@ public class MenuSettingsTests
         Keys(Row<SettingsMenuMusicButton>(), 1);
         Keys(Row<SettingsMenuSoundButton>(), 2);
         Keys(Row<SettingsMenuVoiceButton>(), 3);
-        Assert.Equal(9, SettingsService.Instance.MusicVolume);
+        Assert.Equal(0.9f, RuntimeManager.BusVolumes["bus:/Music"]);
+        Boot.Press("<Keyboard>/backspace");
+        Boot.Run(1);
+        Assert.False(MenuService.Instance.settingsMenu.baseObject.activeSelf);
 
         Boot.Start(data);
         var settings = SettingsService.Instance;
         Assert.Equal("Deutsch", settings.CurrentLanguage);
         Assert.Equal(new[] { false, false, true, true, true, true }, new[] { settings.Screenshake, settings.Vibration, settings.UseDyslexicFont, settings.StoryMode, settings.AutoPlayDialogue, settings.Windowed });
         Assert.Equal(new Vector2Int(2560, 1440), settings.Resolution);
-        Assert.Equal(new[] { 9, 8, 7 }, new[] { settings.MusicVolume, settings.SFXVolume, settings.VoiceVolume });
+        Assert.Equal(new[] { 0.9f, 0.8f, 0.7f }, new[] { RuntimeManager.BusVolumes["bus:/Music"], RuntimeManager.BusVolumes["bus:/SFX"], RuntimeManager.BusVolumes["bus:/Voice"] });
         Assert.Equal((2560, 1440, false), (Screen.width, Screen.height, Screen.fullScreen));
     }
 
@@ -144,6 +148,24 @@ public class MenuSettingsTests
 
         Click(Row<SettingsMenuDyslexicButton>().rightArrow);
         Assert.Same(fonts.Roman.DialogueDyslexic, prompt.GetText().font);
+    }
+
+    [Fact]
+    public void Languages_WithSteamASubscribedWorkshopFolderAddsItsLanguage()
+    {
+        string workshop = NewFolder();
+        LanguageFolder(workshop);
+        SteamManager.Client = new Steamworks.SteamClient();
+        SteamManager.Client.SubscribedItemFolders.Add(Path.Combine(workshop, "StreamingAssets", "Languages", "Deutsch"));
+        try
+        {
+            Boot.Start();
+        }
+        finally
+        {
+            SteamManager.Client = null;
+        }
+        Assert.Equal(new[] { "English", "Deutsch" }, LocalizationService.AvailableLanguages);
     }
 
     static int _mouseX;

@@ -1,24 +1,34 @@
 using System.Collections.Generic;
+using Steamworks;
 
 /// <summary>
 /// The game's wrapper over Steamworks. Everything here needs a running Steam client
-/// (SteamManager.Initialized). There is none with the Steamworks stand-in, which also has no
-/// achievement, global stat or Workshop calls, so nothing is sent and every answer is empty;
-/// unlocked achievements stay with AchievementService.
+/// (SteamManager.Initialized); without one nothing is sent and every answer is empty, and unlocked
+/// achievements stay with AchievementService.
 /// </summary>
 public static class SteamworksUtility
 {
     /// <summary>
     /// True once Steam has sent the global stats; EndStatsMenu shows the pick shares only then.
-    /// Without a Steam client they never arrive.
+    /// They are asked for once, on the first use of Steam.
     /// </summary>
     public static bool GlobalStatsReceived { get; private set; }
 
+    private static CallResult<GlobalStatsReceived_t> _globalStatsCall;
+
     /// <summary>
-    /// Sends the unlock to Steam; without a Steam client there is nowhere to send it.
+    /// Sets the achievement on Steam and stores it.
     /// </summary>
     public static void UnlockAchievement(string key)
     {
+        if (!SteamManager.Initialized)
+        {
+            return;
+        }
+
+        RequestGlobalStats();
+        SteamUserStats.SetAchievement(key);
+        SteamUserStats.StoreStats();
     }
 
     /// <summary>
@@ -37,14 +47,51 @@ public static class SteamworksUtility
     /// </summary>
     public static int GetGlobalStat(string stat)
     {
+        RequestGlobalStats();
+        if (GlobalStatsReceived && SteamUserStats.GetGlobalStat(stat, out long total))
+        {
+            return (int)total;
+        }
+
         return 0;
     }
 
     /// <summary>
-    /// The folders of the subscribed Workshop items (community languages); none without Steam.
+    /// The install folders of the subscribed Workshop items (community languages); none without
+    /// Steam.
     /// </summary>
     public static string[] GetListOfSubscribedItemsPaths()
     {
-        return new string[0];
+        RequestGlobalStats();
+        PublishedFileId_t[] items = new PublishedFileId_t[SteamUGC.GetNumSubscribedItems()];
+        SteamUGC.GetSubscribedItems(items, (uint)items.Length);
+
+        List<string> paths = new List<string>();
+        foreach (PublishedFileId_t item in items)
+        {
+            if (SteamUGC.GetItemInstallInfo(item, out ulong size, out string folder, 1024, out uint timeStamp))
+            {
+                paths.Add(folder);
+            }
+        }
+
+        return paths.ToArray();
+    }
+
+    /// <summary>
+    /// Asks Steam once for the global stats; GlobalStatsReceived turns true when it answers.
+    /// </summary>
+    private static void RequestGlobalStats()
+    {
+        if (!SteamManager.Initialized || _globalStatsCall != null)
+        {
+            return;
+        }
+
+        _globalStatsCall = CallResult<GlobalStatsReceived_t>.Create((result, ioFailure) =>
+        {
+            GlobalStatsReceived = !ioFailure && result.m_eResult == EResult.k_EResultOK;
+        });
+        _globalStatsCall.Set(SteamUserStats.RequestGlobalStats(0));
     }
 }
