@@ -32,6 +32,22 @@ public static class Boot
         return dataFolder;
     }
 
+    /// <summary>
+    /// Runs a test with a Steam client of its own, taken away again at its end.
+    /// </summary>
+    public static void WithSteam(Steamworks.SteamClient steam, Action test)
+    {
+        SteamManager.Client = steam;
+        try
+        {
+            test();
+        }
+        finally
+        {
+            SteamManager.Client = null;
+        }
+    }
+
     public static void RunUntil(Func<bool> done, float maxSeconds = 30f)
     {
         for (float t = 0; !done(); t += 1f / 30)

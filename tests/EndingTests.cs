@@ -12,15 +12,8 @@ public class EndingTests
     [Fact]
     public void Achievements_UnlockIsRecordedOnceNotifiedSentToSteamShownInTheMenuAndSaved()
     {
-        var steam = SteamManager.Client = new SteamClient();
-        try
-        {
-            Unlock(steam);
-        }
-        finally
-        {
-            SteamManager.Client = null;
-        }
+        var steam = new SteamClient();
+        Boot.WithSteam(steam, () => Unlock(steam));
     }
 
     static void Unlock(SteamClient steam)
@@ -127,16 +120,9 @@ public class EndingTests
     [Fact]
     public void Ending_WithSteamTheStatsScreenShowsThePickSharesTakesAcceptAfterItsRevealThenGoesToTheCredits()
     {
-        var steam = SteamManager.Client = new SteamClient();
+        var steam = new SteamClient();
         steam.GlobalStats = new System.Collections.Generic.Dictionary<string, long> { ["stat_pickT"] = 99, ["stat_pick1"] = 49, ["stat_pick2"] = 30, ["stat_pick3"] = 20 };
-        try
-        {
-            StatsScreen(steam);
-        }
-        finally
-        {
-            SteamManager.Client = null;
-        }
+        Boot.WithSteam(steam, () => StatsScreen(steam));
     }
 
     static void StatsScreen(SteamClient steam)

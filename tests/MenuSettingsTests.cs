@@ -155,16 +155,9 @@ public class MenuSettingsTests
     {
         string workshop = NewFolder();
         LanguageFolder(workshop);
-        SteamManager.Client = new Steamworks.SteamClient();
-        SteamManager.Client.SubscribedItemFolders.Add(Path.Combine(workshop, "StreamingAssets", "Languages", "Deutsch"));
-        try
-        {
-            Boot.Start();
-        }
-        finally
-        {
-            SteamManager.Client = null;
-        }
+        var steam = new Steamworks.SteamClient();
+        steam.SubscribedItemFolders.Add(Path.Combine(workshop, "StreamingAssets", "Languages", "Deutsch"));
+        Boot.WithSteam(steam, () => Boot.Start());
         Assert.Equal(new[] { "English", "Deutsch" }, LocalizationService.AvailableLanguages);
     }
 
