@@ -47,7 +47,6 @@ public static class SteamworksUtility
     /// </summary>
     public static int GetGlobalStat(string stat)
     {
-        RequestGlobalStats();
         if (GlobalStatsReceived && SteamUserStats.GetGlobalStat(stat, out long total))
         {
             return (int)total;

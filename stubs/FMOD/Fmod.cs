@@ -136,7 +136,7 @@ namespace FMODUnity
             {
                 if (e.state.Released)
                 {
-                    // Ended on its own: no longer playing, but not a stop().
+                    // Ended on its own: no longer playing.
                     e.state.Playing = false;
                     Playing.Remove(e);
                 }
