@@ -94,6 +94,7 @@ public class MenuSettingsTests
         LanguageFolder(data);
         Boot.Start(data);
         OpenSettings();
+        Assert.Equal("English", Row<SettingsMenuLanguageButton>().valueText.GetText().text);
         foreach (var row in new SettingsMenuArrowListButton[] { Row<SettingsMenuLanguageButton>(), Row<SettingsMenuScreenshakeButton>(),
             Row<SettingsMenuVibrationButton>(), Row<SettingsMenuDyslexicButton>(), Row<SettingsMenuStoryModeButton>(), Row<SettingsMenuAutoplayButton>() })
         {
