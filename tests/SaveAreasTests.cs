@@ -91,6 +91,28 @@ public class SaveAreasTests
         Scenes.Add<ForceAutoSaveCommand>(null).Execute();
         Boot.Run(0.2f);
         Assert.Equal(finished, File.ReadAllBytes(file));
+
+        // A save file naming a type that no save is made of is refused before the type is made.
+        using (var stream = File.Create(file))
+        {
+#pragma warning disable SYSLIB0011
+            new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new NotASave());
+#pragma warning restore SYSLIB0011
+        }
+        Boot.Start(data);
+        Assert.False(NotASave.Made);
+        Assert.Null(SaveService.Saves[0]);
+    }
+
+    [Serializable]
+    class NotASave : System.Runtime.Serialization.IDeserializationCallback
+    {
+        public static bool Made;
+
+        public void OnDeserialization(object sender)
+        {
+            Made = true;
+        }
     }
 
     [Fact]

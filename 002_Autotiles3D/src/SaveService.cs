@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 using UnityEngine;
@@ -110,6 +111,7 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
+            bf.Binder = new SaveTypesBinder();
             GameSave save = null;
 
             try
@@ -144,6 +146,7 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
+            bf.Binder = new SaveTypesBinder();
 
             using (var memStream = new MemoryStream())
             {
@@ -176,6 +179,7 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
+            bf.Binder = new SaveTypesBinder();
 
             PlatformManager.instance.Load(path, (success, dataBytes) =>
             {
@@ -253,6 +257,7 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
+            bf.Binder = new SaveTypesBinder();
 
             using (var memStream = new MemoryStream())
             {
@@ -302,6 +307,7 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
+            bf.Binder = new SaveTypesBinder();
 
             if (fromStreamingAssets)
             {
@@ -422,4 +428,36 @@ public static class SaveService
 			}
 		}
 	}
+
+    /// <summary>
+    /// Lets a save file name only the types a save is made of: the game's own, Vector3, strings and
+    /// primitives, and the lists, sets and dictionaries of them. Any other type stops the load.
+    /// </summary>
+    private class SaveTypesBinder : SerializationBinder
+    {
+        private static readonly Type[] Collections = { typeof(List<>), typeof(HashSet<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>), Type.GetType("System.Collections.Generic.GenericEqualityComparer`1") };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || !Allowed(type))
+            {
+                throw new SerializationException("A save can't hold the type " + typeName);
+            }
+            return type;
+        }
+
+        private static bool Allowed(Type type)
+        {
+            if (type.IsArray)
+            {
+                return Allowed(type.GetElementType());
+            }
+            if (type.IsGenericType)
+            {
+                return Array.IndexOf(Collections, type.GetGenericTypeDefinition()) >= 0 && Array.TrueForAll(type.GetGenericArguments(), Allowed);
+            }
+            return type.IsPrimitive || type == typeof(string) || type == typeof(Vector3) || (type.Assembly == typeof(GameSave).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(type));
+        }
+    }
 }
