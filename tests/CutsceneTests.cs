@@ -63,6 +63,38 @@ public class CutsceneTests
     }
 
     [Fact]
+    public void CutsceneTriggers_EmotionsShowAgainAfterTheSurpriseCooldownAndOverTheLastOne()
+    {
+        Boot.Start();
+        SadEmotion sad = null;
+        Area(root =>
+        {
+            sad = Scenes.Add<SadEmotion>(root);
+            sad.endPos = 10;
+        });
+        var surprise = Scenes.Add<ShowEmotionCommand>(null);
+        surprise.emotion = Emotion.Surprised;
+        surprise.npc = null;
+        var aggro = PlayerUnit.Instance.emotionHandler.aggroImage;
+        surprise.Execute();
+        Boot.Run(2f);
+        Assert.False(aggro.gameObject.activeSelf);
+        surprise.Execute();
+        Boot.Run(0.1f);
+        Assert.False(aggro.gameObject.activeSelf);
+        Boot.Run(14f);
+        surprise.Execute();
+        Boot.Run(0.1f);
+        Assert.True(aggro.gameObject.activeSelf);
+
+        sad.ShowEmotion();
+        Boot.Run(0.5f);
+        sad.ShowEmotion();
+        Boot.Run(0.5f);
+        Assert.True(sad.sadImage.enabled && sad.sadImage.color.a == 1);
+    }
+
+    [Fact]
     public void SpeechBubbleDialogue_ShowsLinesOverTheSpeakerTakesAChoiceAndGivesTheGameBack()
     {
         Boot.Start(null, ("T5_talk", "SPEECH\nsection start\n{\n[T5_Wave]\nDuck = Hello there.\nFrog = Lovely pond.\n" +
@@ -283,6 +315,11 @@ public class CutsceneTests
         Assert.False(TriggerService.InCutscene || arrest.gameObject.activeSelf);
         Assert.Equal(new[] { "Arrest_line04", "Arrest_line05" }, RuntimeManager.Started.FindAll(e => e.StartsWith("Arrest_line")).GetRange(3, 2));
         Assert.Equal(new[] { "GP_Outside" }, Playing());
+
+        // A second showing plays its clips again.
+        arrest.Play();
+        Boot.Run(0.5f);
+        Assert.True(arrest.policeVideoPlayer.isPlaying);
     }
 
     // ---- fixture ----

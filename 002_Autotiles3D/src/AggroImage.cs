@@ -15,6 +15,7 @@ public class AggroImage : MonoBehaviour
 
     private bool _waiting = false;
     private float _waitCapacitor = 0f;
+    private float _waitStart;
 
     private void Update()
     {
@@ -31,10 +32,13 @@ public class AggroImage : MonoBehaviour
 
     public void Play()
     {
-        // Calls during the cooldown are dropped and not queued.
-        if (_waiting) return;
+        // Calls during the cooldown are dropped and not queued. Update stops counting once the
+        // pop-up has hidden itself, so the time since the last start ends the cooldown too.
+        if (_waiting && Time.time - _waitStart <= _waitMax) return;
 
         _waiting = true;
+        _waitCapacitor = 0f;
+        _waitStart = Time.time;
         
         gameObject.SetActive(true);
 
@@ -62,8 +66,7 @@ public class AggroImage : MonoBehaviour
     }
 
     /// <summary>
-    /// Disabling force-completes the tween, but the cooldown keeps running only while the object is
-    /// active.
+    /// Disabling force-completes the tween; the cooldown goes on.
     /// </summary>
     private void OnDisable()
     {

@@ -87,6 +87,11 @@ public class ArrestVideoPlayer : MonoBehaviour
         // before the first frame arrives.
         policeVideoPlayer.targetTexture.Clear(Color.black);
         gameObject.SetActive(true);
+        // A showing before hid each clip's object once its shot was over.
+        policeVideoPlayer.gameObject.SetActive(true);
+        manfredVideoPlayer.gameObject.SetActive(true);
+        sophieVideoPlayer.gameObject.SetActive(true);
+        borisVideoPlayer.gameObject.SetActive(true);
         _on = true;
         // Flags are read on each Play, so the still shot and sound below match the current
         // accusations.
@@ -293,31 +298,31 @@ public class ArrestVideoPlayer : MonoBehaviour
     {
         switch (_currentShot)
         {
-            // The Police case also covers the first frames, before the clip reports isPlaying. If
-            // the video has not started yet, the shot advances at once.
+            // A clip still preparing does not report isPlaying yet, so a shot ends only once its
+            // clip is prepared and has stopped.
             case VideoShot.Police:
-                if (!policeVideoPlayer.isPlaying)
+                if (policeVideoPlayer.isPrepared && !policeVideoPlayer.isPlaying)
                 {
                     _currentShot++;
                     PlayNextShot();
                 }
                 break;
             case VideoShot.Manfred:
-                if (!manfredVideoPlayer.isPlaying)
+                if (manfredVideoPlayer.isPrepared && !manfredVideoPlayer.isPlaying)
                 {
                     _currentShot++;
                     PlayNextShot();
                 }
                 break;
             case VideoShot.Sophie:
-                if (!sophieVideoPlayer.isPlaying)
+                if (sophieVideoPlayer.isPrepared && !sophieVideoPlayer.isPlaying)
                 {
                     _currentShot++;
                     PlayNextShot();
                 }
                 break;
             case VideoShot.Boris:
-                if (!borisVideoPlayer.isPlaying)
+                if (borisVideoPlayer.isPrepared && !borisVideoPlayer.isPlaying)
                 {
                     _currentShot++;
                     PlayNextShot();

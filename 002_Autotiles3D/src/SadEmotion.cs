@@ -17,12 +17,12 @@ public class SadEmotion : BaseEmotion
     {
         base.ShowEmotion();
 
-        // The position and alpha are reset before the old sequence is killed, which then completes
-        // its tweens and its hide.
+        // The old sequence is killed first, completing its tweens and its hide, and then the
+        // position and alpha are reset.
+        _showSequence?.Kill(true);
+
         sadImage.rectTransform.anchoredPosition = new Vector2(sadImage.rectTransform.anchoredPosition.x, startPos);
         sadImage.color = new Color(sadImage.color.r, sadImage.color.g, sadImage.color.b, 1);
-
-        _showSequence?.Kill(true);
         
         sadImage.enabled = true;
 

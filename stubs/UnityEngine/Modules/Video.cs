@@ -43,6 +43,7 @@ namespace UnityEngine.Video
         public void Play()
         {
             if (_playing || !isActiveAndEnabled) return;
+            if (_time >= length) _time = 0;
             isPrepared = true;
             _playing = true;
         }
@@ -57,14 +58,15 @@ namespace UnityEngine.Video
         void OnEnable() { if (playOnAwake) Play(); }
         void OnDisable() { Stop(); }
 
-        // Runs on unscaled time; a clip that reaches its end stops, or starts over when looping.
+        // Runs on unscaled time; a clip that reaches its end stops there, still prepared, or starts
+        // over when looping.
         void Update()
         {
             if (!_playing) return;
             _time += Time.unscaledDeltaTime;
             if (_time < length) return;
             if (isLooping && length > 0) _time %= length;
-            else Stop();
+            else _playing = false;
         }
     }
 }
