@@ -97,7 +97,7 @@ public class CutsceneTests
     [Fact]
     public void SpeechBubbleDialogue_ShowsLinesOverTheSpeakerTakesAChoiceAndGivesTheGameBack()
     {
-        Boot.Start(null, ("T5_talk", "SPEECH\nsection start\n{\n[T5_Wave]\nDuck = Hello there.\nFrog = Lovely pond.\n" +
+        Boot.Start(null, ("T5_talk", "SPEECH\nsection start\n{\n[T5_Wave]\nDuck = Hello there.\nFrog = Lovely pond, deep green.\n" +
             "end-check go more = Tell me more\nend-check end-dialogue none = Bye\n}\nsection more\n{\nFrog = The pond is deep.\n}\n"));
         Transform frog = null;
         Area(root =>
@@ -123,7 +123,8 @@ public class CutsceneTests
 
         Boot.Press("<Keyboard>/space");
         Boot.Run(0.5f);
-        Assert.Equal("Lovely pond.", bubble.dialogueBoxText.text);
+        Assert.Equal("Lovely pond, deep green.", bubble.dialogueBoxText.text);
+        Assert.InRange(bubble.textLayout.preferredWidth, 386f, 490f);
         Assert.Equal(Camera.main.WorldToScreenPoint(frog.position + Vector3.up).x, bubble.textboxImage.rectTransform.position.x, 0);
         Assert.Equal(CharactersService.Instance.GetCharacter("Frog").Color, NameBox(bubble).color);
         Assert.True(bubble.optionMenu.gameObject.activeSelf);
@@ -224,6 +225,8 @@ public class CutsceneTests
         Assert.Equal("Duck", box.GetComponentInChildren<DialoguePortrait>().myCharacter.Id);
         Assert.Equal(CameraSepia.Instance.SepiaSaturation, grade.saturation.value);
 
+        // The options come and are taken while the game is paused too.
+        Time.timeScale = 0;
         Boot.Press("<Keyboard>/space");
         Boot.Run(1f);
         Assert.Equal("Who goes there?", box.dialogueBoxText.text);
@@ -233,6 +236,9 @@ public class CutsceneTests
 
         Boot.Press("<Keyboard>/s");
         Boot.Press("<Keyboard>/space");
+        Boot.Run(1f);
+        Assert.False(box.optionMenu.gameObject.activeSelf);
+        Time.timeScale = 1;
         Boot.Run(1.5f);
         Assert.False(DialogueService.InDialogue);
         Assert.False(box.gameObject.activeSelf);

@@ -12,9 +12,8 @@ public class BaseUnit : GameplayInput, ISavable
 
     public virtual SaveData Save()
     {
-        // Saves the world position but Load writes localPosition; the two agree only when the unit
-        // has no parent offset.
-        return new BaseUnitData(transform.position);
+        // The local position, as Load writes it back.
+        return new BaseUnitData(transform.localPosition);
     }
 
     public virtual void Load(SaveData data)

@@ -17,10 +17,10 @@ public class DialogueCutsceneOptionMenu : DialogueOptionMenu
     public override void Setup(List<DialogueSectionEndOption> options, DialogueCharacter character) {
         base.Setup(options, character);
         
-        // Starts at y = -600 and rises to 39 over 0.4 s.
+        // Starts at y = -600 and rises to 39 over 0.4 s, also while the game is paused.
         rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, -600);
         _hideSequence?.Kill(true);
-        _hideSequence = DOTween.Sequence();
+        _hideSequence = DOTween.Sequence().SetUpdate(true);
         
         _hideSequence.Append(rectTransform.DOAnchorPosY(39f , 0.4f));
         _hideSequence.OnComplete(() =>
@@ -31,7 +31,7 @@ public class DialogueCutsceneOptionMenu : DialogueOptionMenu
     
     protected override Sequence AnimateChoice(BaseButton pressedButton)
     {
-        Sequence sequence = base.AnimateChoice(pressedButton);
+        Sequence sequence = base.AnimateChoice(pressedButton).SetUpdate(true);
         
         foreach (var button in buttonsToSetup)
         {

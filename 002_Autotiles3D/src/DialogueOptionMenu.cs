@@ -47,6 +47,8 @@ public class DialogueOptionMenu : VerticalListMenu
             buttonsToSetup[i].rectTransform.anchoredPosition = new Vector2(0, buttonsToSetup[i].rectTransform.anchoredPosition.y);
             buttonsToSetup[i].Setup(options[i], optionColor, darkColor);
             buttons.Add(buttonsToSetup[i]);
+            // Unhooked first, as a reused button may still hold the last setup's handler.
+            buttonsToSetup[i].OnPressed -= OnButtonPressed;
             buttonsToSetup[i].OnPressed += OnButtonPressed;
         }
     }

@@ -255,7 +255,7 @@ public class DialogueSpeechBubble : BaseDialogue
 			textLayout.preferredWidth = 490;
 			dialogueBoxText.alignment = TextAlignmentOptions.Left;
 		}
-		else if (CurrentLineWillHaveOptions() && dialogueBoxText.preferredHeight < 385)
+		else if (CurrentLineWillHaveOptions() && dialogueBoxText.preferredWidth < 385)
 		{
 			textLayout.preferredWidth = 385;
 		}
