@@ -9,7 +9,7 @@ public class CutsceneTests
     public void CutsceneTriggers_WalkingInRunsTheCommandsInOrderAndSkippingFinishesThem()
     {
         Boot.Start();
-        SequenceTrigger trigger = null;
+        SequenceTrigger trigger = null, outer = null;
         GameObject prop = null;
         Area(root =>
         {
@@ -31,6 +31,16 @@ public class CutsceneTests
             var box = zone.GetComponent<BoxCollider>();
             box.size = new Vector3(2, 4, 2);
             box.isTrigger = true;
+            // A trigger that leaves input alone, holding one that locks it.
+            outer = Trigger(root, "T5_Outer");
+            var holder = new GameObject("T5_Inner");
+            holder.SetActive(false);
+            holder.transform.SetParent(outer.transform);
+            var inner = holder.AddComponent<SequenceTrigger>();
+            inner.SubSequence = inner.DisableInputOnStart = true;
+            inner.SubStateCheck = Asset<StateCheck>("Always");
+            outer.Commands.Add(inner);
+            holder.SetActive(true);
         });
         bool ended = false;
         TriggerService.OnTriggerEnded += () => ended = true;
@@ -60,6 +70,19 @@ public class CutsceneTests
         Assert.False(TriggerService.InCutscene || MenuService.Instance.CutsceneForceNoMenu);
         Boot.Run(1.5f);
         Assert.DoesNotContain("audio_t5_door", RuntimeManager.Started);
+
+        // Ending while a dialogue is open, it still gives back what it locked at its start.
+        TriggerService.PlayTrigger("T5_Cutscene");
+        Boot.Run(0.2f);
+        DialogueService.InDialogue = true;
+        Boot.Run(1f);
+        DialogueService.InDialogue = false;
+        Assert.False(MenuService.Instance.CutsceneForceNoMenu || InteractObject.DisabledInteraction);
+
+        // The nested trigger's lock is given back when its parent ends.
+        TriggerService.PlayTrigger("T5_Outer");
+        Boot.Run(0.2f);
+        Assert.False(TriggerService.InCutscene || MenuService.Instance.CutsceneForceNoMenu || InteractObject.DisabledInteraction);
     }
 
     [Fact]

@@ -25,6 +25,7 @@ public class SequenceTrigger : SequenceCommand
 
     public Action Completed;
     private bool _finishingEarly;
+    private bool _inputDisabled;
 
     public static int OpenMenu = -1;
 
@@ -65,6 +66,7 @@ public class SequenceTrigger : SequenceCommand
             Commands = new List<SequenceCommand>();
         }
         _finishingEarly = false;
+        _inputDisabled = false;
         _sequence = DOTween.Sequence();
 
         foreach (SequenceCommand command in Commands)
@@ -78,15 +80,17 @@ public class SequenceTrigger : SequenceCommand
 
             SequenceCommand commandClone = command;
             _sequence.Append(commandClone.Execute());
+            _inputDisabled |= commandClone is SequenceTrigger nested && nested._inputDisabled;
         }
         if (end && !SubSequence)
         {
             _sequence.OnComplete(() => { End(); });
         }
-        // Input is locked only outside dialogue. End uses the same test to decide whether to give
-        // input back.
+        // Input is locked only outside dialogue. End gives input back only if this build, or a
+        // nested trigger in it, locked it.
         if (DisableInputOnStart && !DialogueService.InDialogue)
         {
+            _inputDisabled = true;
             PlayerUnit.Instance.DisableInput();
             MenuService.Instance.CutsceneForceNoMenu = true;
             MenuService.Instance.HideHud(true);
@@ -137,7 +141,7 @@ public class SequenceTrigger : SequenceCommand
     public void End()
     {
         DebugService.Log("Finished trigger: " + name);
-        if (DisableInputOnStart && !DialogueService.InDialogue)
+        if (_inputDisabled)
         {
             PlayerUnit.Instance.EnableInput();
             MenuService.Instance.CutsceneForceNoMenu = false;
