@@ -112,6 +112,12 @@ public class MenuSettingsTests
         Keys(Row<SettingsMenuSoundButton>(), 2);
         Keys(Row<SettingsMenuVoiceButton>(), 3);
         Assert.Equal(0.9f, RuntimeManager.BusVolumes["bus:/Music"]);
+        // A page picked again while its switch still runs still comes in whole.
+        var bar = MenuService.Instance.settingsMenu;
+        bar.SwitchMenu(1);
+        bar.SwitchMenu(1);
+        Boot.Run(0.5f);
+        Assert.Equal((true, 1f, false), (bar.videoPage.gameObject.activeSelf, bar.videoPage.alpha, bar.audioPage.gameObject.activeSelf));
         Boot.Press("<Keyboard>/backspace");
         Boot.Run(1);
         Assert.False(MenuService.Instance.settingsMenu.baseObject.activeSelf);

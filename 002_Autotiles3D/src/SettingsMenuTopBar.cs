@@ -43,14 +43,14 @@ public class SettingsMenuTopBar : TopBarMenu
     public override void SwitchMenu(int menu, bool playSound = true, int direction = 0)
     {
         base.SwitchMenu(menu, playSound);
+        // Re-selecting the page already shown does nothing, so a switch to it still running plays
+        // on to its end.
+        if (GetPage(menu) == _currentPage)
+            return;
+
         // Killing without completing skips the pending OnComplete, so the previous switch never
         // hides its outgoing page; hiding it just below covers that.
         _switchSequence?.Kill(false);
-
-        // Re-selecting the page already shown does nothing, leaving the fade just killed
-        // unfinished.
-        if (GetPage(menu) == _currentPage)
-            return;
         
         if (_oldPage != null)
             _oldPage.gameObject.SetActive(false);
