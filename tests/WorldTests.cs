@@ -95,6 +95,10 @@ public class WorldTests
         Screen.width = 2560;
         Enter(park);
         Vector3 Cam() => follow.transform.localPosition;
+        // Turned off and on again, the camera still has the UI camera stacked over it.
+        follow.enabled = false;
+        follow.enabled = true;
+        Assert.Contains(CanvasFinder.Instance.uiOverlayCamera, follow.cam.GetUniversalAdditionalCameraData().cameraStack);
 
         Walk("<Keyboard>/d", 0.6f);
         Assert.Equal(PlayerUnit.Instance.transform.position.x, Cam().x, 2);

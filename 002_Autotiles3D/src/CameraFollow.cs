@@ -76,6 +76,8 @@ public class CameraFollow : MonoBehaviour
 
 	void OnEnable()
 	{
+		if (_cameraData != null)
+			_cameraData.cameraStack.Add(CanvasFinder.Instance.uiOverlayCamera);
 		DialogueService.OnStartConversation += StartDialogue;
 	}
 
