@@ -169,10 +169,10 @@ public class CameraFollow : MonoBehaviour
 			val /= _currentGoalTarget.TravelTime;
 		}
 
-		cam.orthographicSize = Mathf.Lerp(_previousSize, _newSize, EvaluateSineOut(val));
+		cam.orthographicSize = Mathf.Lerp(_previousSize, _newSize, EvaluateSineOut(Mathf.Min(val, 1f)));
 
-		// The final frame may overshoot past 1 before this stops; the sine still peaks at the
-		// target size.
+		// The final frame may overshoot past 1 before this stops; it is held at 1, where the sine
+		// peaks at the target size.
 		if (val > 1)
 		{
 			_changingCameraSize = false;
