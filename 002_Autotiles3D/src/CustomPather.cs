@@ -86,6 +86,11 @@ public class CustomPather : MonoBehaviour
     
     public void OnPathFound(Path p)
     {
+        // A search that returns after StopPath starts nothing.
+        if (!_pathMoving)
+        {
+            return;
+        }
         if (!p.error)
         {
             path = p;
