@@ -56,8 +56,9 @@ public class DeductionWordButton : ChangeColorTextButton
         
         label.text = LocalizationService.GetLocalisedText(word.GetAlternativeSpelling(alternativeWord));
 
-        // A running pop-in is killed first so two tweens never drive the label at once.
-        _setSequence?.Kill();
+        // A running pop-in is completed first so two tweens never drive the label at once, and a
+        // word set without animation shows whole.
+        _setSequence?.Kill(true);
         
         if (animate)
         {
