@@ -423,9 +423,9 @@ public class DeductionWordMenu : BaseScrollGridMenu
             if (languageData != null)
             {
                 AlternativeSpellingData alternativeSpellingData = languageData.AlternativeDeducktionSpellings.Find(x => x.NameKey == _currentDeduction.name);
-                // The count check compares against the button index i, while the lookup uses the
-                // mapped index _wordOrderList[i].
-                if (alternativeSpellingData != null && alternativeSpellingData.AlternativeSpellings.Count > i)
+                // The count is checked against the mapped index _wordOrderList[i] that the lookup
+                // uses.
+                if (alternativeSpellingData != null && alternativeSpellingData.AlternativeSpellings.Count > _wordOrderList[i])
                 {
                     return (DeductionSO.AlternativeWordType)alternativeSpellingData.AlternativeSpellings[_wordOrderList[i]];
                 }
