@@ -117,7 +117,7 @@ public class InteractObject : MonoBehaviour
         
         if (conversationAsset != null)
         {
-            SetConversation(conversationAsset.name);
+            SetConversation(_conversationName ?? conversationAsset.name);
         }
     }
 
