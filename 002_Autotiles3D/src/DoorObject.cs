@@ -42,7 +42,10 @@ public class DoorObject : InteractObject, ISavable
 
     private void OnDestroy()
     {
-        savables.Remove(name);
+        if (savables.TryGetValue(name, out DoorObject registered) && registered == this)
+        {
+            savables.Remove(name);
+        }
     }
 
     /// <summary>

@@ -78,7 +78,10 @@ public class NPCUnit : MovingUnit
 	}
 	private void OnDestroy()
 	{
-		savableNPCs.Remove(name);
+		if (savableNPCs.TryGetValue(name, out NPCUnit registered) && registered == this)
+		{
+			savableNPCs.Remove(name);
+		}
 	}
 	public override SaveData Save()
 	{

@@ -49,9 +49,12 @@ public class OnEnterTrigger : MonoBehaviour, ISavable
 
     private void OnDestroy()
     {
-        // The entry is removed by name, so destroying a duplicate also removes the first object's
-        // registered entry.
-        savables.Remove(name);
+        // Only the object registered under the name removes the entry, so destroying a duplicate
+        // leaves the first object's entry.
+        if (savables.TryGetValue(name, out OnEnterTrigger registered) && registered == this)
+        {
+            savables.Remove(name);
+        }
     }
     
     public void Reset()
