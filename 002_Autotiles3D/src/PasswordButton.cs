@@ -52,7 +52,8 @@ public class PasswordButton : BaseButton
     ////Setup
     protected override void OnEnable()
     {
-        // This exit colour is overwritten by white at the end of this method.
+        // With enter/exit colours the button starts in its exit colour; otherwise it is set white
+        // at the end of this method.
         if (useEnterExitColors)
         {
             image.color = exitColor;
@@ -65,7 +66,10 @@ public class PasswordButton : BaseButton
         text.Key = wordKeys[_wordIndex];
         subMenu.Setup(wordKeys.Count);
 
-        image.color = Color.white;
+        if (!useEnterExitColors)
+        {
+            image.color = Color.white;
+        }
         // Outside StoryMode the stroke is always hidden.
         if (!SettingsService.Instance.StoryMode)
         {
