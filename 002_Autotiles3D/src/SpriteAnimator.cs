@@ -29,10 +29,11 @@ public class SpriteAnimator : MonoBehaviour
     
     public void ChangeSprite(Sprite sprite)
     {
-        idleSqueeze.CanIdle = false;
         bool wasDirectionFlipped = idleSqueeze.GetDirection();
-        // Completing the previous swap first applies its sprite and re-enables idle.
+        // Completing the previous swap first applies its sprite and re-enables idle, so idle is
+        // turned off after it.
         _changeSequence?.Kill(true);
+        idleSqueeze.CanIdle = false;
         _changeSequence = DOTween.Sequence();
         _changeSequence.Append(transform.DOScale(new Vector3(wasDirectionFlipped ? -.9f : .9f, .9f, .9f), .12f).SetEase(Ease.InBack, 3f));
         _changeSequence.Append(DOVirtual.DelayedCall(0, () =>
