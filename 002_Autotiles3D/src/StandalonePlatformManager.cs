@@ -90,6 +90,8 @@ public class StandalonePlatformManager : PlatformManager
 	{
 		if (HasData(fullpath) == false)
 		{
+			if (callback != null)
+				callback(true); // considered success deleting non-existent files
 			return;
 		}
 		File.Delete(fullpath);
