@@ -73,13 +73,18 @@ public class TriggerService : MonoBehaviour
         if (!Triggers.ContainsKey(triggerName))
         {
             // Fallback for untagged triggers: GameObject.Find only returns active objects, and a
-            // found object without the component does not replace the current trigger.
+            // found object without the component ends at once, as a missing trigger does.
             if(GameObject.Find(triggerName) != null)
             {
                 SequenceTrigger trigger = GameObject.Find(triggerName).GetComponent<SequenceTrigger>();
                 if(trigger != null)
                 {
                     _currentTrigger = trigger;
+                }
+                else
+                {
+                    Finished();
+                    return;
                 }
             }
             else
