@@ -27,6 +27,7 @@ public class CameraSepia : MonoBehaviour
 	[ColorUsage(true, true)]
 	public Color _sepiaColorFilter = new(0.9734455f, 0.9559735f, 0.4019779f);
 	private Sequence _sepiaSequence;
+	private bool _sepiaOn;
 
 	private float length = 0.75f;
 
@@ -51,6 +52,12 @@ public class CameraSepia : MonoBehaviour
 
 	public void SepiaOn()
 	{
+		// Already on (or fading in), the saved originals are kept.
+		if (_sepiaOn)
+		{
+			return;
+		}
+		_sepiaOn = true;
 		// Completing a running tween first means the saved values below are the ones it ended on.
 		_sepiaSequence?.Kill(true);
 
@@ -98,6 +105,7 @@ public class CameraSepia : MonoBehaviour
 
 	public void SepiaOff()
 	{
+		_sepiaOn = false;
 		// Killing without completing leaves an unfinished fade-in where it is, but the fade-out
 		// still starts from the sepia targets.
 		_sepiaSequence?.Kill(false);
