@@ -19,7 +19,7 @@ public class DialogueCutsceneOptionButton : DialogueOptionButton
 
         _moveSequence?.Kill();
         // A near-instant tween resets a text offset left over from a hover on an earlier use.
-        text.rectTransform.DOAnchorPosX(0, 0.01f);
+        text.rectTransform.DOAnchorPosX(0, 0.01f).SetUpdate(true);
 
         _scaleSequence?.Kill();
         transform.localScale = Vector3.one;
