@@ -35,9 +35,9 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
     {
         rb = GetComponent<Rigidbody>();
 
-        // Bottles that are allowed to tip start in the fallen state, so Update plays no landing
-        // sound on spawn.
-        if (isBottle && !noFallOver)
+        // Bottles that are allowed to tip and spawn lying down start in the fallen state, so Update
+        // plays no landing sound on spawn.
+        if (isBottle && !noFallOver && transform.up.y < .2f)
             _fallenOver = true;
     }
 
