@@ -212,7 +212,7 @@ public class SuspectScrollGrid : BaseScrollGridMenu
                     foreach (var suspectPair in slots)
                     {
                         // Closes every list other than the one being opened.
-                        if ((bool)suspectPair.Value != suspectList.enabled)
+                        if (suspectPair.Value != suspectList)
                             suspectPair.Value.enabled = false;
                     }
                     
