@@ -54,6 +54,8 @@ public class MoveUnitCommand : SequenceCommand
 		{
 			unit.TeleportToFinalPointOnPath();
 		}
+		// A looping path never finishes, so the wait for its end is dropped here.
+		unit.OnFinishPath -= FinishPath;
 	}
 
 	/// <summary>
