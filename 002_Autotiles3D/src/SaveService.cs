@@ -267,6 +267,7 @@ public static class SaveService
         catch (Exception e)
         {
             Debug.Log("Error saving file. (" + e.Message + ")");
+            callback(false);
         }
     }
 
