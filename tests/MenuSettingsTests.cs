@@ -31,7 +31,17 @@ public class MenuSettingsTests
         Boot.Run(1);
         Assert.False(menu.gameObject.activeSelf);
 
-        Click(difficulty.buttons[1]);
+        // A card grows while it is pointed at, and shrinks back after.
+        var normal = difficulty.buttons[1];
+        Engine.MousePosition(new Vector2(++_mouseX, 10));
+        Engine.Frame(1f / 30);
+        Engine.PointerEnter(normal.gameObject);
+        Boot.Run(0.5f);
+        Assert.Equal(1.025f, normal.transform.localScale.x, 3);
+        Engine.PointerExit(normal.gameObject);
+        Boot.Run(0.5f);
+        Assert.Equal(1f, normal.transform.localScale.x, 3);
+        Click(difficulty.buttons[0]);
         Assert.True(SettingsService.Instance.StoryMode);
         Boot.RunUntil(() => InstanceService.CurrentInstance == intro, 5);
     }
@@ -221,15 +231,15 @@ public class MenuSettingsTests
     }
 
     /// <summary>
-    /// The difficulty cards of the main-menu area, normal then story, opened by the play button.
+    /// The difficulty cards of the main-menu area, story then normal, opened by the play button.
     /// </summary>
     static DifficultyModeMenu DifficultyMenu(MainMenu menu)
     {
         var difficulty = Fixture<DifficultyModeMenu>(menu.transform.parent, d =>
         {
             d.mainMenu = menu.gameObject;
-            d.buttons.Add(Scenes.Add<DifficultyModeButton>(d.transform, "Normal"));
             d.buttons.Add(Scenes.Add<DifficultyModeButton>(d.transform, "Story"));
+            d.buttons.Add(Scenes.Add<DifficultyModeButton>(d.transform, "Normal"));
         });
         menu.GetComponentInChildren<MainMenuPlayButton>().difficultyMenu = difficulty;
         return difficulty;

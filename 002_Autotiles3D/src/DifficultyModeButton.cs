@@ -44,14 +44,14 @@ public class DifficultyModeButton : ChangeColorButton
                 _colorSequence?.Kill();
                 // SetUpdate(true) runs on unscaled time, so the tween plays even with
                 // Time.timeScale at 0. Zero-duration colours snap at once, while the scale eases
-                // to 1.025 over 0.4s.
+                // back to 1 over 0.4s.
                 _colorSequence = DOTween.Sequence()
                     .SetUpdate(true)
-                    .Append(duckBG.DOColor(duckBGenteredColor, 0f))
-                    .Join(banner.DOColor(bannerEnteredColor, 0f))
-                    .Join(bannerLabel.DOColor(bannerLabelEnteredColor, 0f))
+                    .Append(duckBG.DOColor(duckBGNormalColor, 0f))
+                    .Join(banner.DOColor(bannerNormalColor, 0f))
+                    .Join(bannerLabel.DOColor(bannerLabelNormalColor, 0f))
                     .Join(recommendedText.DOColor(bannerLabelNormalColor, 0f))
-                    .Join(transform.DOScale(1.025f, 0.4f));
+                    .Join(transform.DOScale(1f, 0.4f));
                 break;
             case StateButton.ButtonState.Entered:
                 image.enabled = false;
@@ -61,11 +61,11 @@ public class DifficultyModeButton : ChangeColorButton
                 _colorSequence?.Kill();
                 _colorSequence = DOTween.Sequence()
                     .SetUpdate(true)
-                    .Append(duckBG.DOColor(duckBGNormalColor, 0.25f))
-                    .Join(banner.DOColor(bannerNormalColor, 0f))
-                    .Join(bannerLabel.DOColor(bannerLabelNormalColor, 0f))
+                    .Append(duckBG.DOColor(duckBGenteredColor, 0.25f))
+                    .Join(banner.DOColor(bannerEnteredColor, 0f))
+                    .Join(bannerLabel.DOColor(bannerLabelEnteredColor, 0f))
                     .Join(recommendedText.DOColor(bannerLabelEnteredColor, 0f))
-                    .Join(transform.DOScale(1f, 0.4f));
+                    .Join(transform.DOScale(1.025f, 0.4f));
                 break;
             case StateButton.ButtonState.Clicked:
                 _colorSequence?.Kill();

@@ -104,7 +104,7 @@ public class DifficultyModeMenu : HorizontalListMenu
         int index = button.GetIndex().x;
         
         // index 0 is story mode
-        SettingsService.Instance.SetStoryMode(index != 0);
+        SettingsService.Instance.SetStoryMode(index == 0);
 
         FadeAnimation.Instance.Play(0.6f, -1, 0f, 100, false, true, true);
         TurnOff();
