@@ -261,6 +261,10 @@ public class InputMenusTests
         Assert.True(r[2].IsEntered && !r[1].IsEntered);
         Boot.Press("<Gamepad>/buttonSouth");
         Assert.Same(r[2], pressed);
+        // Just below the +x axis is past the last boundary and wraps to the first slice.
+        Engine.Move("<Gamepad>/leftStick", new Vector2(1, -0.1f));
+        Frame();
+        Assert.True(r[0].IsEntered && !r[2].IsEntered);
         Engine.Move("<Gamepad>/leftStick", Vector2.zero);
         Frame();
         Assert.DoesNotContain(r, x => x.IsEntered);

@@ -57,10 +57,10 @@ namespace IxviVex.InputSystem
 
                 var startAngle = _startAngle;
                 // Starting at -1 lets an angle below the first boundary resolve to -1 % count,
-                // which is -1 in C#, and angles past the last slice never break, keeping the old
-                // index. With 4 buttons, 350 degrees passes every boundary up to 315 and stays
-                // unchanged.
-                for (var index = -1; index < _buttonCount; ++index)
+                // which is -1 in C#. Angles past the last boundary wrap to button 0 through the
+                // extra step: with 4 buttons, 350 degrees passes every boundary up to 315 and
+                // resolves to 4 % 4.
+                for (var index = -1; index <= _buttonCount; ++index)
                 {
                     if (angle < startAngle)
                     {
