@@ -223,9 +223,16 @@ public class InputMenusTests
         radial.gameObject.SetActive(false);
         canvas.SetActive(true);
 
+        // Kept across disables, the selection shows again when the menu is turned back on.
+        Set(vertical, "_deselectOnDisable", false);
         vertical.TurnOn();
         Frame();
+        Assert.True(v[0].IsEntered);
         Boot.Press("<Keyboard>/upArrow");
+        Assert.True(v[2].IsEntered && !v[0].IsEntered);
+        vertical.TurnOff();
+        vertical.TurnOn();
+        Frame();
         Assert.True(v[2].IsEntered && !v[0].IsEntered);
         vertical.TurnOff();
 

@@ -37,13 +37,17 @@ namespace IxviVex.InputSystem {
 
                 // With gamepad or keyboard input, the first button is selected on enable, but only
                 // when it exists and is enabled. If selection is kept across disables, the stored
-                // position is restored instead.
+                // position is restored instead. The buttons lost their highlight on disable, so the
+                // position is cleared first for UpdatePosition to highlight it again.
                 if (!InputService.Instance.IsMousingMenus && _buttonSelectedOnEnable && buttons.Count > 0 && buttons[0].enabled
                     && (_deselectOnDisable || _currentPosition == new Vector2Int(0, -1) || _currentPosition == default)) {
+                    _currentPosition = new Vector2Int(0, -1);
                     UpdatePosition(Vector2Int.zero);
                 }
                 else if (!InputService.Instance.IsMousingMenus && !_deselectOnDisable) {
-                    UpdatePosition(_currentPosition);
+                    Vector2Int position = _currentPosition;
+                    _currentPosition = new Vector2Int(0, -1);
+                    UpdatePosition(position);
                 }
 
                 return true;
@@ -102,8 +106,8 @@ namespace IxviVex.InputSystem {
         }
 
         protected override void UpdatePosition(Vector2Int position) {
-            // Returns early when the position is unchanged. Because of this, restoring the same
-            // stored position does not re-highlight the button.
+            // Returns early when the position is unchanged, so EnableInput clears the position
+            // before restoring a stored one.
             if (position == _currentPosition) return;
             if (_currentPosition.y != -1) buttons[_currentPosition.y].OnPointerExited();
             _currentPosition = position;
