@@ -131,6 +131,9 @@ public class SaveAreasTests
         Boot.RunUntil(() => GameObject.Find("Town") != null);
         Assert.False(Find<DoorObject>("ShedDoor").Locked);
         Assert.False(Find<OnEnterTrigger>("Bell").On);
+        // A unique object under the scene's root is not kept across loads, so it comes back too.
+        Boot.Run(0.1f);
+        Assert.NotNull(GameObject.Find("Sign"));
     }
 
     [Fact]
@@ -202,6 +205,7 @@ public class SaveAreasTests
             entrance.door = door;
             Zone(entrance, new Vector3(3, 1, 0));
             Zone(Scenes.Add<OnEnterTrigger>(root, "Bell"), new Vector3(0, 1, 5));
+            Scenes.Add<IxviVex.Utility.DontDestroyAndUnique>(root, "Sign").UniqueID = "Sign";
         });
     }
 

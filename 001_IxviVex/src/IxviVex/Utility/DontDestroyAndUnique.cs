@@ -16,10 +16,11 @@ public class DontDestroyAndUnique : MonoBehaviour
       return;
     }
 
-    // Only root objects are kept across loads.
-    if (transform.parent == null) 
+    // Only root objects are kept across loads, so only they take their ID.
+    if (transform.parent == null) {
       DontDestroyOnLoad(this);
-    _ids.Add(UniqueID);
+      _ids.Add(UniqueID);
+    }
   }
 }
 
