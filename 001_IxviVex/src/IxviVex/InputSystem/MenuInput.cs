@@ -20,9 +20,9 @@ namespace IxviVex.InputSystem {
         /// </summary>
         protected static MenuInput _currentMenu;
         /// <summary>
-        /// Menus that take part in the focus order, oldest first; when the current menu is
-        /// disabled, the last entry gets focus back. Menus with IgnoreFocusHeirachy are never
-        /// added.
+        /// Menus that take part in the focus order, least recently enabled first; when the current
+        /// menu is disabled, the last entry gets focus back. Menus with IgnoreFocusHeirachy are
+        /// never added.
         /// </summary>
         private static List<MenuInput> _activeMenus = new List<MenuInput>();
         protected static Action OnChangeCurrentMenu;
@@ -80,7 +80,8 @@ namespace IxviVex.InputSystem {
         public override bool EnableInput() {
             if (base.EnableInput()) {
                 if (!IgnoreFocusHeirachy) {
-                    if (!_activeMenus.Contains(this)) _activeMenus.Add(this);
+                    _activeMenus.Remove(this);
+                    _activeMenus.Add(this);
                     if (_currentMenu != this) {
                         _currentMenu?.DisableInput();
                     }
