@@ -16,6 +16,7 @@ namespace IxviVex.InputSystem
         public float yPadding;
         public int rowLength = 3;
         protected Tween _moveTween;
+        protected Tween _moveXTween;
         protected bool _ignoreXBounds;
 
         /// <summary>
@@ -32,8 +33,8 @@ namespace IxviVex.InputSystem
 
         /// <summary>
         /// Scrolls the content by a tween so the given item sits inside the visible area, plus a
-        /// margin of twice the offset. Vertical and horizontal checks are independent, but the
-        /// later tween kills the earlier one when both apply.
+        /// margin of twice the offset. Vertical and horizontal checks are independent, each with
+        /// its own tween, so both can run at once.
         /// </summary>
         protected void CheckToMoveList(RectTransform currentItem)
         {
@@ -66,8 +67,8 @@ namespace IxviVex.InputSystem
             if (num2 > (double)BoundRight())
             {
                 var num3 = num2 - BoundRight();
-                _moveTween?.Kill();
-                _moveTween = content.DOAnchorPosX(-(Mathf.Abs(num3) + xOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
+                _moveXTween?.Kill();
+                _moveXTween = content.DOAnchorPosX(-(Mathf.Abs(num3) + xOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
             }
             else
             {
@@ -77,8 +78,8 @@ namespace IxviVex.InputSystem
                 }
 
                 var num3 = x1 + BoundLeft();
-                _moveTween?.Kill();
-                _moveTween = content.DOAnchorPosX(Mathf.Abs(num3) + xOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
+                _moveXTween?.Kill();
+                _moveXTween = content.DOAnchorPosX(Mathf.Abs(num3) + xOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
             }
         }
 
