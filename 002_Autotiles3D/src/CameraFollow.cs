@@ -131,7 +131,7 @@ public class CameraFollow : MonoBehaviour
 		{
 			this.MoveCamera(_moveCameraLerpSpeed);
 			if (_moveCameraLerpSpeed < 1f)
-				_moveCameraLerpSpeed += (Time.fixedDeltaTime * 0.1f);
+				_moveCameraLerpSpeed += (TimeService.PCDeltaTime() * 0.1f);
 		}
 
 		//Screenshake
