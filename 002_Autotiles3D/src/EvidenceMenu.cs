@@ -142,10 +142,13 @@ public class EvidenceMenu : BaseScrollGridMenu {
             for (int x = 0; x < buttonRows[y].items.Count; x++) {
                 EvidenceButton button = buttonRows[y].items[x].GetComponent<EvidenceButton>();
                 buttons.Add(new Vector2Int(x, y), button);
-                // Owned quest items fill slots in list order; the remaining buttons keep their
-                // item as assigned.
+                // Owned quest items fill slots in list order and the rest of the quest-item slots
+                // are emptied; the remaining buttons keep their item as assigned.
                 if (listPosition < questItems.Count) {
                     button.item = questItems[listPosition];
+                }
+                else if (listPosition < this.questItems.Count) {
+                    button.item = null;
                 }
 
                 listPosition++;
