@@ -43,9 +43,9 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
 
     void OnDestroy()
     {
-        // Removes the entry by name only; since Awake registers only the first holder of a name, a
-        // destroyed duplicate also removes the original's entry.
-        if (pushableObjs.ContainsKey(name))
+        // Removes the entry only when it is this object's; Awake registers only the first holder of
+        // a name, so a destroyed duplicate leaves the original's entry.
+        if (pushableObjs.ContainsKey(name) && pushableObjs[name] == this)
             pushableObjs.Remove(name);
     }
 
