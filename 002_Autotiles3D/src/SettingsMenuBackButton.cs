@@ -37,7 +37,10 @@ public class SettingsMenuBackButton : SettingsMenuPushButton
 
     private void CloseMenu(BaseButton burr)
     {
-        CloseMenu();
+        if (!_closing)
+        {
+            CloseMenu();
+        }
     }
 
     private void CloseMenu()
