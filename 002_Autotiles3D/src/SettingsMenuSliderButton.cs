@@ -140,9 +140,9 @@ public class SettingsMenuSliderButton : BaseButton
         float min = offsetRectTransform.position.x;
 
         var pos = rectTransform.position.x - min;
-        // Scaling by 10 and clamping to 0..9 means the last step is reached at about 85% of the
-        // track; for example 0.9 of the width rounds to 9.
-        return Mathf.Clamp(Mathf.RoundToInt((pos / (maxXPosition - min)) * 10f), 0, 9);
+        // Nine gaps between ten steps, as SetKnobPosition places them, so the nearest step is
+        // taken and the end of the track is step 9.
+        return Mathf.Clamp(Mathf.RoundToInt((pos / (maxXPosition - min)) * 9f), 0, 9);
     }
 
     public void KeyPressedAnimation()
