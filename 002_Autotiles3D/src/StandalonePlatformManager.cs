@@ -61,9 +61,14 @@ public class StandalonePlatformManager : PlatformManager
 
 		FileStream fs = new FileStream(fullpath, FileMode.Create);
 
-		fs.Write(saveData, 0, saveData.Length);
-
-		fs.Close();
+		try
+		{
+			fs.Write(saveData, 0, saveData.Length);
+		}
+		finally
+		{
+			fs.Close();
+		}
 
 		if (callback != null)
 		{
