@@ -231,6 +231,10 @@ public static class LocalizeFromFolder
         foreach (FileInfo file in spritesDirectory.GetFiles())
         {
             var s = GetSpriteFromPath(file.FullName);
+            if (s == null)
+            {
+                return false;
+            }
             s.name = file.Name;
             languageData.LocalizableSprites.Add(s);
         }
@@ -248,6 +252,10 @@ public static class LocalizeFromFolder
         {
             InspectionImageData inspectionImageData = new InspectionImageData();
             inspectionImageData.Image = GetSpriteFromPath(file.FullName);
+            if (inspectionImageData.Image == null)
+            {
+                return false;
+            }
             inspectionImageData.Image.name = file.Name;
 
             languageData.InspectionImages.Add(inspectionImageData);
@@ -339,9 +347,13 @@ public static class LocalizeFromFolder
     {
         byte[] bytes = File.ReadAllBytes(imgPath);
 
-        // Size 2x2 is a placeholder; LoadImage resizes the texture to the decoded image.
+        // Size 2x2 is a placeholder; LoadImage resizes the texture to the decoded image. A file
+        // that does not decode gives no sprite, and the folder fails.
         Texture2D tex = new Texture2D(2, 2);
-        tex.LoadImage(bytes);
+        if (!tex.LoadImage(bytes))
+        {
+            return null;
+        }
         // Pivot is centred, and 360 pixels make one world unit.
         Sprite s = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(.5f, .5f), 360f);
 
