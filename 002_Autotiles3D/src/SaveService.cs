@@ -158,6 +158,7 @@ public static class SaveService
         catch (Exception e)
         {
             Debug.Log("Error saving file. (" + e.Message + ")");
+            callback(false);
         }
 
         DebugService.Log("Saving settings file.");
