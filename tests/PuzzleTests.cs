@@ -212,6 +212,16 @@ public class PuzzleTests
         Assert.Equal(new[] { "Deduction_Shown.1", "Hints.Unlock", "Hints.Wait" }, hints.ConvertAll(x => x.hintText.Key));
         Assert.Equal(new[] { true, false, false }, HintAreaMenu.Save()["Deduction_Shown"]);
 
+        // A deduction with saved hints and only two hint keys shows those two.
+        var shorter = Deduction("Deduction_Short", Check(true));
+        shorter.HintKeys.RemoveAt(2);
+        var saves = HintAreaMenu.Save();
+        saves["Deduction_Short"] = new List<bool> { true, false, false };
+        HintAreaMenu.Load(saves);
+        list.areaMenu.Setup(shorter);
+        Assert.Equal(new[] { "Deduction_Short.1", "Hints.Unlock" }, hints.GetRange(0, 2).ConvertAll(x => x.hintText.Key));
+        list.areaMenu.Setup(MenuService.Instance.playerMenu.deductionListMenu.deductions[0]);
+
         Boot.Press("<Keyboard>/backspace");
         Boot.Press("<Keyboard>/backspace");
         Boot.Run(0.5f);

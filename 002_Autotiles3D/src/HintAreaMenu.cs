@@ -194,17 +194,18 @@ public class HintAreaMenu : BaseScrollGridMenu
 				// is unlockable. Example: flags true, false, false give unlockable only to index
 				// 1.
 				int lockedCount = -1;
-				// Saved data assumes three hint keys; unlike the branch below there is no count
-				// check.
+				// As in the branch below, a deduction may have fewer than three hint keys.
 				for (int i = 0; i < 3; i++)
                 {
-	                var unlocked = data[i];
-	                buttons[i].Setup(!unlocked, lockedCount == i - 1, _currentDeduction.HintKeys[i]);
-	                if (unlocked)
+	                if (_currentDeduction.HintKeys.Count > i)
 	                {
-		                lockedCount++;
+		                var unlocked = data[i];
+		                buttons[i].Setup(!unlocked, lockedCount == i - 1, _currentDeduction.HintKeys[i]);
+		                if (unlocked)
+		                {
+			                lockedCount++;
+		                }
 	                }
-
                 }
             }
             else
