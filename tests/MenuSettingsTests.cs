@@ -146,7 +146,19 @@ public class MenuSettingsTests
     {
         string data = NewFolder();
         LanguageFolder(data);
-        Boot.Start(data);
+        // Read on a machine that writes numbers with a decimal comma, the spot file still reads
+        // its points; the blank line at its end names no image.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            Boot.Start(data);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(new[] { new Vector2(0.5f, 0.25f) }, LocalizationService._languageData["Deutsch"].InspectionImages[0].ClueSpotPositions);
         var fact = Object.FindAnyObjectByType<DuckFact>().text.GetText();
         Assert.Contains(fact.text, new[] { "Ducks sleep with one eye open.", "A duck's feathers are waterproof." });
         Assert.Equal(new[] { "English", "Deutsch" }, LocalizationService.AvailableLanguages);
@@ -301,6 +313,10 @@ public class MenuSettingsTests
             File.WriteAllText(Path.Combine(dir, "ACT" + act + ".csv"), "ACT" + act + "_line,Hallo\n");
         }
         File.WriteAllText(Path.Combine(dir, "Alternative_Grammar.csv"), "");
+        var png = new byte[24];
+        new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 0, 0, 0, 0, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 1, 0, 0, 0, 1, 0 }.CopyTo(png, 0);
+        File.WriteAllBytes(Path.Combine(dir, "Inspections", "Knife.png"), png);
+        File.WriteAllText(Path.Combine(dir, "Spot_Positions.txt"), "Knife\n0.5,0.25\n\n");
     }
 
     static TMP_FontAsset Font(string name)

@@ -10,7 +10,6 @@ public class InventoryMenu : TopBarMenu
 {
     public override void TurnOn()
     {
-        base.TurnOn();
         Sequence turnSequence = this._turnSequence;
         if (turnSequence != null)
         {
@@ -19,6 +18,7 @@ public class InventoryMenu : TopBarMenu
             // starts.
             TweenExtensions.Kill(turnSequence, true);
         }
+        base.TurnOn();
         _turningOffOrOn = true;
         // The panel starts 1060 units below its resting Y of -40, which is the distance the slide
         // tween then covers.

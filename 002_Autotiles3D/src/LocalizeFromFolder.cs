@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -298,8 +299,9 @@ public static class LocalizeFromFolder
                 }
                 else
                 {
-                    // Coordinate lines that fail to parse are dropped silently.
-                    if (float.TryParse(fileTextArray[0], out float x) && float.TryParse(fileTextArray[1], out float y))
+                    // Coordinates are written with a decimal point whatever the machine's culture.
+                    // Lines that fail to parse are dropped silently.
+                    if (float.TryParse(fileTextArray[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x) && float.TryParse(fileTextArray[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
                     {
                         spots.Add(new Vector2(x, y));
                     }
@@ -308,10 +310,11 @@ public static class LocalizeFromFolder
                 fileText = strReader.ReadLine();
             }
 
-            // The final group has no following header, so it is assigned after the loop.
+            // The final group has no following header, so it is assigned after the loop, when it
+            // has an image name.
             InspectionImageData lastInspectionImageData = languageData.InspectionImages.Find(x => x.Image.name.Contains(imageName));
 
-            if (lastInspectionImageData != null)
+            if (imageName != "" && lastInspectionImageData != null)
             {
                 lastInspectionImageData.ClueSpotPositions = spots;
             }
