@@ -238,6 +238,14 @@ public class WorldTests
         npc = NPCUnit.savableNPCs["NPC_Baker"];
         Assert.Equal(left, npc.transform.position.x, 1);
         Assert.Equal("baker_late", npc.interact.conversationAsset.name);
+
+        // A walk replaced by a path that is not walked goes at the unit's own speed.
+        Vector3 from = npc.transform.position;
+        npc.StartPath(new[] { from + At(-10, 0) }, MovingUnit.FacingDirection.Left, false, true, false, false);
+        Boot.Run(0.2f);
+        npc.StartPath(new[] { from + At(10, 0) }, MovingUnit.FacingDirection.Right, false, false, false, false);
+        Boot.Run(1f);
+        Assert.True(npc.transform.position.x > from.x + 2);
     }
 
     // A unit with its controller on its own object, as its prefab has it.

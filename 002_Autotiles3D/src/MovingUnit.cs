@@ -332,6 +332,11 @@ public class MovingUnit : BaseUnit
 		{
 			_currentSpeed = 1f;
 		}
+		else
+		{
+			// Any other path goes at the unit's own speed, also one that replaces a walk.
+			_currentSpeed = movementSpeed;
+		}
 
 		if (customMoveSpeed > 0f)
 		{
