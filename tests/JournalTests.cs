@@ -308,6 +308,15 @@ public class JournalTests
         Assert.True(SuspectService.CheckForCorrect(heron));
         Assert.True(PlayerInventory.HasItem(fullName));
         Assert.Equal("Ann\nLee", view.nameLabel.text);
+
+        // In a larger grid the seventh cell is hidden and the cells after it take every character
+        // after the sixth.
+        var grid = Journal.suspectsPage.GetComponentInChildren<SuspectScrollGrid>(true);
+        var characters = CharactersService.Instance.DialogueCharacters;
+        while (characters.Count < 9) characters.Add(Character("Bird" + characters.Count));
+        grid.gridCount = 9;
+        grid.SetupGrid();
+        Assert.Equal(characters.GetRange(6, 2), grid.slots.Values.Skip(6).Select(slot => slot.dialogueCharacter));
     }
 
     [Fact]

@@ -107,9 +107,9 @@ public class SuspectScrollGrid : BaseScrollGridMenu
                     // Unsubscribing first stops repeated setups from adding the handler twice.
                     suspectList.OnCloseByMove -= MovingFromListMenu;
 
-                    // After the hidden cell, counter 7 takes character 6, so no character is
-                    // skipped; later counters map directly.
-                    suspectList.Setup(wordPopupMenu, CharactersService.Instance.DialogueCharacters[character == 7 ? 6 : character]);
+                    // After the hidden cell, each counter takes the character before it (counter 7
+                    // takes character 6), so no character is skipped.
+                    suspectList.Setup(wordPopupMenu, CharactersService.Instance.DialogueCharacters[character > 6 ? character - 1 : character]);
 
                     slots.Add(new Vector2Int(x, y), suspectList);
 
