@@ -303,6 +303,17 @@ public class CutsceneTests
         Assert.False(TriggerService.InCutscene);
         Assert.False(video.videoPlayer.gameObject.activeSelf || panel.activeSelf || !volume.enabled);
         Assert.Equal(new[] { "GP_Thinky" }, Playing());
+
+        // A ghost cutscene whose clip reports under 10 fps stops early, and the next one plays.
+        video.GhostCutscene = true;
+        video.videoPlayer.clip = new UnityEngine.Video.VideoClip { length = 3, frameRate = 5 };
+        video.Play();
+        Boot.Run(1.5f);
+        Assert.False(video.videoPlayer.gameObject.activeSelf);
+        video.videoPlayer.clip = new UnityEngine.Video.VideoClip { length = 3 };
+        video.Play();
+        Boot.Run(1f);
+        Assert.True(video.videoPlayer.isPlaying);
     }
 
     [Fact]

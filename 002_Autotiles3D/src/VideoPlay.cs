@@ -27,7 +27,7 @@ public class VideoPlay : MonoBehaviour
     private AudioClipPlayer audioClipPlayer;
     /// <summary>
     /// Counts Update frames in which a ghost cutscene reports under 10 fps. After more than 40 such
-    /// frames the cutscene stops early.
+    /// frames the cutscene stops early. Each Play counts anew.
     /// </summary>
     private int _droppedFrameRate = 0;
 
@@ -94,6 +94,7 @@ public class VideoPlay : MonoBehaviour
         _textAnimatorPlayer.ShowText("");
         _textAnimatorPlayerOutline.ShowText("");
         _currentSubtitleIndex = 0;
+        _droppedFrameRate = 0;
         if (audioClip != null)
         {
             AudioService.PlaySound(audioClip, Vector3.zero);
