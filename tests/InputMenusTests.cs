@@ -77,6 +77,10 @@ public class InputMenusTests
         Boot.Press("<Mouse>/rightButton");
         Assert.Equal("/Touchscreen/touch9/tap", hint.bindings[0].effectivePath);
         Assert.Equal("", label.text);
+
+        // A deeper control, such as a d-pad direction, is bound itself, not its parent.
+        Boot.Press("<Gamepad>/dpad/up");
+        Assert.Equal("<Gamepad>/dpad/up", hint.bindings[0].effectivePath);
     }
 
     [Fact]

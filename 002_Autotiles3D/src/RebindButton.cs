@@ -259,7 +259,7 @@ public class RebindButton : SettingsMenuButton
         }
         action.actionMap.Disable();
         string path = ctrl.path;
-        string[] splitPath = path.Split('/');
+        string[] splitPath = path.Split(new[] { '/' }, 3);
         // Turns a control path such as /Keyboard/space into <Keyboard>/space so it matches any
         // device of that layout.
         path = $"<{splitPath[1]}>/{splitPath[2]}";
