@@ -43,6 +43,11 @@ public class InputMenusTests
         Boot.Press("<Gamepad>/rightStickPress");
         Assert.True(InputService.Instance.IsGamepad());
         Assert.Equal(PadSouthIcon, hint.text.text);
+        // A rebind row shown while the gamepad is in use comes up dimmed and blocked.
+        var rows = Canvas();
+        var row = Scenes.Add<SettingsRebindEnabler>(rows.transform);
+        rows.SetActive(true);
+        Assert.Equal((0.6f, false), (row.canvasGroup.alpha, row.canvasGroup.interactable));
         Boot.Press("<Keyboard>/f");
         Assert.Equal("K", hint.text.text);
         Assert.Equal("<Keyboard>/k", interact.bindings[0].effectivePath);

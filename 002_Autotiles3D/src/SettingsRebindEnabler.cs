@@ -12,8 +12,9 @@ public class SettingsRebindEnabler : MonoBehaviour
     
     private void OnEnable()
     {
-        // Nothing is checked on enable; the state updates only when the controls change.
+        // Checked on enable, then again whenever the controls change.
         InputService.Instance.OnControlsChanged += CheckControls;
+        CheckControls();
     }
 
     private void OnDisable()
