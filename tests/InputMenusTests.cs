@@ -43,6 +43,11 @@ public class InputMenusTests
         Boot.Press("<Gamepad>/rightStickPress");
         Assert.True(InputService.Instance.IsGamepad());
         Assert.Equal(PadSouthIcon, hint.text.text);
+        // A rebind row shown while the gamepad is in use comes up dimmed and blocked.
+        var rows = Canvas();
+        var row = Scenes.Add<SettingsRebindEnabler>(rows.transform);
+        rows.SetActive(true);
+        Assert.Equal((0.6f, false), (row.canvasGroup.alpha, row.canvasGroup.interactable));
         Boot.Press("<Keyboard>/f");
         Assert.Equal("K", hint.text.text);
         Assert.Equal("<Keyboard>/k", interact.bindings[0].effectivePath);
@@ -77,6 +82,10 @@ public class InputMenusTests
         Boot.Press("<Mouse>/rightButton");
         Assert.Equal("/Touchscreen/touch9/tap", hint.bindings[0].effectivePath);
         Assert.Equal("", label.text);
+
+        // A deeper control, such as a d-pad direction, is bound itself, not its parent.
+        Boot.Press("<Gamepad>/dpad/up");
+        Assert.Equal("<Gamepad>/dpad/up", hint.bindings[0].effectivePath);
     }
 
     [Fact]
