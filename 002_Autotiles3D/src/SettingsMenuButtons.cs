@@ -77,8 +77,7 @@ public class SettingsMenuWindowedButton : SettingsMenuArrowListButton
 
         valueText.Key = GetOnOffKeyFromInt(menu.GetPosition().x);
 
-        // Position 0 is passed as true to SetWindowed, the reverse of how OnEnable reads
-        // Screen.fullScreen.
-        SettingsService.Instance.SetWindowed(menu.GetPosition().x == 0 ? true : false);
+        // Position 1 is windowed, as OnEnable reads Screen.fullScreen.
+        SettingsService.Instance.SetWindowed(menu.GetPosition().x != 0 ? true : false);
     }
 }

@@ -106,14 +106,10 @@ public class SettingsService : MonoBehaviour
         Save();
     }
 
-    /// <summary>
-    /// The settings menu passes true for its fullscreen position (0) and false for windowed, so
-    /// true means fullscreen here.
-    /// </summary>
-    public void SetWindowed(bool fullScreen)
+    public void SetWindowed(bool windowed)
     {
-        Windowed = !fullScreen;
-        Screen.SetResolution(Resolution.x, Resolution.y, fullScreen);
+        Windowed = windowed;
+        Screen.SetResolution(Resolution.x, Resolution.y, !windowed);
         Save();
     }
 
