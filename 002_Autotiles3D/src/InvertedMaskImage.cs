@@ -7,14 +7,25 @@ using UnityEngine.UI;
 /// </summary>
 public class InvertedMaskImage : Image
 {
+    private Material _baseMaterial;
+    private Material _material;
+
     public override Material materialForRendering
     {
         get
         {
-            // Builds a new material copy on every read of this property.
-            Material material = Instantiate(base.materialForRendering);
-            material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
-            return material;
+            // The copy is kept, and made again only when the base material changes.
+            if (_material == null || _baseMaterial != base.materialForRendering)
+            {
+                if (_material != null)
+                {
+                    Destroy(_material);
+                }
+                _baseMaterial = base.materialForRendering;
+                _material = Instantiate(_baseMaterial);
+                _material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
+            }
+            return _material;
         }
     }
 }
