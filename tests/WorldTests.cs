@@ -200,6 +200,10 @@ public class WorldTests
         var flat = Area("Flat", false, root =>
         {
             Player(root, Vector3.zero);
+            // A unit with no conversation changer, loaded before the baker.
+            var clerk = Unit<NPCUnit>(root, "NPC_Clerk", At(-4, 6));
+            Drop(clerk.conversationChanger);
+            clerk.conversationChanger = null;
             var baker = Unit<NPCUnit>(root, "NPC_Baker", At(0, 6));
             var lines = baker.conversationChanger;
             lines.interact = baker.interact;

@@ -56,10 +56,10 @@ public class InteractObject : MonoBehaviour
 
     private void CheckIfConversationPlayable()
     {
-        // An object with only an unshowable conversation hides itself; an inspect prefab, a
-        // trigger or being a door keeps it visible.
+        // An object with only an unshowable conversation hides itself; an inspect prefab, an
+        // interrogation, a trigger or being a door keeps it visible.
         if (!_isDoor && !UseTrigger && (_conversationName != null && _conversationName != "") && !DialogueService.Instance.IsConversationShowable(_conversationName)
-        && inspectPrefab == null)
+        && inspectPrefab == null && interrogationSO == null)
         {
             gameObject.SetActive(false);
         }

@@ -94,14 +94,17 @@ public class NPCUnit : MovingUnit
 		base.Load(data);
 		NPCUnitData npcUnitData = (NPCUnitData) data;
 
-		// The conversation is applied only if the interact object is active, but the changer runs
-		// either way.
+		// The conversation is applied only if the interact object is active, but the changer, where
+		// the unit has one, runs either way.
 		if (interact.gameObject.activeSelf)
 		{
 			interact.SetConversation(npcUnitData.Conversation);
 		}
 
-		conversationChanger.ChangeConversation();
+		if (conversationChanger != null)
+		{
+			conversationChanger.ChangeConversation();
+		}
 		// Tells Start that loading already ran the conversation changer.
 		_loaded = true;
 	}
