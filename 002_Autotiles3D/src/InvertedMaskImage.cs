@@ -15,13 +15,14 @@ public class InvertedMaskImage : Image
         get
         {
             // The copy is kept, and made again only when the base material changes.
-            if (_material == null || _baseMaterial != base.materialForRendering)
+            Material baseMaterial = base.materialForRendering;
+            if (_material == null || _baseMaterial != baseMaterial)
             {
                 if (_material != null)
                 {
                     Destroy(_material);
                 }
-                _baseMaterial = base.materialForRendering;
+                _baseMaterial = baseMaterial;
                 _material = Instantiate(_baseMaterial);
                 _material.SetInt("_StencilComp", (int)UnityEngine.Rendering.CompareFunction.NotEqual);
             }

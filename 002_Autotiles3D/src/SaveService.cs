@@ -146,7 +146,6 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
-            bf.Binder = new SaveTypesBinder();
 
             using (var memStream = new MemoryStream())
             {
@@ -258,7 +257,6 @@ public static class SaveService
             surrogateSelector.AddSurrogate(typeof(Vector3), new StreamingContext(StreamingContextStates.All), vectorSurrogate);
 
             bf.SurrogateSelector = surrogateSelector;
-            bf.Binder = new SaveTypesBinder();
 
             using (var memStream = new MemoryStream())
             {
