@@ -37,9 +37,9 @@ public class BaseInput : MonoBehaviour
       AddControls();
 
     // True only when input was off before this call; false on a repeat call.
-    bool wasAlreadyEnabled = !_inputEnabled;
+    bool wasDisabled = !_inputEnabled;
     _inputEnabled = true;
-    return wasAlreadyEnabled;
+    return wasDisabled;
   }
 
   public virtual void DisableInput ()
