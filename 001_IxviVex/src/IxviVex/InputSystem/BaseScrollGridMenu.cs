@@ -38,25 +38,25 @@ namespace IxviVex.InputSystem
         /// </summary>
         protected void CheckToMoveList(RectTransform currentItem)
         {
-            var y1 = currentItem.anchoredPosition.y;
-            var num1 = currentItem.anchoredPosition.y - currentItem.sizeDelta.y;
-            var x1 = currentItem.anchoredPosition.x;
-            float num2 = currentItem.anchoredPosition.x + currentItem.sizeDelta.x;
-            if (num1 < -BoundBottom())
+            var itemTop = currentItem.anchoredPosition.y;
+            var itemBottom = currentItem.anchoredPosition.y - currentItem.sizeDelta.y;
+            var itemLeft = currentItem.anchoredPosition.x;
+            float itemRight = currentItem.anchoredPosition.x + currentItem.sizeDelta.x;
+            if (itemBottom < -BoundBottom())
             {
-                var num3 = num1 + BoundBottom();
+                var overflow = itemBottom + BoundBottom();
                 // Only one scroll tween runs at a time; SetUpdate(true) keeps it moving while time
                 // is scaled to zero.
                 _moveTween?.Kill();
                 // Relative move: a bottom edge 30 below the view with yOffset 20 shifts content up
                 // by 70.
-                _moveTween = content.DOAnchorPosY(Mathf.Abs(num3) + yOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
+                _moveTween = content.DOAnchorPosY(Mathf.Abs(overflow) + yOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
             }
-            else if (y1 > -BoundTop())
+            else if (itemTop > -BoundTop())
             {
-                float num3 = y1 + BoundTop();
+                float overflow = itemTop + BoundTop();
                 _moveTween?.Kill();
-                _moveTween = content.DOAnchorPosY(-(Mathf.Abs(num3) + yOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
+                _moveTween = content.DOAnchorPosY(-(Mathf.Abs(overflow) + yOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
             }
 
             if (_ignoreXBounds)
@@ -64,22 +64,22 @@ namespace IxviVex.InputSystem
                 return;
             }
 
-            if (num2 > (double)BoundRight())
+            if (itemRight > BoundRight())
             {
-                var num3 = num2 - BoundRight();
+                var overflow = itemRight - BoundRight();
                 _moveXTween?.Kill();
-                _moveXTween = content.DOAnchorPosX(-(Mathf.Abs(num3) + xOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
+                _moveXTween = content.DOAnchorPosX(-(Mathf.Abs(overflow) + xOffset * 2f), 0.15f).SetRelative().SetUpdate(true);
             }
             else
             {
-                if (x1 >= -BoundLeft())
+                if (itemLeft >= -BoundLeft())
                 {
                     return;
                 }
 
-                var num3 = x1 + BoundLeft();
+                var overflow = itemLeft + BoundLeft();
                 _moveXTween?.Kill();
-                _moveXTween = content.DOAnchorPosX(Mathf.Abs(num3) + xOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
+                _moveXTween = content.DOAnchorPosX(Mathf.Abs(overflow) + xOffset * 2f, 0.15f).SetRelative().SetUpdate(true);
             }
         }
 
@@ -103,10 +103,10 @@ namespace IxviVex.InputSystem
         protected void PreSetupGrid(int entryCount)
         {
             DeSetupButtons();
-            var num1 = GetCount() - entryCount;
-            if (num1 > 0)
+            var excess = GetCount() - entryCount;
+            if (excess > 0)
             {
-                for (var index = 0; index < num1; ++index)
+                for (var index = 0; index < excess; ++index)
                 {
                     var buttonRow = buttonRows[buttonRows.Count - 1];
                     Destroy(buttonRow.items[buttonRow.items.Count - 1].gameObject);
@@ -119,9 +119,9 @@ namespace IxviVex.InputSystem
                     }
                 }
             }
-            else if (num1 < 0)
+            else if (excess < 0)
             {
-                for (var index = 0; index < -num1; ++index)
+                for (var index = 0; index < -excess; ++index)
                 {
                     BaseButtonGroup buttonRow;
                     if (buttonRows.Count > 0)
@@ -139,12 +139,12 @@ namespace IxviVex.InputSystem
                         buttonRows.Add(buttonRow);
                     }
 
-                    var component = Instantiate(slotPrefab, content.transform).GetComponent<BaseButton>();
-                    buttonRow.items.Add(component);
+                    var slot = Instantiate(slotPrefab, content.transform).GetComponent<BaseButton>();
+                    buttonRow.items.Add(slot);
                     // Slot placement uses the prefab size: the third slot in the second row, for a
                     // 100x100 slot with xPadding 22 and yPadding 0, sits at (60 + 200 + 44, -(20 +
                     // 100)).
-                    component.rectTransform.anchoredPosition = new Vector2(xOffset + (buttonRow.items.Count - 1) * component.rectTransform.sizeDelta.x + (buttonRow.items.Count - 1) * xPadding, -(yOffset + (buttonRows.Count - 1) * component.rectTransform.sizeDelta.y + (buttonRows.Count - 1) * yPadding));
+                    slot.rectTransform.anchoredPosition = new Vector2(xOffset + (buttonRow.items.Count - 1) * slot.rectTransform.sizeDelta.x + (buttonRow.items.Count - 1) * xPadding, -(yOffset + (buttonRows.Count - 1) * slot.rectTransform.sizeDelta.y + (buttonRows.Count - 1) * yPadding));
                 }
             }
 
