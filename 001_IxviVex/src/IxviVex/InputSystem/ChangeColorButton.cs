@@ -51,16 +51,16 @@ namespace IxviVex.InputSystem
         {
             state = base.ChangeState(state);
 
-            var newCol = GetColorFromState(state);
+            var targetColor = GetColorFromState(state);
             // Fades from the current colour, which may be mid-fade, to the state colour over 0.25
             // seconds; unchanged colours start no tween.
-            var col = image.color;
-            if (col != newCol)
+            var startColor = image.color;
+            if (startColor != targetColor)
             {
                 _colorTween?.Kill(true);
                 _colorTween = DOVirtual.Float(0, 1, 0.25f, (f) =>
                 {
-                    image.color = Color.Lerp(col, newCol, f);
+                    image.color = Color.Lerp(startColor, targetColor, f);
                 }).SetUpdate(true);
             }
             return state;

@@ -51,15 +51,15 @@ namespace IxviVex.InputSystem
         {
             state = base.ChangeState(state);
 
-            var newCol = GetColorFromState(state);
+            var targetColor = GetColorFromState(state);
             // Same 0.25 second unscaled fade as the background, applied to the label colour.
-            var col = label.color;
-            if (col != newCol)
+            var startColor = label.color;
+            if (startColor != targetColor)
             {
                 _colorTween?.Kill(true);
                 _colorTween = DOVirtual.Float(0, 1, 0.25f, (f) =>
                 {
-                    label.color = Color.Lerp(col, newCol, f);
+                    label.color = Color.Lerp(startColor, targetColor, f);
                 }).SetUpdate(true);
             }
             return state;
