@@ -19,13 +19,13 @@ namespace IxviVex.InputSystem
 
             // Handlers are added with + and removed with - in DeSetupButtons; calling this twice
             // without removal subscribes twice and fires each callback twice.
-            for (var index1 = 0; index1 < buttonRows.Count; ++index1)
+            for (var row = 0; row < buttonRows.Count; ++row)
             {
-                for (var index2 = 0; index2 < buttonRows[index1].items.Count; ++index2)
+                for (var column = 0; column < buttonRows[row].items.Count; ++column)
                 {
-                    var button = buttonRows[index1].items[index2];
+                    var button = buttonRows[row].items[column];
                     button.EnableInput();
-                    button.SetupIndex(new Vector2Int(index2, index1));
+                    button.SetupIndex(new Vector2Int(column, row));
                     button.OnEntered = (button.OnEntered + SetButtonFromMouse);
                     button.OnExited = (button.OnExited + ExitButtonFromMouse);
                     button.OnPressed = (button.OnPressed + ButtonPressed);
@@ -73,11 +73,11 @@ namespace IxviVex.InputSystem
 
         protected void DeSetupButtons()
         {
-            for (var index1 = 0; index1 < buttonRows.Count; ++index1)
+            for (var row = 0; row < buttonRows.Count; ++row)
             {
-                for (var index2 = 0; index2 < buttonRows[index1].items.Count; ++index2)
+                for (var column = 0; column < buttonRows[row].items.Count; ++column)
                 {
-                    var button = buttonRows[index1].items[index2];
+                    var button = buttonRows[row].items[column];
                     button.DisableInput();
                     button.OnEntered = (button.OnEntered - SetButtonFromMouse);
                     button.OnExited = (button.OnExited - ExitButtonFromMouse);
@@ -90,19 +90,19 @@ namespace IxviVex.InputSystem
         {
             // Counts assuming every row except the last is as long as the first: 3 rows of 4 with
             // a last row of 2 give 10.
-            var mask = 0;
+            var count = 0;
             _yLength = buttonRows.Count;
             if (_yLength > 1)
             {
-                mask = (_yLength - 1) * buttonRows[0].items.Count;
+                count = (_yLength - 1) * buttonRows[0].items.Count;
             }
 
             if (_yLength > 0)
             {
-                mask += buttonRows[_yLength - 1].items.Count;
+                count += buttonRows[_yLength - 1].items.Count;
             }
 
-            return mask;
+            return count;
         }
 
         private int FindLongestRow()
@@ -235,7 +235,7 @@ namespace IxviVex.InputSystem
                 return;
             }
 
-            BaseButton button = null;
+            BaseButton hoveredButton = null;
             foreach (var buttonRow in buttonRows)
             {
                 foreach (var baseButton in buttonRow.items)
@@ -245,14 +245,14 @@ namespace IxviVex.InputSystem
                     baseButton.OnPointerExited();
                     if (baseButton.IsMouseEntered)
                     {
-                        button = baseButton;
+                        hoveredButton = baseButton;
                     }
                 }
             }
 
-            if (button != null)
+            if (hoveredButton != null)
             {
-                _currentPosition = button.GetIndex();
+                _currentPosition = hoveredButton.GetIndex();
                 EnteredButtonFromMouse();
             }
             else
