@@ -21,9 +21,9 @@ namespace IxviVex.InputSystem
             }
             else
             {
-                action.GetBindingDisplayString(0, out _, out var device);
+                action.GetBindingDisplayString(0, out _, out var controlPath);
                 // Space and both mouse buttons are shown as icons instead of text.
-                if (device == "space" || device == "leftButton" || device == "rightButton")
+                if (controlPath == "space" || controlPath == "leftButton" || controlPath == "rightButton")
                 {
                     return KeybindIconsService.GetBindingIcon(action, false);
                 }
