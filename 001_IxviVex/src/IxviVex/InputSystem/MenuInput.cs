@@ -331,8 +331,8 @@ namespace IxviVex.InputSystem {
             }
         }
 
-        private int CheckAdjacent(int i, int adjacent) {
-            return IsButtonActive(new Vector2Int(_currentPosition.x + adjacent, _currentPosition.y + i)) ? adjacent : 0;
+        private int CheckAdjacent(int yStep, int adjacent) {
+            return IsButtonActive(new Vector2Int(_currentPosition.x + adjacent, _currentPosition.y + yStep)) ? adjacent : 0;
         }
 
         /// <summary>
@@ -372,22 +372,22 @@ namespace IxviVex.InputSystem {
         }
 
         private void CheckMovement(Vector2 movement) {
-            Vector2 tempDirection = _direction;
+            Vector2 previousDirection = _direction;
             _direction = movement;
             // Only a fresh press on an axis (previously 0) picks which axis is moving, so a held
             // diagonal keeps moving along the first axis chosen.
-            if (movement.x != 0 && tempDirection.x == 0) {
+            if (movement.x != 0 && previousDirection.x == 0) {
                 if (_xMovement) {
                     _xMoving = true; _yMoving = false;
                 }
             }
-            if (movement.y != 0 && tempDirection.y == 0) {
+            if (movement.y != 0 && previousDirection.y == 0) {
                 if (_yMovement) {
                     _xMoving = false; _yMoving = true;
                 }
             }
             if (_direction.sqrMagnitude > 0) {
-                if ((_xMovement && tempDirection.x != _direction.x) || (_yMovement && tempDirection.y != _direction.y)) {
+                if ((_xMovement && previousDirection.x != _direction.x) || (_yMovement && previousDirection.y != _direction.y)) {
                     MoveCounter = 0;
                     _critValue = _baseCritValue;
                 }
