@@ -18,8 +18,8 @@ public static class KeybindIconsService
     /// </summary>
     public static string GetBindingIcon(InputAction action, bool isGamepad)
     {
-        string device;
-        string key = null;
+        string deviceLayout;
+        string controlPath = null;
 
         // Binding 0 is read as the keyboard/mouse binding and binding 1 as the gamepad binding, so
         // gamepad icons need at least two bindings.
@@ -30,47 +30,47 @@ public static class KeybindIconsService
             index = 1;
         }
 
-        action.GetBindingDisplayString(index, out device, out key);
+        action.GetBindingDisplayString(index, out deviceLayout, out controlPath);
 
-        if (string.IsNullOrEmpty(device) || string.IsNullOrEmpty(key)) return "";
+        if (string.IsNullOrEmpty(deviceLayout) || string.IsNullOrEmpty(controlPath)) return "";
 
-        if (!isGamepad) return GetSpritePath(key, ControllerType.Keyboard_Mouse);
+        if (!isGamepad) return GetSpritePath(controlPath, ControllerType.Keyboard_Mouse);
         // Layout inheritance is checked so derived PlayStation or Switch layouts get their own
         // icons; any other gamepad falls back to Xbox icons.
-        if (InputSystem.IsFirstLayoutBasedOnSecond(device, "DualShockGamepad"))
-            return GetSpritePath(key, ControllerType.PS4);
-        if (InputSystem.IsFirstLayoutBasedOnSecond(device, "Nintendo Wireless Gamepad"))
-            return GetSpritePath(key, ControllerType.Switch);
+        if (InputSystem.IsFirstLayoutBasedOnSecond(deviceLayout, "DualShockGamepad"))
+            return GetSpritePath(controlPath, ControllerType.PS4);
+        if (InputSystem.IsFirstLayoutBasedOnSecond(deviceLayout, "Nintendo Wireless Gamepad"))
+            return GetSpritePath(controlPath, ControllerType.Switch);
 
-        return GetSpritePath(key, ControllerType.Xbox_One);
+        return GetSpritePath(controlPath, ControllerType.Xbox_One);
     }
 
-    static string GetSpritePath(string controlPath, ControllerType controlType)
+    static string GetSpritePath(string controlPath, ControllerType controllerType)
     {
-        string str = "<sprite=\"";
+        string spriteTag = "<sprite=\"";
         // Slashes become underscores, so "leftStick/up" maps to a sprite named "leftStick_up"
         // inside the device folder.
         controlPath = controlPath.Replace("/", "_");
 
-        switch (controlType)
+        switch (controllerType)
         {
             case ControllerType.Keyboard_Mouse:
-                str += "Keyboard_Mouse\\";
+                spriteTag += "Keyboard_Mouse\\";
                 break;
             case ControllerType.Xbox_One:
-                str += "Xbox_One\\";
+                spriteTag += "Xbox_One\\";
                 break;
             case ControllerType.Switch:
-                str += "Switch\\";
+                spriteTag += "Switch\\";
                 break;
             case ControllerType.PS4:
-                str += "PS4\\";
+                spriteTag += "PS4\\";
                 break;
             default:
                 break;
         }
 
-        str += controlPath + "\" index=0>";
-        return str;
+        spriteTag += controlPath + "\" index=0>";
+        return spriteTag;
     }
 }
