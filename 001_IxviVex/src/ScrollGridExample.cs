@@ -34,10 +34,10 @@ public class ScrollGridExample : BaseScrollGridMenu
         {
             for (int col = 0; col < buttonRows[row].items.Count; col++)
             {
-                BaseButton brick = buttonRows[row].items[col].GetComponent<BaseButton>();
+                BaseButton button = buttonRows[row].items[col].GetComponent<BaseButton>();
                 // Keys are (column, row), so slots[new Vector2Int(2, 0)] is the third button of
                 // the first row; a duplicate key would make Add throw.
-                slots.Add(new Vector2Int(col, row), brick);
+                slots.Add(new Vector2Int(col, row), button);
                 total++;
             }
         }
