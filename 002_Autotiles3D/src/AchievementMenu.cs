@@ -58,9 +58,9 @@ public class AchievementMenu : BaseScrollGridMenu
         {
             _totalAchievementCount = 0;
 
-            foreach (var button in buttonRows)
+            foreach (var row in buttonRows)
             {
-                if (button.items[0].gameObject.activeSelf)
+                if (row.items[0].gameObject.activeSelf)
                 {
                     _totalAchievementCount++;
                 }
