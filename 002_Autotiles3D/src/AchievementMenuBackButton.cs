@@ -44,7 +44,7 @@ public class AchievementMenuBackButton : SettingsMenuPushButton
         }
     }
 
-    private void CloseMenu(BaseButton burr)
+    private void CloseMenu(BaseButton button)
     {
         CloseMenu();
     }
