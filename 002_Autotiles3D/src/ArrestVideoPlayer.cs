@@ -122,9 +122,9 @@ public class ArrestVideoPlayer : MonoBehaviour
             _textAnimatorPlayer.transform.parent.parent.gameObject.SetActive(true);
             VoiceOverService.Instance.PlayDialogue("Arrest_line01");
 
-            var t = LocalizationService.GetLocalisedText("Arrest_line01");
-            _textAnimatorPlayer.ShowText(t);
-            _textAnimatorPlayerOutline.ShowText(t);
+            var lineText = LocalizationService.GetLocalisedText("Arrest_line01");
+            _textAnimatorPlayer.ShowText(lineText);
+            _textAnimatorPlayerOutline.ShowText(lineText);
             // Each line subscribes the next handler to OnLineFinished and unsubscribes itself
             // first. That keeps one handler per finished line and stops a handler firing twice.
             VoiceOverService.OnLineFinished += PlayLine02;
@@ -135,9 +135,9 @@ public class ArrestVideoPlayer : MonoBehaviour
     {
         VoiceOverService.OnLineFinished -= PlayLine02;
         VoiceOverService.Instance.PlayDialogue("Arrest_line02");
-        var t = LocalizationService.GetLocalisedText("Arrest_line02");
-        _textAnimatorPlayer.ShowText(t);
-        _textAnimatorPlayerOutline.ShowText(t);
+        var lineText = LocalizationService.GetLocalisedText("Arrest_line02");
+        _textAnimatorPlayer.ShowText(lineText);
+        _textAnimatorPlayerOutline.ShowText(lineText);
         VoiceOverService.OnLineFinished += HideLine;
     }
     
@@ -152,9 +152,9 @@ public class ArrestVideoPlayer : MonoBehaviour
     {
         VoiceOverService.OnLineFinished -= PlayLine04;
         VoiceOverService.Instance.PlayDialogue("Arrest_line04");
-        var t = LocalizationService.GetLocalisedText("Arrest_line04");
-        _textAnimatorPlayer.ShowText(t);
-        _textAnimatorPlayerOutline.ShowText(t);
+        var lineText = LocalizationService.GetLocalisedText("Arrest_line04");
+        _textAnimatorPlayer.ShowText(lineText);
+        _textAnimatorPlayerOutline.ShowText(lineText);
         VoiceOverService.OnLineFinished += PlayLine05;
     }
     
@@ -162,9 +162,9 @@ public class ArrestVideoPlayer : MonoBehaviour
     {
         VoiceOverService.OnLineFinished -= PlayLine05;
         VoiceOverService.Instance.PlayDialogue("Arrest_line05");
-        var t = LocalizationService.GetLocalisedText("Arrest_line05");
-        _textAnimatorPlayer.ShowText(t);
-        _textAnimatorPlayerOutline.ShowText(t);
+        var lineText = LocalizationService.GetLocalisedText("Arrest_line05");
+        _textAnimatorPlayer.ShowText(lineText);
+        _textAnimatorPlayerOutline.ShowText(lineText);
         VoiceOverService.OnLineFinished += HideLine;
     }
 
@@ -235,9 +235,9 @@ public class ArrestVideoPlayer : MonoBehaviour
                 _textAnimatorPlayer.transform.parent.parent.gameObject.SetActive(true);
                 // Line 03 then chains to 04 and 05, and finally HideLine clears the text.
                 VoiceOverService.Instance.PlayDialogue("Arrest_line03");
-                var t = LocalizationService.GetLocalisedText("Arrest_line03");
-                _textAnimatorPlayer.ShowText(t);
-                _textAnimatorPlayerOutline.ShowText(t);
+                var lineText = LocalizationService.GetLocalisedText("Arrest_line03");
+                _textAnimatorPlayer.ShowText(lineText);
+                _textAnimatorPlayerOutline.ShowText(lineText);
                 VoiceOverService.OnLineFinished += PlayLine04;
                 break;
         }
