@@ -47,7 +47,7 @@ public class AudioService : MonoBehaviour
     /// </summary>
     public AudioClipPlayer PlaySound(string key, Vector3 position = default)
     {
-        AudioClipPlayer player = _players.Find(x => !x.gameObject.activeSelf);
+        AudioClipPlayer player = _players.Find(pooled => !pooled.gameObject.activeSelf);
         if (player == null)
         {
             player = new GameObject("AudioClipPlayer").AddComponent<AudioClipPlayer>();
