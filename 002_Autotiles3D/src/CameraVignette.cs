@@ -9,8 +9,8 @@ public class CameraVignette : MonoBehaviour
 	void Start()
 	{
 		volume.profile.TryGet(out vignette);
-		float num = (Screen.width + 0f) / Screen.height;
+		float aspect = (Screen.width + 0f) / Screen.height;
 		// At 16:9 (1.77) intensity is 0.245; wider screens lower it, so 21:9 gives about 0.185.
-		vignette.intensity.value = .245f / (num / 1.77f);
+		vignette.intensity.value = .245f / (aspect / 1.77f);
 	}
 }

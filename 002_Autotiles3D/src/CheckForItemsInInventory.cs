@@ -11,9 +11,9 @@ public class CheckForItemsInInventory : StateCheck
     /// </summary>
     public override bool Output()
     {
-        foreach (var alist in items)
+        foreach (var check in items)
         {
-            if (!alist.Output())
+            if (!check.Output())
             {
                 return false;
             }
