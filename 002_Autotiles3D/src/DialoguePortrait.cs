@@ -25,19 +25,18 @@ public class DialoguePortrait : MonoBehaviour
 		// Direction is fixed at 1, so a portrait always enters from the right side: it starts
 		// three widths out at x = 1779 and slides to x = 593.
 		myCharacter = CharactersService.Instance.GetCharacter(id);
-		int num = 1;
+		int side = 1;
 		// The slide-in replays only on first setup or when the side changes. A re-setup on the
 		// same side keeps the portrait where it is.
-		if (firstTime || Direction != num)
+		if (firstTime || Direction != side)
 		{
-			Direction = num;
-			float num2 = 593f * ((num != 0) ? 1 : (-1));
-			float num3 = 0f;
-			rectTransform.anchoredPosition = new Vector3(3f * num2, -176f);
-			rectTransform.localEulerAngles = new Vector3(0f, num3, 0f);
+			Direction = side;
+			float restX = 593f * ((side != 0) ? 1 : (-1));
+			rectTransform.anchoredPosition = new Vector3(3f * restX, -176f);
+			rectTransform.localEulerAngles = new Vector3(0f, 0f, 0f);
 
 			_enterTween = rectTransform
-				.DOAnchorPosX(((num == 0) ? (-1) : 1) * 593, 0.3f)
+				.DOAnchorPosX(((side == 0) ? (-1) : 1) * 593, 0.3f)
 				.SetEase(Ease.OutSine).SetUpdate(true);
 		}
 
