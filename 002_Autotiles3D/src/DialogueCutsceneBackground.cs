@@ -10,7 +10,7 @@ public class DialogueCutsceneBackground: MonoBehaviour
     public Image bg;
     private Color _startColor = new (36.0f / 255, 36.0f / 255, 36.0f / 255, 0.0f);
 
-    private Sequence _fadeSequnece;
+    private Sequence _fadeSequence;
 
     private bool _enabled = false;
     void OnDisable()
@@ -29,17 +29,17 @@ public class DialogueCutsceneBackground: MonoBehaviour
     {
         bg.rectTransform.SetAsFirstSibling();
         _enabled = true;
-        _fadeSequnece?.Kill();
+        _fadeSequence?.Kill();
         // SetUpdate(true) runs the fade on unscaled time, so it still plays while the game is
         // paused.
-        _fadeSequnece = DOTween.Sequence().SetUpdate(true);
-        _fadeSequnece.Append(bg.DOFade(1.0f, start));
+        _fadeSequence = DOTween.Sequence().SetUpdate(true);
+        _fadeSequence.Append(bg.DOFade(1.0f, start));
         // A negative hold leaves the backdrop opaque until CancelFade is called.
         if (hold >= 0)
         {
-            _fadeSequnece.AppendInterval(hold);
-            _fadeSequnece.Append(bg.DOFade(0.0f, end));
-            _fadeSequnece.OnComplete(() =>
+            _fadeSequence.AppendInterval(hold);
+            _fadeSequence.Append(bg.DOFade(0.0f, end));
+            _fadeSequence.OnComplete(() =>
             {
                 _enabled = false;
             });
@@ -48,7 +48,7 @@ public class DialogueCutsceneBackground: MonoBehaviour
 
     public void CancelFade()
     {
-        _fadeSequnece?.Kill();
+        _fadeSequence?.Kill();
         // Resets to fully transparent dark grey, so the next fade starts from alpha 0.
         bg.color = _startColor;
         _enabled = false;
