@@ -85,10 +85,10 @@ public class CharacterAnimator : MonoBehaviour
         _squeezeTime += (_squeezeDirection ? -1f : 1f) * TimeService.DeltaTime();
         _squeezeTime = Mathf.Clamp(_squeezeTime, 0, _squeezeMax);
 
-        float rot = Mathf.Lerp(_squeezeStart, _squeezeEnd, _squeezeTime / _squeezeMax);
+        float scaleY = Mathf.Lerp(_squeezeStart, _squeezeEnd, _squeezeTime / _squeezeMax);
         
         // Only Y is written so the X scale set by Flip is kept.
-        transform.localScale = new Vector3(transform.localScale.x, rot, transform.localScale.z);
+        transform.localScale = new Vector3(transform.localScale.x, scaleY, transform.localScale.z);
         
         if (_squeezeTime <= 0f || _squeezeTime >= _squeezeMax)
         {
