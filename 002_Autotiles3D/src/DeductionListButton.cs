@@ -67,10 +67,10 @@ public class DeductionListButton : ChangeColorTextButton
             tick.SetActive(false);
             enteredColor = deductionSO.normal;
             clickedColor = deductionSO.clicked;
-            Vector2Int wordTypes = deductionSO.GetUnlockedWordsTotal();
+            Vector2Int unlockedWordsTotal = deductionSO.GetUnlockedWordsTotal();
 
-            wordNumberText.text = wordTypes.x.ToString() + "/" + wordTypes.y.ToString();
-            wordNumberText.color = (wordTypes.x == wordTypes.y) ? allWordColor : someWordColor;
+            wordNumberText.text = unlockedWordsTotal.x.ToString() + "/" + unlockedWordsTotal.y.ToString();
+            wordNumberText.color = (unlockedWordsTotal.x == unlockedWordsTotal.y) ? allWordColor : someWordColor;
         }
     }
 
