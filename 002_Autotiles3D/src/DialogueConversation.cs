@@ -7,9 +7,9 @@ public class StartSectionCheck
 {
     public string startSection, StateCheck;
 
-    public StartSectionCheck(string seciton, string check)
+    public StartSectionCheck(string section, string check)
     {
-        startSection = seciton;
+        startSection = section;
         StateCheck = check;
     }
 }
