@@ -207,19 +207,19 @@ public class DeductionListMenu : IxviVex.InputSystem.BaseScrollGridMenu
     /// </summary>
     private void ExpandListMenuDown(bool expand, DeductionListButton button, float yAdded)
     {
-        var height = button.GetIndex().y;
+        var row = button.GetIndex().y;
         
         if (!_expand && !expand)
             return;
         
         _expand = expand;
         
-        foreach (var grid in buttons.Values)
-            if (grid.GetIndex().y > height)
-                grid.rectTransform.anchoredPosition += new Vector2(0, expand ? - yAdded : yAdded);
+        foreach (var entry in buttons.Values)
+            if (entry.GetIndex().y > row)
+                entry.rectTransform.anchoredPosition += new Vector2(0, expand ? - yAdded : yAdded);
 
         // The divider moves only when the resized row is one of the open entries above it.
-        if (IncompleteAvailableDeductionCount > height)
+        if (IncompleteAvailableDeductionCount > row)
             closedLine.anchoredPosition += new Vector2(0, expand ? -yAdded : yAdded);
         
         content.sizeDelta += new Vector2(0, expand ? yAdded : -yAdded);
