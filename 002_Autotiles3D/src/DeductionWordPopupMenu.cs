@@ -68,8 +68,8 @@ public class DeductionWordPopupMenu : BaseScrollGridMenu {
 
         // The "more clues" message starts fully transparent and only fades in when the list is
         // empty.
-        Color trans = moreClueMessage.GetText().color;
-        moreClueMessage.GetText().color = new Color(trans.r, trans.g, trans.b, 0);
+        Color messageColor = moreClueMessage.GetText().color;
+        moreClueMessage.GetText().color = new Color(messageColor.r, messageColor.g, messageColor.b, 0);
 
         List<InventoryItem> allWords = PlayerInventory.GetAllOwnedWordsOfType(wordType);
         List<InventoryItem> wordList = new List<InventoryItem>();
@@ -107,33 +107,33 @@ public class DeductionWordPopupMenu : BaseScrollGridMenu {
         // per button.
         PreSetupGrid(wordList.Count);
 
-        int scroll = 0;
+        int wordIndex = 0;
         for (int y = 0; y < buttonRows.Count; y++) {
             for (int x = 0; x < buttonRows[y].items.Count; x++) {
-                buttonRows[y].items[x].GetComponent<DialogueOptionButton>().Setup(wordList[scroll], alternativeWordType);
-                scroll++;
+                buttonRows[y].items[x].GetComponent<DialogueOptionButton>().Setup(wordList[wordIndex], alternativeWordType);
+                wordIndex++;
             }
         }
 
         // Target height grows 69 per word plus 50, clamped to 130..720; for example 3 words give
         // 50+207 = 257 and 10 words give 740, clamped to 720.
-        Vector2 originalSize = new Vector2(rectTransform.sizeDelta.x, Mathf.Clamp(50 + wordList.Count * 69, 130, 720));
-        rectTransform.sizeDelta = originalSize;
-        Vector2 changeSize = rectTransform.GetGUIElementOffset();
+        Vector2 openSize = new Vector2(rectTransform.sizeDelta.x, Mathf.Clamp(50 + wordList.Count * 69, 130, 720));
+        rectTransform.sizeDelta = openSize;
+        Vector2 screenOffset = rectTransform.GetGUIElementOffset();
 
         // A tall popup pushed off screen is pinned by half its height instead of being shifted
         // vertically.
-        if (changeSize.y > 0 && rectTransform.sizeDelta.y > Screen.height / 2f) {
+        if (screenOffset.y > 0 && rectTransform.sizeDelta.y > Screen.height / 2f) {
             rectTransform.anchoredPosition = new Vector2(rectTransform.anchoredPosition.x, rectTransform.sizeDelta.y / 2);
-            rectTransform.anchoredPosition += new Vector2(changeSize.x, 0);
+            rectTransform.anchoredPosition += new Vector2(screenOffset.x, 0);
         }
         else {
-            rectTransform.anchoredPosition += changeSize;
+            rectTransform.anchoredPosition += screenOffset;
         }
 
         _appearSequence?.Kill();
 
-        // The final size was stored in originalSize; height and scrollbar start at zero so the
+        // The final size was stored in openSize; height and scrollbar start at zero so the
         // sequence can grow them open.
         rectTransform.sizeDelta = new Vector2(rectTransform.sizeDelta.x, 0);
         scrollbar.transform.localScale = new Vector3(1, 0, 1);
@@ -142,7 +142,7 @@ public class DeductionWordPopupMenu : BaseScrollGridMenu {
         // SetUpdate(true) runs the tweens on unscaled time, so they still play while the game is
         // paused.
         _appearSequence = DOTween.Sequence().SetUpdate(true);
-        _appearSequence.Append(rectTransform.DOSizeDelta(originalSize, 0.15f));
+        _appearSequence.Append(rectTransform.DOSizeDelta(openSize, 0.15f));
         _appearSequence.Join(scrollbar.transform.DOScaleY(1, 0.15f));
         _appearSequence.Append(wordCanvasGroup.DOFade(1, 0.15f));
         if (wordList.Count < 1) {
@@ -153,8 +153,8 @@ public class DeductionWordPopupMenu : BaseScrollGridMenu {
 
         {
             // This line just uses some weird logic to grow the size of the scroll box if we don't have a lot of words
-            float scrollBoxAddition = Mathf.Clamp(content.sizeDelta.y + 10, 80, 648);
-            scrollView.sizeDelta = new Vector2(scrollView.sizeDelta.x, scrollBoxAddition);
+            float scrollBoxHeight = Mathf.Clamp(content.sizeDelta.y + 10, 80, 648);
+            scrollView.sizeDelta = new Vector2(scrollView.sizeDelta.x, scrollBoxHeight);
         }
     }
 
