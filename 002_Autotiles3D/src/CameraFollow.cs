@@ -94,17 +94,17 @@ public class CameraFollow : MonoBehaviour
 
 	private void CalculateCameraWorldSize()
 	{
-		float currCameraSizeAspect = cam.aspect;
-		float currCameraSizeOrthoSize = cam.orthographicSize * 2f;
+		float aspect = cam.aspect;
+		float viewHeight = cam.orthographicSize * 2f;
 
 		// World extents are rebuilt only when aspect or ortho height changes, so the room clamp
 		// tracks resizing without per-frame work.
-		if (_screenSize.x != currCameraSizeAspect || _screenSize.y != currCameraSizeOrthoSize)
+		if (_screenSize.x != aspect || _screenSize.y != viewHeight)
 		{
-			_screenSize = new Vector2(currCameraSizeAspect, currCameraSizeOrthoSize);
+			_screenSize = new Vector2(aspect, viewHeight);
 			// Half-width is height * aspect / 2; half-depth is scaled by 1.414, so at size 20 and
 			// aspect 1.78 the extents are about 35.6 by 28.3.
-			_cameraWorldExtents = new Vector3(currCameraSizeOrthoSize * currCameraSizeAspect * 0.5f, currCameraSizeOrthoSize * 1.414f * 0.5f, 0f);
+			_cameraWorldExtents = new Vector3(viewHeight * aspect * 0.5f, viewHeight * 1.414f * 0.5f, 0f);
 		}
 	}
 
@@ -162,18 +162,18 @@ public class CameraFollow : MonoBehaviour
 		}
 
 		_cameraSizeCapacitor += TimeService.PCDeltaTime();
-		float val = _cameraSizeCapacitor;
+		float progress = _cameraSizeCapacitor;
 		// Off a path the capacitor is used unscaled, so the size change takes about one second.
 		if (_onPath)
 		{
-			val /= _currentGoalTarget.TravelTime;
+			progress /= _currentGoalTarget.TravelTime;
 		}
 
-		cam.orthographicSize = Mathf.Lerp(_previousSize, _newSize, EvaluateSineOut(Mathf.Min(val, 1f)));
+		cam.orthographicSize = Mathf.Lerp(_previousSize, _newSize, EvaluateSineOut(Mathf.Min(progress, 1f)));
 
 		// The final frame may overshoot past 1 before this stops; it is held at 1, where the sine
 		// peaks at the target size.
-		if (val > 1)
+		if (progress > 1)
 		{
 			_changingCameraSize = false;
 		}
@@ -203,9 +203,9 @@ public class CameraFollow : MonoBehaviour
 	{
 		_screenshakeCapacitor += TimeService.PCDeltaTime();
 
-		float val = _currentScreenshake.Evaluate(_screenshakeCapacitor);
+		float offsetX = _currentScreenshake.Evaluate(_screenshakeCapacitor);
 
-		screenshakeParent.transform.position = new Vector3(val, 0, _currentScreenshake.EvaluateCos(_screenshakeCapacitor));
+		screenshakeParent.transform.position = new Vector3(offsetX, 0, _currentScreenshake.EvaluateCos(_screenshakeCapacitor));
 
 		// The parent is reset to the origin once the shake time passes, so no offset lingers.
 		if (_screenshakeCapacitor > _currentScreenshake.time)
@@ -228,21 +228,21 @@ public class CameraFollow : MonoBehaviour
 				_pathCapacitor += TimeService.PCDeltaTime() / _currentGoalTarget.TravelTime;
 			}
 
-			float f;
+			float easedProgress;
 			switch (_currentGoalTarget.TravelEase)
 			{
 				case global::MoveCamera.CameraEase.OutSine:
-					f = EvaluateSineOut(_pathCapacitor);
+					easedProgress = EvaluateSineOut(_pathCapacitor);
 					break;
 				case global::MoveCamera.CameraEase.InSine:
-					f = EvaluateSineIn(_pathCapacitor);
+					easedProgress = EvaluateSineIn(_pathCapacitor);
 					break;
 				default:
-					f = _pathCapacitor;
+					easedProgress = _pathCapacitor;
 					break;
 			}
 
-			Vector3 lerpPoint = Vector3.Lerp(_previousPoint, _currentGoalTarget.Target.position, f);
+			Vector3 lerpPoint = Vector3.Lerp(_previousPoint, _currentGoalTarget.Target.position, easedProgress);
 			transform.localPosition = lerpPoint;
 			if (_pathCapacitor >= 1)
 			{
