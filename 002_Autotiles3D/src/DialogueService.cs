@@ -106,7 +106,7 @@ public class DialogueService : MonoBehaviour
 
 					if (dialogueSpeechBubble == null)
 					{
-						dialogueSpeechBubble = (DialogueSpeechBubble)CanvasFinder.Instance.speech;
+						dialogueSpeechBubble = CanvasFinder.Instance.speech;
 					}
 
 					dialogueSpeechBubble.StartConversation(conv);
@@ -116,7 +116,7 @@ public class DialogueService : MonoBehaviour
 
 					if (dialogueCutscene == null)
 					{
-						dialogueCutscene = (DialogueCutscene)CanvasFinder.Instance.cutscene;
+						dialogueCutscene = CanvasFinder.Instance.cutscene;
 					}
 
 
@@ -186,8 +186,8 @@ public class DialogueService : MonoBehaviour
 		bool creatingSection = false;
 		string currentEmotion = "";
 		DialogueSection currentSection = null;
-		int debug01Index = 0;
-		int debug02SectionIndex = -1;
+		int voiceLineIndex = 0;
+		int endOptionIndex = -1;
 		for (int i = 0; i < lines.Length; i++)
 		{
 			string line = lines[i].Trim();
@@ -251,12 +251,12 @@ public class DialogueService : MonoBehaviour
 				{
 					if (line.StartsWith("{"))
 					{
-						debug02SectionIndex = -1;
+						endOptionIndex = -1;
 					}
 					else if (line.StartsWith("}"))
 					{
 						creatingSection = false;
-						debug02SectionIndex = -1;
+						endOptionIndex = -1;
 						conversation.Sections.Add(currentSection.Id, currentSection);
 						currentSection = null;
 					}
@@ -269,54 +269,54 @@ public class DialogueService : MonoBehaviour
 					{
 						// Counts consecutive end-checks within a section. Any speech line or brace
 						// resets the count to -1, so the first check in a run gets 0.
-						debug02SectionIndex++;
-						// Expected form is "end-check [Dialogue]? end-dialogue|Id CompareType
-						// [CompareId]? = Result". The optional bracketed dialogue name shifts
+						endOptionIndex++;
+						// Expected form is "end-check [StateCheck]? end-dialogue|Id NextSectionId
+						// [EndCommand]? = OptionText". The optional bracketed state check shifts
 						// every later word by one.
 						string[] splitLine = line.Split(new[] { " = " }, StringSplitOptions.None);
 						string[] sectionEnd = splitLine[0].Split(' ');
 
 						int sectionEndIndex = 1;
 
-						// for some reason, it has some in the format of: end-check [DialogueName] Id
-						string checkDialogueName = "";
+						// for some reason, it has some in the format of: end-check [StateCheck] Id
+						string stateCheck = "";
 						if (sectionEnd[sectionEndIndex].StartsWith("["))
 						{
-							checkDialogueName = sectionEnd[1].Trim(new[] { '[', ']' });
+							stateCheck = sectionEnd[1].Trim(new[] { '[', ']' });
 							sectionEndIndex++;
 						}
 
 						bool endDialogue = sectionEnd[sectionEndIndex] == "end-dialogue";
 						sectionEndIndex++;
-						string compareType = sectionEnd[sectionEndIndex];
+						string nextSectionId = sectionEnd[sectionEndIndex];
 						sectionEndIndex++;
 
-						string compareId = "";
+						string endCommand = "";
 						if (sectionEndIndex < sectionEnd.Length)
 						{
-							compareId = sectionEnd[sectionEndIndex].Trim(new[] { '[', ']' });
+							endCommand = sectionEnd[sectionEndIndex].Trim(new[] { '[', ']' });
 						}
 
-						string resultId = "";
+						string optionText = "";
 						if (splitLine.Length > 1)
 						{
-							resultId = splitLine[1];
+							optionText = splitLine[1];
 						}
 
-						DialogueSectionEndOption sectionResult = new DialogueSectionEndOption(checkDialogueName,
-							endDialogue, compareType, compareId, resultId, debug02SectionIndex);
-						currentSection.EndOptions.Add(sectionResult);
+						DialogueSectionEndOption endOption = new DialogueSectionEndOption(stateCheck,
+							endDialogue, nextSectionId, endCommand, optionText, endOptionIndex);
+						currentSection.EndOptions.Add(endOption);
 					}
 					else
 					{
-						debug02SectionIndex = -1;
+						endOptionIndex = -1;
 
 						// Speech lines read "Character ... = speech = hint". A line without " = "
 						// throws here.
 						string[] splitLine = line.Split(new[] { " = " }, StringSplitOptions.None);
 						string characterName = splitLine[0].Split(' ')[0];
 						// Numbers speech lines across the whole file, not per section.
-						debug01Index++;
+						voiceLineIndex++;
 						string speech = splitLine[1];
 						string hintText = "";
 						if (splitLine.Length > 2)
@@ -325,7 +325,7 @@ public class DialogueService : MonoBehaviour
 						}
 
 						DialogueLine dialogueLine =
-							new DialogueLine(characterName, speech, currentEmotion, debug01Index, hintText);
+							new DialogueLine(characterName, speech, currentEmotion, voiceLineIndex, hintText);
 
 						currentSection.Lines.Add(dialogueLine);
 
