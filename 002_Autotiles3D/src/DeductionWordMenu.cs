@@ -137,12 +137,12 @@ public class DeductionWordMenu : BaseScrollGridMenu
     /// </summary>
     public static Dictionary<string, DeductionWorkSave> Save()
     {
-        Dictionary<string, DeductionWorkSave> tempDictionary = new Dictionary<string, DeductionWorkSave>();
+        Dictionary<string, DeductionWorkSave> answersCopy = new Dictionary<string, DeductionWorkSave>();
         foreach (KeyValuePair<string, DeductionWorkSave> item in currentAnswers)
         {
-            tempDictionary.Add(item.Key, item.Value.Copy());
+            answersCopy.Add(item.Key, item.Value.Copy());
         }
-        return tempDictionary;
+        return answersCopy;
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
     /// </summary>
     private List<int> SetupWordButtonOrder(string text)
     {
-        List<int> temp = new List<int>();
+        List<int> wordOrder = new List<int>();
         for (int i = 0; i < text.Length; i++)
         {
             if (Char.IsDigit(text[i]))
@@ -180,18 +180,18 @@ public class DeductionWordMenu : BaseScrollGridMenu
                 {
                     if (i + 1 < text.Length && Char.IsDigit(text[i + 1]))
                     {
-                        temp.Add(-1 + int.Parse(text[i].ToString() + text[i + 1].ToString()));
+                        wordOrder.Add(-1 + int.Parse(text[i].ToString() + text[i + 1].ToString()));
                         i++;
                     }
                     else
                     {
-                        temp.Add(-1 + int.Parse(text[i].ToString()));
+                        wordOrder.Add(-1 + int.Parse(text[i].ToString()));
                     }
                 }
                 
             }
         }
-        return temp;
+        return wordOrder;
     }
 
     public void Setup(DeductionSO deductionSO)
@@ -318,22 +318,22 @@ public class DeductionWordMenu : BaseScrollGridMenu
         int yIndex = -1;
         for (int i = 0; i < deductionText.textInfo.linkCount; i++)
         {
-            GameObject temp = Instantiate(prefab, transform);
-            RectTransform rectTrans = temp.GetComponent<RectTransform>();
+            GameObject buttonObject = Instantiate(prefab, transform);
+            RectTransform rectTrans = buttonObject.GetComponent<RectTransform>();
             rectTrans.anchoredPosition = SetButtonPosition(i) + (_isTrailer ? new Vector2(0, -4f) : new Vector2(0, -12f));
 
             // A new row starts whenever a button's world y differs from the first button in the
             // current row. This assumes the links come in reading order. When i == 0, the check
             // short-circuits before buttonRows[yIndex] is read with yIndex still at -1.
-            if (i == 0 || temp.transform.position.y != buttonRows[yIndex].items[0].transform.position.y)
+            if (i == 0 || buttonObject.transform.position.y != buttonRows[yIndex].items[0].transform.position.y)
             {
                 yIndex++;
                 buttonRows.Add(new BaseButtonGroup { items = new List<BaseButton>() });
             }
 
-            buttonRows[yIndex].items.Add(temp.GetComponent<BaseButton>());
+            buttonRows[yIndex].items.Add(buttonObject.GetComponent<BaseButton>());
 
-            DeductionWordButton deductionWordButton = temp.GetComponent<DeductionWordButton>();
+            DeductionWordButton deductionWordButton = buttonObject.GetComponent<DeductionWordButton>();
             // Colors each button by the word type of its mapped correct word, not by its position
             // in the text.
             deductionWordButton.SetupColor(deductionSO.correctWordList[_wordOrderList[i]].wordType);
@@ -351,11 +351,11 @@ public class DeductionWordMenu : BaseScrollGridMenu
                 {
                     // pivot at top-left
                     rectTrans.anchoredPosition = SetButtonPosition(index) + (_isTrailer ? new Vector2(0, -4f) : new Vector2(0, -12f));
-                    Vector3 p = rectTrans.position;
+                    Vector3 worldPosition = rectTrans.position;
                     rectTrans.anchorMin = new Vector2(0, 1);
                     rectTrans.anchorMax = new Vector2(0, 1);
                     rectTrans.pivot = new Vector2(0, 1);
-                    rectTrans.position = p;
+                    rectTrans.position = worldPosition;
                     rectTrans.anchoredPosition += new Vector2(0, 40f);
                 }
             }, true));
@@ -571,9 +571,9 @@ public class DeductionWordMenu : BaseScrollGridMenu
     //Returns true if all the answers are correct
     private bool CheckForCorrect()
     {
-        // Despite its name, this is true only when every slot is filled and none is wrong. A true
-        // value means the deduction is solved.
-        bool anyIncorrect = true;
+        // This is true only when every slot is filled and none is wrong. A true value means the
+        // deduction is solved.
+        bool allCorrect = true;
         bool allFilled = true;
 
         int incorrectCount = 0;
@@ -583,7 +583,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
             if (currentAnswers[_currentDeduction.name].currentWords[i] == null)
             {
                 allFilled = false;
-                anyIncorrect = false;
+                allCorrect = false;
                 break;
             }
         }
@@ -606,15 +606,15 @@ public class DeductionWordMenu : BaseScrollGridMenu
 
                     foreach (int i in answerGroup.GroupedIndices)
                     {
-                        string temp = currentAnswers[_currentDeduction.name].currentWords[_wordOrderList[i]];
-                        if (correctNames.Contains(temp))
+                        string answer = currentAnswers[_currentDeduction.name].currentWords[_wordOrderList[i]];
+                        if (correctNames.Contains(answer))
                         {
                             _wordButtons[i].SetStrokeColor(DeductionWordButton.ResultType.Correct);
-                            correctNames.Remove(temp);
+                            correctNames.Remove(answer);
                         }
                         else
                         {
-                            anyIncorrect = false;
+                            allCorrect = false;
                             incorrectCount++;
                             _wordButtons[i].SetStrokeColor(DeductionWordButton.ResultType.Incorrect);
                         }
@@ -627,7 +627,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
                 {
                     if (_currentDeduction.correctWordList[_wordOrderList[i]].name != currentAnswers[_currentDeduction.name].currentWords[_wordOrderList[i]])
                     {
-                        anyIncorrect = false;
+                        allCorrect = false;
                         incorrectCount++;
                         _wordButtons[i].SetStrokeColor(DeductionWordButton.ResultType.Incorrect);
                     }
@@ -642,7 +642,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
 
         // On a solve, the final signature frame is shown at once and every button is marked
         // complete.
-        if (anyIncorrect)
+        if (allCorrect)
         {
             currentAnswers[_currentDeduction.name].Completed = true;
             doneStamp.gameObject.SetActive(true);
@@ -662,8 +662,8 @@ public class DeductionWordMenu : BaseScrollGridMenu
         {
             wrongLabel.gameObject.SetActive(true);
 
-            float col = 96f / 255f;
-            wrongLabelText.GetText().color = new Color(col, col, col, 1f);
+            float grey = 96f / 255f;
+            wrongLabelText.GetText().color = new Color(grey, grey, grey, 1f);
 
             _attemptsThisSetup++;
 
