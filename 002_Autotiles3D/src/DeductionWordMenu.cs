@@ -505,7 +505,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
             }));
             // Plays the stamp frames by tweening a float from 0 to Count-1 and flooring it. With 8
             // sprites, index 7 is shown only at the very end of the 0.7 s tween.
-            _completeSequence.Append(DOVirtual.Float(0f, (float)(bigStampSprites.Count - 1), 0.7f, (f) => 
+            _completeSequence.Append(DOVirtual.Float(0f, bigStampSprites.Count - 1, 0.7f, (f) => 
                 { 
                     int i = Mathf.FloorToInt(f);
                     bigStamp.sprite = (bigStampSprites[i]); 
@@ -516,7 +516,7 @@ public class DeductionWordMenu : BaseScrollGridMenu
                 _completeSequence?.Join(DOVirtual.DelayedCall(0.2f, () => { InputService.Instance.Rumble(0.2f, 0.75f, 0.75f); }));
             }
             _completeSequence?.AppendInterval(0.35f);
-            _completeSequence.Append(DOVirtual.Float(0f, (float)(signatureSprites.Count - 1), 0.8f, (f) =>
+            _completeSequence.Append(DOVirtual.Float(0f, signatureSprites.Count - 1, 0.8f, (f) =>
             {
                 int i = Mathf.FloorToInt(f);
                 signature.sprite = (signatureSprites[i]);
