@@ -16,8 +16,8 @@ public class DialogueSpeechBubble : BaseDialogue
 
 	public override Sequence StartConversation(DialogueConversation conversation, bool restart = false)
 	{
-		var returnVal = base.StartConversation(conversation, restart);
-		if (returnVal == null)
+		var sequence = base.StartConversation(conversation, restart);
+		if (sequence == null)
 		{
 			return null;
 		}
@@ -25,19 +25,19 @@ public class DialogueSpeechBubble : BaseDialogue
 		// The box starts collapsed, and ShowLine grows it back to full size.
 		textboxImage.rectTransform.localScale = Vector3.zero;
 
-		_animationSequence = returnVal;
-		return returnVal;
+		_animationSequence = sequence;
+		return sequence;
 	}
 
 	public override Sequence HideConversation(bool conversationEnd = false)
 	{
-		var returnVal = base.HideConversation(conversationEnd);
+		var sequence = base.HideConversation(conversationEnd);
 
-		returnVal
+		sequence
 			.Append(textboxImage.rectTransform.DOScale(0, 0.3f).SetEase(Ease.OutSine)
 			);
 
-		_animationSequence = returnVal;
+		_animationSequence = sequence;
 		return _animationSequence;
 	}
 
@@ -88,9 +88,9 @@ public class DialogueSpeechBubble : BaseDialogue
 		}
 		
 		float offSet = cutOffEdgeDistance * scale;
-		float mewUpOffset = offSet + textboxImage.rectTransform.sizeDelta.y * 0.5f;
+		float moveUpOffset = offSet + textboxImage.rectTransform.sizeDelta.y * 0.5f;
 
-		textboxImage.rectTransform.anchoredPosition += new Vector2(0, mewUpOffset);
+		textboxImage.rectTransform.anchoredPosition += new Vector2(0, moveUpOffset);
 
 		// When clamping pushed the box down off the top, the box is flipped below the character.
 		// Its clamped x is kept and the pointer is mirrored onto the top edge.
@@ -98,11 +98,11 @@ public class DialogueSpeechBubble : BaseDialogue
 		{
 			if (screenPosition.y < Screen.height)
 			{
-				var best = textboxImage.rectTransform.anchoredPosition.x;
+				var clampedX = textboxImage.rectTransform.anchoredPosition.x;
 				textboxImage.rectTransform.position = screenPosition;
 				textboxImage.rectTransform.anchoredPosition =
-					new Vector2(best, textboxImage.rectTransform.anchoredPosition.y);
-				textboxImage.rectTransform.anchoredPosition -= new Vector2(0, mewUpOffset);
+					new Vector2(clampedX, textboxImage.rectTransform.anchoredPosition.y);
+				textboxImage.rectTransform.anchoredPosition -= new Vector2(0, moveUpOffset);
 
 
 				pointyBitShadow.anchorMin = new Vector2(0.5f, 1);
@@ -112,12 +112,12 @@ public class DialogueSpeechBubble : BaseDialogue
 				pointyBitShadow.localScale = new Vector3(1, -1, 1);
 
 				float minY = renderArea.anchoredPosition.y + renderArea.rect.yMin;
-				float bestYMin = textboxImage.rectTransform.anchoredPosition.y - textboxImage.rectTransform.sizeDelta.y / 2;
+				float boxBottom = textboxImage.rectTransform.anchoredPosition.y - textboxImage.rectTransform.sizeDelta.y / 2;
 				// Leaves a 30-unit margin above the bottom of the render area.
-				bestYMin -= 30f;
-				if (bestYMin < minY)
+				boxBottom -= 30f;
+				if (boxBottom < minY)
 				{
-					textboxImage.rectTransform.anchoredPosition += new Vector2(0, (minY - bestYMin));
+					textboxImage.rectTransform.anchoredPosition += new Vector2(0, (minY - boxBottom));
 				}
 			}
 		}
@@ -140,37 +140,37 @@ public class DialogueSpeechBubble : BaseDialogue
 		Vector2 rectPosition = rectToCheck.anchoredPosition;
 		Vector2 renderYRange = new Vector2(renderArea.anchoredPosition.y + renderArea.rect.yMin,
 			renderArea.anchoredPosition.y + renderArea.rect.yMax);
-		float renderMaxY = rectPosition.y + rectToCheck.rect.yMax;
-		float renderMinY = rectPosition.y + rectToCheck.rect.yMin;
-		renderMaxY += 50f;
+		float rectMaxY = rectPosition.y + rectToCheck.rect.yMax;
+		float rectMinY = rectPosition.y + rectToCheck.rect.yMin;
+		rectMaxY += 50f;
 
 		Vector2 renderXRange = new Vector2(renderArea.anchoredPosition.x + renderArea.rect.xMin,
 			renderArea.anchoredPosition.x + renderArea.rect.xMax);
-		float renderMaxX = rectPosition.x + rectToCheck.rect.xMax;
-		float renderMinX = rectPosition.x + rectToCheck.rect.xMin;
+		float rectMaxX = rectPosition.x + rectToCheck.rect.xMax;
+		float rectMinX = rectPosition.x + rectToCheck.rect.xMin;
 
 		Vector2 moveBy = Vector2.zero;
 		bool movedDownOnly = false;
-		if (renderMaxY > renderYRange.y)
+		if (rectMaxY > renderYRange.y)
 		{
-			moveBy.y = renderMaxY - renderYRange.y;
+			moveBy.y = rectMaxY - renderYRange.y;
 			rectPosition.y -= moveBy.y;
 			movedDownOnly = true;
 		}
-		else if (renderMinY < renderYRange.x)
+		else if (rectMinY < renderYRange.x)
 		{
-			moveBy.y = renderMinY - renderYRange.x;
+			moveBy.y = rectMinY - renderYRange.x;
 			rectPosition.y -= moveBy.y;
 		}
 
-		if (renderMaxX > renderXRange.y)
+		if (rectMaxX > renderXRange.y)
 		{
-			moveBy.x = renderMaxX - renderXRange.y;
+			moveBy.x = rectMaxX - renderXRange.y;
 			rectPosition.x -= moveBy.x;
 		}
-		else if (renderMinX < renderXRange.x)
+		else if (rectMinX < renderXRange.x)
 		{
-			moveBy.x = renderMinX - renderXRange.x;
+			moveBy.x = rectMinX - renderXRange.x;
 			rectPosition.x -= moveBy.x;
 		}
 
@@ -212,11 +212,11 @@ public class DialogueSpeechBubble : BaseDialogue
 			nameLabelText.rectTransform.sizeDelta = new Vector2(160, 44.7f);
 			
 			nameLabelText.ForceMeshUpdate();
-			Vector2 otherRV = nameLabelText.GetRenderedValues();
+			Vector2 renderedSize = nameLabelText.GetRenderedValues();
 
 			// The label is capped at the text width minus 60, and the shadow adds 60 back for
 			// padding.
-			nameLabelText.rectTransform.sizeDelta = new Vector2(Mathf.Min(otherRV.x, dialogueBoxText.rectTransform.sizeDelta.x - 60), 44.7f);
+			nameLabelText.rectTransform.sizeDelta = new Vector2(Mathf.Min(renderedSize.x, dialogueBoxText.rectTransform.sizeDelta.x - 60), 44.7f);
 			
 			nameLabelShadow.rectTransform.sizeDelta = new Vector2(nameLabelText.rectTransform.sizeDelta.x + 60,
 				nameLabelShadow.rectTransform.sizeDelta.y);
@@ -300,10 +300,9 @@ public class DialogueSpeechBubble : BaseDialogue
 
 		optionsShadow.gameObject.SetActive(true);
 
-		// This uses the full height despite the "half" name. The check works in screen units
-		// offset by half the screen height.
-		float optionsShadowHalfHeight = optionsShadow.rectTransform.sizeDelta.y;
-		float bottom = textboxImage.rectTransform.anchoredPosition.y - (optionsShadowHalfHeight + textboxImage.rectTransform.sizeDelta.y * .5f) +
+		// The check works in screen units offset by half the screen height.
+		float optionsShadowHeight = optionsShadow.rectTransform.sizeDelta.y;
+		float bottom = textboxImage.rectTransform.anchoredPosition.y - (optionsShadowHeight + textboxImage.rectTransform.sizeDelta.y * .5f) +
 		               Screen.height / 2f;
 
 		if (bottom < 0)
