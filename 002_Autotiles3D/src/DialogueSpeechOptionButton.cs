@@ -5,17 +5,17 @@ using UnityEngine;
 public class DialogueSpeechOptionButton : DialogueOptionButton
 {
 	public DialogueOptionArrow arrow;
-	private Color selected;
-	private Color notSelected;
+	private Color selectedColor;
+	private Color unselectedColor;
 
 	public override void Setup(DialogueSectionEndOption option, Color light, Color dark)
 	{
 		base.Setup(option, light, dark);
 
-		selected = Color.white;
-		notSelected = new Color(51 / 255f, 62 / 255f, 16 / 255f);
+		selectedColor = Color.white;
+		unselectedColor = new Color(51 / 255f, 62 / 255f, 16 / 255f);
 		arrow.canvasGroup.alpha = 0;
-		text.color = notSelected;
+		text.color = unselectedColor;
 		text.rectTransform.anchoredPosition =
 			new Vector2(0, text.rectTransform.anchoredPosition.y); // the text doesn't share the same anchor.
 	}
@@ -23,7 +23,7 @@ public class DialogueSpeechOptionButton : DialogueOptionButton
 	public override void OnPointerEntered()
 	{
 		base.OnPointerEntered();
-		text.color = selected;
+		text.color = selectedColor;
 
 		// Each hover change kills the running slide so that quick enter and exit moves don't
 		// stack.
@@ -36,7 +36,7 @@ public class DialogueSpeechOptionButton : DialogueOptionButton
 	public override void OnPointerExited()
 	{
 		base.OnPointerExited();
-		text.color = notSelected;
+		text.color = unselectedColor;
 
 		_enterTween?.Kill();
 		_enterTween = text.rectTransform.DOAnchorPosX(0, 0.3f);
