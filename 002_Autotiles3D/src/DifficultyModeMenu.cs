@@ -32,14 +32,14 @@ public class DifficultyModeMenu : HorizontalListMenu
         mainMenu.gameObject.SetActive(false);
         bottomStuff.gameObject.SetActive(false);
 
-        Transform transform1 = transform.GetChild(0);
+        Transform panel = transform.GetChild(0);
 
-        transform1.localScale = new Vector3(0.25f, 0.25f, 0.25f);
+        panel.localScale = new Vector3(0.25f, 0.25f, 0.25f);
         // Total 0.65s: scale 0.25→1 in 0.3s with OutBack overshoot 3, a 0.1s pause, then a 0.25s
         // fade in.
         _turnSequence = DOTween.Sequence()
             .SetUpdate(true)
-            .Append(transform1.DOScale(1f, 0.3f).SetEase(Ease.OutBack, 3f))
+            .Append(panel.DOScale(1f, 0.3f).SetEase(Ease.OutBack, 3f))
             .AppendInterval(0.1f)
             .Append(canvasGroup.DOFade(1f, 0.25f).SetEase(Ease.Linear))
             .OnComplete(() =>
@@ -60,12 +60,12 @@ public class DifficultyModeMenu : HorizontalListMenu
         // Killing the open sequence stops its OnComplete from re-enabling input while closing.
         _turnSequence?.Kill();
         _turningOffOrOn = true;
-        var transform1 = transform.GetChild(0);
+        var panel = transform.GetChild(0);
         // 0.15s fade then 0.15s shrink, 0.3s in all, before the save loads.
         _turnSequence = DOTween.Sequence()
             .SetUpdate(true)
             .Append(canvasGroup.DOFade(0f, 0.15f).SetEase(Ease.Linear))
-            .Append(transform1.DOScale(0f, 0.15f))
+            .Append(panel.DOScale(0f, 0.15f))
             .OnComplete(() =>
             {
                 _turningOffOrOn = false;
