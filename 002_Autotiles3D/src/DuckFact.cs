@@ -10,7 +10,7 @@ using UnityEngine;
 public class DuckFact : MonoBehaviour {
     public List<string> factKeys = new List<string>();
     private List<int> _factOrder = new List<int>();
-    private int _lastInt = -1;
+    private int _lastFactIndex = -1;
     public LocalizableTMPText text;
 
     private void OnEnable() {
@@ -27,15 +27,15 @@ public class DuckFact : MonoBehaviour {
 
             // Dropping the first entry when it matches the last shown fact avoids the same fact
             // twice in a row across reshuffles; that fact is skipped for that round.
-            if (_factOrder.Count > 1 && _factOrder[0] == _lastInt) {
+            if (_factOrder.Count > 1 && _factOrder[0] == _lastFactIndex) {
                 _factOrder.RemoveAt(0);
             }
         }
 
         // With an empty factKeys list _factOrder stays empty and this index throws.
-        _lastInt = _factOrder[0];
+        _lastFactIndex = _factOrder[0];
 
-        text.Key = factKeys[_lastInt];
+        text.Key = factKeys[_lastFactIndex];
 
         _factOrder.RemoveAt(0);
     }
