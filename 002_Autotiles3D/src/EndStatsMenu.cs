@@ -93,9 +93,9 @@ public class EndStatsMenu : UIInput
                     percentSign = " %";
                 }
 
-                manfredText.text = (Mathf.RoundToInt(((float)manfredTotal / (float)total) * 100f)).ToString() + percentSign;
-                sophieText.text = (Mathf.RoundToInt(((float)sophieTotal / (float)total) * 100f)).ToString() + percentSign;
-                borisText.text = (Mathf.RoundToInt(((float)borisTotal / (float)total) * 100f)).ToString() + percentSign;
+                manfredText.text = (Mathf.RoundToInt(((float)manfredTotal / total) * 100f)).ToString() + percentSign;
+                sophieText.text = (Mathf.RoundToInt(((float)sophieTotal / total) * 100f)).ToString() + percentSign;
+                borisText.text = (Mathf.RoundToInt(((float)borisTotal / total) * 100f)).ToString() + percentSign;
             }
         }
     }
