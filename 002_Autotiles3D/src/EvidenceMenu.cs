@@ -135,7 +135,7 @@ public class EvidenceMenu : BaseScrollGridMenu {
 
         buttons = new Dictionary<Vector2Int, EvidenceButton>();
 
-        List<InventoryItem> questItems = GetActiveQuestItems();
+        List<InventoryItem> ownedQuestItems = GetActiveQuestItems();
 
         int listPosition = 0;
         for (int y = 0; y < buttonRows.Count; y++) {
@@ -144,8 +144,8 @@ public class EvidenceMenu : BaseScrollGridMenu {
                 buttons.Add(new Vector2Int(x, y), button);
                 // Owned quest items fill slots in list order and the rest of the quest-item slots
                 // are emptied; the remaining buttons keep their item as assigned.
-                if (listPosition < questItems.Count) {
-                    button.item = questItems[listPosition];
+                if (listPosition < ownedQuestItems.Count) {
+                    button.item = ownedQuestItems[listPosition];
                 }
                 else if (listPosition < this.questItems.Count) {
                     button.item = null;
