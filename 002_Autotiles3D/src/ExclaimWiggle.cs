@@ -17,10 +17,9 @@ public class ExclaimWiggle : MonoBehaviour
 
     private void OnDisable()
     {
-        Sequence wiggleTween = this._wiggleTween;
-        if (wiggleTween != null)
+        if (this._wiggleTween != null)
         {
-            TweenExtensions.Kill(wiggleTween, false);
+            TweenExtensions.Kill(this._wiggleTween, false);
         }
         // Killing part-way leaves the mark tilted, so its rotation is reset.
         this.rectTransform.localEulerAngles = Vector3.zero;
