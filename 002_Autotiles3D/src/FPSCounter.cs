@@ -19,7 +19,7 @@ public class FPSCounter : MonoBehaviour
         {
             // Instant rate is from the latest frame only and is sampled every 0.1 seconds, not
             // every frame.
-            float currentFrameTime = 1.0f / Time.unscaledDeltaTime;
+            float currentFrameRate = 1.0f / Time.unscaledDeltaTime;
 
             // Frame times go into the queue, not rates, so the average is time-weighted, e.g. 16
             // ms and 33 ms give about 40 fps rather than 46.
@@ -32,8 +32,8 @@ public class FPSCounter : MonoBehaviour
             }
 
             //Get our Average value
-            float averageFrameTime = 1.0f / previousFrameTimes.Average();
-            label = System.Math.Round(currentFrameTime, 3) + "\n" + System.Math.Round(averageFrameTime, 3);
+            float averageFrameRate = 1.0f / previousFrameTimes.Average();
+            label = System.Math.Round(currentFrameRate, 3) + "\n" + System.Math.Round(averageFrameRate, 3);
             yield return new WaitForSeconds(0.1f);
         }
     }
