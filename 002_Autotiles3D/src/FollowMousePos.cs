@@ -140,8 +140,8 @@ public class FollowMousePos : GameplayInput
 
     private bool CheckToHitInteractObject()
     {
-        Vector2 value = Mouse.current.position.ReadValue();
-        Vector3 screenPos = new Vector3(value.x, value.y, 0f);
+        Vector2 mousePosition = Mouse.current.position.ReadValue();
+        Vector3 screenPos = new Vector3(mousePosition.x, mousePosition.y, 0f);
 
         Ray ray = MouseService.Instance.cam.ScreenPointToRay(screenPos);
         Debug.DrawLine(ray.origin, ray.origin + ray.direction * 1000f, Color.red, 5f);
