@@ -23,7 +23,7 @@ public class HintAreaButton : BaseButton
 	public Image iconImage;
 	private string _hintStringKey;
 	public Action<int> OnUnlock;
-	private AudioClipPlayer clip;
+	private AudioClipPlayer _holdSound;
     private void Update()
     {
 	    if (_unlocked || !_unlockable)
@@ -56,17 +56,17 @@ public class HintAreaButton : BaseButton
 		_buttonDown = true;
 		if (!_unlocked && _unlockable)
 		{
-			clip = AudioService.Instance.PlaySound("audio_dd2_UI_Load_Hint");
+			_holdSound = AudioService.Instance.PlaySound("audio_dd2_UI_Load_Hint");
         }
     }
 	public override void OnButtonUp()
 	{
 		base.OnButtonUp();
 		_buttonDown = false;
-		if (clip != null)
+		if (_holdSound != null)
 		{
-			clip.Return();
-			clip = null;
+			_holdSound.Return();
+			_holdSound = null;
 		}
 	}
 	public void Setup(bool locked, bool unlockable, string hintKey)
@@ -97,15 +97,15 @@ public class HintAreaButton : BaseButton
 		lockCircle.SetActive(false);
 		unlockCircle.SetActive(true);
 		hintText.Key = _hintStringKey;
-		var textGet = hintText.GetText();
-		textGet.alignment = TextAlignmentOptions.TopLeft;
-		textGet.enableAutoSizing = false;
-        textGet.fontSize = 26;
-        textGet.lineSpacing = 10;
+		var text = hintText.GetText();
+		text.alignment = TextAlignmentOptions.TopLeft;
+		text.enableAutoSizing = false;
+        text.fontSize = 26;
+        text.lineSpacing = 10;
         // The mesh is forced to update so textBounds reflects the new text before it sizes the
         // box; 138 is the padding added above and below the text height.
-        textGet.ForceMeshUpdate(false, true);
-		var height = textGet.textBounds.size.y;
+        text.ForceMeshUpdate(false, true);
+		var height = text.textBounds.size.y;
 		hintBoxTransform.sizeDelta = new Vector2(hintBoxTransform.sizeDelta.x, 138 + height);
 		if (animate)
 		{
@@ -115,10 +115,10 @@ public class HintAreaButton : BaseButton
 			// save again.
 			OnUnlock?.Invoke(_index.y);
 		}
-		if (clip != null)
+		if (_holdSound != null)
 		{
-			clip.Return();
-			clip = null;
+			_holdSound.Return();
+			_holdSound = null;
 		}
     }
 	private void Lock()
@@ -127,10 +127,10 @@ public class HintAreaButton : BaseButton
         lockCircle.SetActive(true);
         unlockCircle.SetActive(false);
         hintText.Key = _unlockable ? "Hints.Unlock" : "Hints.Wait";
-        var textGet = hintText.GetText();
-        textGet.alignment = TextAlignmentOptions.Center;
-        textGet.enableAutoSizing = true;
-        textGet.lineSpacing = 0;
+        var text = hintText.GetText();
+        text.alignment = TextAlignmentOptions.Center;
+        text.enableAutoSizing = true;
+        text.lineSpacing = 0;
         hintBoxTransform.sizeDelta = new Vector2(hintBoxTransform.sizeDelta.x, 186.5f);
     }
 	public void SetUnlockable(bool on)
