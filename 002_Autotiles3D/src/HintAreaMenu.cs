@@ -52,12 +52,12 @@ public class HintAreaMenu : BaseScrollGridMenu
 	public static Dictionary<string, List<bool>> Save()
 	{
 		// Copies only the dictionary; the lists inside are shared with the live saves.
-		var send = new Dictionary<string, List<bool>>();
+		var copy = new Dictionary<string, List<bool>>();
 		foreach (var keyPair in _saves)
 		{
-			send.Add(keyPair.Key, keyPair.Value);
+			copy.Add(keyPair.Key, keyPair.Value);
 		}
-		return send;
+		return copy;
 	}
 
     protected override void UpdatePosition(Vector2Int position)
@@ -71,12 +71,12 @@ public class HintAreaMenu : BaseScrollGridMenu
         {
             AudioService.Instance.PlaySound("audio_ui_book_navigate");
 
-            var hb = buttons[position.y];
-            var hintRT = hb.hintBoxTransform;
+            var hintButton = buttons[position.y];
+            var hintBox = hintButton.hintBoxTransform;
             // Normalized scroll value that brings the second hint box into view: its top edge
             // offset, from box height and anchored y, as a fraction of content height, flipped
             // because 1 is the top.
-            var moveHeight = (1 - ((hintRT.sizeDelta.y / 2f) - hb.rectTransform.anchoredPosition.y) / content.sizeDelta.y);
+            var moveHeight = (1 - ((hintBox.sizeDelta.y / 2f) - hintButton.rectTransform.anchoredPosition.y) / content.sizeDelta.y);
 
 			if (position.y == buttonRows.Count - 1)
 			{
@@ -148,9 +148,9 @@ public class HintAreaMenu : BaseScrollGridMenu
         {
             AudioService.Instance.PlaySound("audio_ui_book_back");
         }
-        foreach (var buttons in buttonRows)
+        foreach (var row in buttonRows)
         {
-            foreach (var button in buttons.items)
+            foreach (var button in row.items)
             {
                 button.OnPointerExited();
             }
@@ -193,17 +193,17 @@ public class HintAreaMenu : BaseScrollGridMenu
 				// Counts unlocked hints minus one; only the hint right after the last unlocked one
 				// is unlockable. Example: flags true, false, false give unlockable only to index
 				// 1.
-				int lockedCount = -1;
+				int lastUnlockedIndex = -1;
 				// As in the branch below, a deduction may have fewer than three hint keys.
 				for (int i = 0; i < 3; i++)
                 {
 	                if (_currentDeduction.HintKeys.Count > i)
 	                {
 		                var unlocked = data[i];
-		                buttons[i].Setup(!unlocked, lockedCount == i - 1, _currentDeduction.HintKeys[i]);
+		                buttons[i].Setup(!unlocked, lastUnlockedIndex == i - 1, _currentDeduction.HintKeys[i]);
 		                if (unlocked)
 		                {
-			                lockedCount++;
+			                lastUnlockedIndex++;
 		                }
 	                }
                 }
