@@ -166,13 +166,13 @@ public class HintListMenu : BaseScrollGridMenu
                 // Each button is stacked downward by its running index, not by row, e.g. the third
                 // entry (index 2) with height 60 and padding 10 sits at y = -(yOffset + 140).
                 button.rectTransform.anchoredPosition = new Vector2(xOffset, - (yOffset + deductionCount  * button.rectTransform.sizeDelta.y + deductionCount * yPadding));
-                HintListButton intelButton = buttonRows[i].items[j].GetComponent<HintListButton>();
-                intelButton.deductionSO = deduction;
-                intelButton.Setup();
+                HintListButton hintButton = buttonRows[i].items[j].GetComponent<HintListButton>();
+                hintButton.deductionSO = deduction;
+                hintButton.Setup();
                 
                 // Keys are (column, row), the same order as _currentPosition, so they can be
                 // looked up with it directly.
-                buttons.Add(new Vector2Int(j, i), intelButton);
+                buttons.Add(new Vector2Int(j, i), hintButton);
                 
                 deductionCount++;
             }
@@ -324,10 +324,10 @@ public class HintListMenu : BaseScrollGridMenu
         }
 
         // Only HintListButtons are put in this grid, so the cast holds for any non-null button.
-        HintListButton b = (HintListButton)button;
-        if (b.isActiveAndEnabled)
+        HintListButton hintButton = (HintListButton)button;
+        if (hintButton.isActiveAndEnabled)
         {
-            areaMenu.Setup(b.deductionSO);
+            areaMenu.Setup(hintButton.deductionSO);
         }
 
         // The area panel is turned off on every new hover. It is turned on again only by a press
@@ -341,11 +341,11 @@ public class HintListMenu : BaseScrollGridMenu
         if (InputService.Instance.IsMousingMenus)
         {
             // Leaves only one button looking hovered when the mouse moves fast between buttons.
-            foreach (HintListButton bt in buttons.Values)
+            foreach (HintListButton otherButton in buttons.Values)
             {
-                if (bt != button)
+                if (otherButton != button)
                 {
-                    bt.ForcePointerExit();
+                    otherButton.ForcePointerExit();
                 }
             }
         }
