@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class HintOpenButton : GameplayInput, IPointerEnterHandler, IPointerExitHandler
 {
-    private bool IsMouseEntered;
+    private bool _isMouseEntered;
 
     protected override void OnEnable()
     {
@@ -17,7 +17,7 @@ public class HintOpenButton : GameplayInput, IPointerEnterHandler, IPointerExitH
     protected override void EarlyMouse0Down()
     {
         base.EarlyMouse0Down();
-        if (IsMouseEntered)
+        if (_isMouseEntered)
         {
             if (!MenuService.Instance.IsInMenu())
             {
@@ -26,7 +26,7 @@ public class HintOpenButton : GameplayInput, IPointerEnterHandler, IPointerExitH
 
             // Entry flag is cleared after each click, so another click needs a fresh pointer
             // enter.
-            IsMouseEntered = false;
+            _isMouseEntered = false;
         }
     }
 
@@ -66,11 +66,11 @@ public class HintOpenButton : GameplayInput, IPointerEnterHandler, IPointerExitH
 
     void IPointerEnterHandler.OnPointerEnter(PointerEventData eventData)
     {
-        IsMouseEntered = true;
+        _isMouseEntered = true;
     }
 
     void IPointerExitHandler.OnPointerExit(PointerEventData eventData)
     {
-        IsMouseEntered = false;
+        _isMouseEntered = false;
     }
 }

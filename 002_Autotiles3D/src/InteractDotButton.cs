@@ -13,7 +13,7 @@ public class InteractDotButton : GameplayInput, IPointerEnterHandler, IPointerEx
   }
 
   public InteractObject.InteractType interactType;
-  private bool IsMouseEntered;
+  private bool _isMouseEntered;
 
   public ExtraAction extraAction;
   /// <summary>
@@ -40,11 +40,11 @@ public class InteractDotButton : GameplayInput, IPointerEnterHandler, IPointerEx
   protected override void EarlyMouse0Down()
   {
     base.EarlyMouse0Down();
-    if (IsMouseEntered)
+    if (_isMouseEntered)
     {
       var position = npc != null ? npc.PlayerWalkPosition.position : default;
       CheckInteract(position);
-      IsMouseEntered = false;
+      _isMouseEntered = false;
     }
   }
 
@@ -112,11 +112,11 @@ public class InteractDotButton : GameplayInput, IPointerEnterHandler, IPointerEx
 
   void IPointerEnterHandler.OnPointerEnter(PointerEventData eventData)
   {
-    IsMouseEntered = true;
+    _isMouseEntered = true;
   }
 
   void IPointerExitHandler.OnPointerExit(PointerEventData eventData)
   {
-    IsMouseEntered = false;
+    _isMouseEntered = false;
   }
 }
