@@ -7,7 +7,7 @@ public class HudElement : MonoBehaviour
     public Vector2 hidePosition;
     public Vector2 showPosition;
     protected Sequence _hideSequence;
-    private float _time = 0.3f;
+    private float _slideDuration = 0.3f;
 
     public bool HideInDialogue;
 
@@ -56,6 +56,6 @@ public class HudElement : MonoBehaviour
         // Runs on unscaled time in the Normal update, so it moves while paused.
         _hideSequence = DOTween.Sequence().SetUpdate(UpdateType.Normal, true);
 
-        _hideSequence.Append(rectTransform.DOAnchorPos(hide ? hidePosition : showPosition, _time));
+        _hideSequence.Append(rectTransform.DOAnchorPos(hide ? hidePosition : showPosition, _slideDuration));
     }
 }
