@@ -17,10 +17,10 @@ public class InstanceSave
     /// </summary>
     public InstanceSave()
     {
-        foreach (var on in OnEnterTrigger.savables)
+        foreach (var onEnter in OnEnterTrigger.savables)
         {
-            if (on.Value != null)
-                onEnterSaves.Add(on.Key, (OnEnterData)on.Value.Save());
+            if (onEnter.Value != null)
+                onEnterSaves.Add(onEnter.Key, (OnEnterData)onEnter.Value.Save());
         }
 
         foreach (var npc in NPCUnit.savableNPCs)
