@@ -48,9 +48,9 @@ public class InteractObject : MonoBehaviour
     {
         // Iterates over a copy because CheckIfConversationPlayable can disable objects, and
         // OnDisable removes them from the list.
-        foreach (var obj in new List<InteractObject>(_interactObjects))
+        foreach (var interactObject in new List<InteractObject>(_interactObjects))
         {
-            obj.CheckIfConversationPlayable();
+            interactObject.CheckIfConversationPlayable();
         }
     }
 
@@ -316,29 +316,29 @@ public class InteractObject : MonoBehaviour
     protected virtual bool HasDoneInteractions() 
     {
         if (_isDoor) return false;
-        bool b = true;
+        bool allDone = true;
         
         if (conversationAsset != null)
         {
             bool canPerformConvo = !DialogueService.Instance.IsConversationExhausted(conversationAsset.name);
             bigDotTalk.sprite = canPerformConvo ? bigDot : bigDotGrey;
-            if (canPerformConvo) b = false;
+            if (canPerformConvo) allDone = false;
         }
 
         if (inspectPrefab != null)
         {
             bool canPerformInspect = !InvestigateMenu.CompletedInspections.Contains(inspectPrefab.name);
             bigDotInspect.sprite = canPerformInspect ? bigDot : bigDotGrey;
-            if (canPerformInspect) b = false;
+            if (canPerformInspect) allDone = false;
         }
 
         if (interrogationSO != null)
         {
             bool canPerformInterrogation = interrogationSO.IsThereAvailableConversation();
             bigDotInterrogate.sprite = canPerformInterrogation ? bigDot : bigDotGrey;
-            if (canPerformInterrogation) b = false;
+            if (canPerformInterrogation) allDone = false;
         }
 
-        return b;
+        return allDone;
     }
 }
