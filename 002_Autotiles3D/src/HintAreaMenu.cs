@@ -229,14 +229,14 @@ public class HintAreaMenu : BaseScrollGridMenu
     }
     private void SetupButtonPosition()
     {
-	    int count = 0;
+	    int index = 0;
 		float y = -98;
 		bool hasList = _saves.ContainsKey(_currentDeduction.name);
 	    foreach (var button in buttons)
 	    {
 		    button.rectTransform.anchoredPosition = new Vector2(button.rectTransform.anchoredPosition.x,
 			    y);
-		    if (hasList && _saves[_currentDeduction.name][count])
+		    if (hasList && _saves[_currentDeduction.name][index])
 		    {
 			    y -= (button.hintBoxTransform.sizeDelta.y + 45);
 		    }
@@ -246,7 +246,7 @@ public class HintAreaMenu : BaseScrollGridMenu
 			    // actual size.
 			    y -= (85f * 2.75f + 45);
 		    }
-			count++;
+			index++;
 	    }
 	    // Content height is the distance covered from the -98 start plus a 74 margin, which is
 	    // where the final y lands.
