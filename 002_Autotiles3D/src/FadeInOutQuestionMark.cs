@@ -10,14 +10,14 @@ public class FadeInOutQuestionMark : MonoBehaviour
     public bool fadingOut;
 
     bool wait;
-    float _waitCapacitor;
+    float _waitTimer;
     private void Update()
     {
         // While holding, alpha is left at its clamped zero and no fade runs.
         if (wait)
         {
-            _waitCapacitor += Time.deltaTime;
-            if (_waitCapacitor >= 1f)
+            _waitTimer += Time.deltaTime;
+            if (_waitTimer >= 1f)
             {
                 wait = false;
             }
@@ -31,7 +31,7 @@ public class FadeInOutQuestionMark : MonoBehaviour
             if (canvasGroup.alpha <= 0f)
             {
                 wait = true;
-                _waitCapacitor = 0f;
+                _waitTimer = 0f;
                 fadingOut = false;
             }
         }
