@@ -24,7 +24,7 @@ public class InventoryScrollGrid : BaseInventoryScrollGrid
     {
         if (this.topBarMenu == MenuInput._currentMenu)
         {
-            ((BaseInput)this).EnableInput();
+            this.EnableInput();
             return;
         }
         this.DisableInput();
