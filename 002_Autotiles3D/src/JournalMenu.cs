@@ -47,20 +47,18 @@ public class JournalMenu : TopBarMenu
 
     protected override void OnDisable()
     {
-        Sequence switchSequence = this._switchSequence;
-        if (switchSequence != null)
+        if (this._switchSequence != null)
         {
             // The switch is completed rather than dropped, so its pending callback still turns the
             // new page on before the menu is disabled.
-            TweenExtensions.Kill(switchSequence, true);
+            TweenExtensions.Kill(this._switchSequence, true);
         }
         base.OnDisable();
-        Sequence turnSequence = this._turnSequence;
-        if (turnSequence != null)
+        if (this._turnSequence != null)
         {
             // The turn sequence is killed without completing so its OnComplete does not call
             // base.TurnOff during disabling.
-            TweenExtensions.Kill(turnSequence, false);
+            TweenExtensions.Kill(this._turnSequence, false);
         }
         this.closePromptButton.OnPressed -= CloseMenu;
         this.closeBorderButton.OnPressed -= CloseMenu;
@@ -76,10 +74,9 @@ public class JournalMenu : TopBarMenu
     {
         // The caller's direction is ignored and 1 is always passed on.
         base.SwitchMenu(menu, playSound, 1);
-        Sequence switchSequence = this._switchSequence;
-        if (switchSequence != null)
+        if (this._switchSequence != null)
         {
-            TweenExtensions.Kill(switchSequence, true);
+            TweenExtensions.Kill(this._switchSequence, true);
         }
         // Finishing the previous switch may have left the page before it still active; it is
         // hidden here before the new fade starts.
@@ -174,10 +171,9 @@ public class JournalMenu : TopBarMenu
     public override void TurnOn()
     {
         base.TurnOn();
-        Sequence turnSequence = this._turnSequence;
-        if (turnSequence != null)
+        if (this._turnSequence != null)
         {
-            TweenExtensions.Kill(turnSequence);
+            TweenExtensions.Kill(this._turnSequence);
         }
         _turningOffOrOn = true;
         prompts.SetActive(true);
@@ -187,7 +183,7 @@ public class JournalMenu : TopBarMenu
         _turnSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
         TweenSettingsExtensions.Append(_turnSequence, TweenSettingsExtensions.SetEase<DG.Tweening.Core.TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>>(DG.Tweening.DOTweenModuleUI.DOFade(canvasGroup, 1f, 0.15f), Ease.Linear));
         TweenSettingsExtensions.Join(_turnSequence, DG.Tweening.DOTweenModuleUI.DOAnchorPosY(rectTransform, -30f, 0.15f));
-        TweenSettingsExtensions.OnComplete<Sequence>(_turnSequence, (TweenCallback)delegate ()
+        TweenSettingsExtensions.OnComplete<Sequence>(_turnSequence, delegate ()
         {
             EnableInput();
             _turningOffOrOn = false;
@@ -197,12 +193,11 @@ public class JournalMenu : TopBarMenu
     public override void TurnOff()
     {
         DisableInput();
-        Sequence turnSequence = this._turnSequence;
-        if (turnSequence != null)
+        if (this._turnSequence != null)
         {
             // Killing without completing drops a pending open, so EnableInput is not called once
             // closing has begun.
-            TweenExtensions.Kill(turnSequence);
+            TweenExtensions.Kill(this._turnSequence);
         }
         _turningOffOrOn = true;
         // The prompts are hidden at once instead of fading with the panel.
@@ -210,7 +205,7 @@ public class JournalMenu : TopBarMenu
         _turnSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
         TweenSettingsExtensions.Append(_turnSequence, TweenSettingsExtensions.SetEase<DG.Tweening.Core.TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>>(DG.Tweening.DOTweenModuleUI.DOFade(canvasGroup, 0f, 0.15f), Ease.Linear));
         TweenSettingsExtensions.Join(_turnSequence, DG.Tweening.DOTweenModuleUI.DOAnchorPosY(rectTransform, -1100f, 0.25f));
-        TweenSettingsExtensions.OnComplete<Sequence>(_turnSequence, (TweenCallback)delegate ()
+        TweenSettingsExtensions.OnComplete<Sequence>(_turnSequence, delegate ()
         {
             _turningOffOrOn = false;
             base.TurnOff();
