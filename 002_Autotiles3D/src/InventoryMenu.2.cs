@@ -10,13 +10,12 @@ public class InventoryMenu : TopBarMenu
 {
     public override void TurnOn()
     {
-        Sequence turnSequence = this._turnSequence;
-        if (turnSequence != null)
+        if (this._turnSequence != null)
         {
             // Completing the old sequence first (Kill with complete = true) lets any pending
             // OnComplete run, so a half-finished close still reaches base.TurnOff before the open
             // starts.
-            TweenExtensions.Kill(turnSequence, true);
+            TweenExtensions.Kill(this._turnSequence, true);
         }
         base.TurnOn();
         _turningOffOrOn = true;
@@ -40,10 +39,9 @@ public class InventoryMenu : TopBarMenu
     {
         // Input is cut before the animation so nothing can be selected while the panel leaves.
         DisableInput();
-        Sequence turnSequence = this._turnSequence;
-        if (turnSequence != null)
+        if (this._turnSequence != null)
         {
-            TweenExtensions.Kill(turnSequence, true);
+            TweenExtensions.Kill(this._turnSequence, true);
         }
         _turningOffOrOn = true;
         this._turnSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
@@ -60,30 +58,29 @@ public class InventoryMenu : TopBarMenu
         // The tab index is cast directly to ItemType, so the tab order has to match the enum
         // order.
         InventoryItem.ItemType itemType = (InventoryItem.ItemType)menu;
-        List<InventoryItem> list = PlayerInventory.GetAllItemsOfType(itemType);
-        // Removal happens in a second pass, because removing from list while the foreach walks it
+        List<InventoryItem> items = PlayerInventory.GetAllItemsOfType(itemType);
+        // Removal happens in a second pass, because removing from items while the foreach walks it
         // would throw.
-        List<InventoryItem> list2 = new List<InventoryItem>();
-        foreach (InventoryItem inventoryItem in list)
+        List<InventoryItem> usedUpItems = new List<InventoryItem>();
+        foreach (InventoryItem inventoryItem in items)
         {
             if (PlayerInventory.GetItemCount(inventoryItem) < 1)
             {
-                list2.Add(inventoryItem);
+                usedUpItems.Add(inventoryItem);
             }
         }
-        foreach (InventoryItem item in list2)
+        foreach (InventoryItem item in usedUpItems)
         {
-            list.Remove(item);
+            items.Remove(item);
         }
-        Sequence switchSequence = this._switchSequence;
-        if (switchSequence != null)
+        if (this._switchSequence != null)
         {
-            TweenExtensions.Kill(switchSequence);
+            TweenExtensions.Kill(this._switchSequence);
         }
         this._switchSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
         // The zero-delay call lets the rebuild take part in the killable sequence, so a fast tab
         // switch drops the rebuild still pending from the previous one.
-        TweenSettingsExtensions.Append(this._switchSequence, DOVirtual.DelayedCall(0f, delegate() { scrollGrid.SetupGrid(list); scrollGrid.UpdateDescriptionPage(); }, true));
+        TweenSettingsExtensions.Append(this._switchSequence, DOVirtual.DelayedCall(0f, delegate() { scrollGrid.SetupGrid(items); scrollGrid.UpdateDescriptionPage(); }, true));
         TweenSettingsExtensions.AppendInterval(this._switchSequence, 0.25f);
     }
 
