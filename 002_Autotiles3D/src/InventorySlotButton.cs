@@ -25,13 +25,12 @@ public class InventorySlotButton : ScrollGridButton
             this.countText.text = itemCount.ToString();
             this.image.sprite = item.inventorySprite;
             this.image.enabled = true;
-            Image image = this.tickImage;
             // tickImage is optional; slots that have none skip it.
-            if (image == null)
+            if (this.tickImage == null)
             {
                 return;
             }
-            image.enabled = false;
+            this.tickImage.enabled = false;
             return;
         }
         else
@@ -46,12 +45,11 @@ public class InventorySlotButton : ScrollGridButton
         this._item = null;
         this.countText.enabled = false;
         this.image.enabled = false;
-        Image image = this.tickImage;
-        if (image == null)
+        if (this.tickImage == null)
         {
             return;
         }
-        image.enabled = false;
+        this.tickImage.enabled = false;
     }
 
     public InventoryItem GetItem()
@@ -62,10 +60,9 @@ public class InventorySlotButton : ScrollGridButton
     public override void OnPointerEntered()
     {
         base.OnPointerEntered();
-        Sequence shakeSequence = this._shakeSequence;
-        if (shakeSequence != null)
+        if (this._shakeSequence != null)
         {
-            TweenExtensions.Kill(shakeSequence, true);
+            TweenExtensions.Kill(this._shakeSequence, true);
         }
         this._shakeSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), UpdateType.Normal, true);
         // The end values are read at build time, so restarting the hop mid-way would drift upward;
