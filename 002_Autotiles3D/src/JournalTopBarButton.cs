@@ -31,12 +31,11 @@ public class JournalTopBarButton : TopBarButton
         // The current colour is captured so the blend starts where the icon is now, even partway
         // through an earlier blend.
         Color iconCol = this.icon.color;
-        Tween iconColorTween = this._iconColorTween;
-        if (iconColorTween != null)
+        if (this._iconColorTween != null)
         {
             // Completing the old tween snaps to its end colour, but the start colour was already
             // read, so the new blend still begins from the earlier value.
-            TweenExtensions.Kill(iconColorTween, true);
+            TweenExtensions.Kill(this._iconColorTween, true);
         }
         this._iconColorTween = TweenSettingsExtensions.SetUpdate<Tweener>(DOVirtual.Float(0f, 1f, 0.25f, delegate (float f)
         {
@@ -48,10 +47,9 @@ public class JournalTopBarButton : TopBarButton
     {
         base.Unchosen();
         Color iconCol = this.icon.color;
-        Tween iconColorTween = this._iconColorTween;
-        if (iconColorTween != null)
+        if (this._iconColorTween != null)
         {
-            TweenExtensions.Kill(iconColorTween, true);
+            TweenExtensions.Kill(this._iconColorTween, true);
         }
         this._iconColorTween = TweenSettingsExtensions.SetUpdate<Tweener>(DOVirtual.Float(0f, 1f, 0.25f, delegate (float f)
         {
