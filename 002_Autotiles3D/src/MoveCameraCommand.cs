@@ -51,15 +51,15 @@ public class MoveCameraCommand : SequenceCommand
 			{
 				// Creates a child marker at Position. Later runs find Target set, so each marker
 				// is built only once.
-				GameObject gameObject = new GameObject();
-				gameObject.transform.parent = base.transform;
-				gameObject.transform.position = target.Position;
-				target.Target = gameObject.transform;
+				GameObject marker = new GameObject();
+				marker.transform.parent = base.transform;
+				marker.transform.position = target.Position;
+				target.Target = marker.transform;
 				// With UseLocalSpace, Position is an offset from this object. For example, (0,0,5)
 				// on an object at (10,0,0) gives (10,0,5).
 				if (UseLocalSpace)
 				{
-					gameObject.transform.position += base.transform.position;
+					marker.transform.position += base.transform.position;
 				}
 			}
 		}
