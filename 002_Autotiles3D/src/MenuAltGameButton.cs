@@ -16,7 +16,7 @@ public class MenuAltGameButton : DemoMenuLinkButton
     /// Sequence for logo state change.
     /// </summary>
     //Sequence
-    private Sequence _otherSequence;
+    private Sequence _logoSequence;
     
     /// <summary>
     /// Transform of the logo.
@@ -49,20 +49,20 @@ public class MenuAltGameButton : DemoMenuLinkButton
         base.OnDisable();
         // Completes the tween rather than just stopping it, so the logo is not left at a middle
         // scale when the button is hidden.
-        _otherSequence?.Kill(true);
+        _logoSequence?.Kill(true);
     }
 
     /// <inheritdoc/>
     public override void OnPointerEntered()
     {
         base.OnPointerEntered();
-        _otherSequence?.Kill();
+        _logoSequence?.Kill();
         // Uses unscaled time, so the hover still animates while the game is paused.
-        _otherSequence = DOTween.Sequence().SetUpdate(UpdateType.Normal, true);
-        _otherSequence.Append(logoTransform.DOScale(1.08f, 0.11f).SetEase(Ease.OutSine));
+        _logoSequence = DOTween.Sequence().SetUpdate(UpdateType.Normal, true);
+        _logoSequence.Append(logoTransform.DOScale(1.08f, 0.11f).SetEase(Ease.OutSine));
         // The duck eases over 0.38 seconds against the logo's 0.11 seconds, so it trails behind
         // the logo. Exit uses 0.54 against 0.15 seconds.
-        _otherSequence.Join(duckTransform.DOScale(1.08f, 0.38f).SetEase(Ease.OutSine));
+        _logoSequence.Join(duckTransform.DOScale(1.08f, 0.38f).SetEase(Ease.OutSine));
         buttonBG.enabled = true;
     }
 
@@ -70,10 +70,10 @@ public class MenuAltGameButton : DemoMenuLinkButton
     public override void OnPointerExited()
     {
         base.OnPointerExited();
-        _otherSequence?.Kill();
-        _otherSequence = DOTween.Sequence().SetUpdate(UpdateType.Normal, true);
-        _otherSequence.Append(logoTransform.DOScale(1f, 0.15f).SetEase(Ease.OutSine));
-        _otherSequence.Join(duckTransform.DOScale(1f, 0.54f).SetEase(Ease.OutSine));
+        _logoSequence?.Kill();
+        _logoSequence = DOTween.Sequence().SetUpdate(UpdateType.Normal, true);
+        _logoSequence.Append(logoTransform.DOScale(1f, 0.15f).SetEase(Ease.OutSine));
+        _logoSequence.Join(duckTransform.DOScale(1f, 0.54f).SetEase(Ease.OutSine));
         buttonBG.enabled = false;
     }
 }
