@@ -26,8 +26,8 @@ public class MouseService : MonoBehaviour
     /// </summary>
     public Vector3 GetMousePositionInWorld(PlayerUnit player, bool atPlayerHeight)
     {
-        Vector2 value = Mouse.current.position.ReadValue();
-        Ray ray = cam.ScreenPointToRay(new Vector3(value.x, value.y, 0f));
+        Vector2 mousePosition = Mouse.current.position.ReadValue();
+        Ray ray = cam.ScreenPointToRay(new Vector3(mousePosition.x, mousePosition.y, 0f));
 
         if (!Physics.Raycast(ray, out RaycastHit hit, 1000f, FloorLayerMask, QueryTriggerInteraction.Ignore))
         {
