@@ -87,19 +87,19 @@ public class InvestigateMenu : MonoBehaviour
                     prefab.name == "InspectionObject_EmployeeMonth" ||
                     prefab.name == "InspectionObject_SafeOpen");
         
-        GameObject obj = Instantiate(prefab, transform);
-        obj.name = prefab.name;
-        RectTransform objRect = obj.GetComponent<RectTransform>();
+        GameObject inspection = Instantiate(prefab, transform);
+        inspection.name = prefab.name;
+        RectTransform inspectionRect = inspection.GetComponent<RectTransform>();
         // A prefab placed left of centre moves 90 units right on screens narrower than a 1.64
         // aspect ratio.
-        if(objRect.anchoredPosition.x < 0 && Screen.width / (float)Screen.height < 1.64f)
+        if(inspectionRect.anchoredPosition.x < 0 && Screen.width / (float)Screen.height < 1.64f)
         {
-            objRect.anchoredPosition += new Vector2(90, 0);
+            inspectionRect.anchoredPosition += new Vector2(90, 0);
         }
         
-        obj.GetComponentInChildren<SpyglassPosition>().Setup(this);
+        inspection.GetComponentInChildren<SpyglassPosition>().Setup(this);
 
-        canvasGroup = obj.GetComponent<CanvasGroup>();
+        canvasGroup = inspection.GetComponent<CanvasGroup>();
         canvasGroup.alpha = 0;
 
         _showSequence?.Kill();
@@ -112,13 +112,13 @@ public class InvestigateMenu : MonoBehaviour
             .Join(canvasGroup.DOFade(1, 1f))
             .SetEase(Ease.Linear);
 
-        bool hasComp = CompletedInspections.Contains(prefab.name);
-        prompt1.SetActive(!hasComp);
-        prompt2.SetActive(hasComp);
+        bool completedBefore = CompletedInspections.Contains(prefab.name);
+        prompt1.SetActive(!completedBefore);
+        prompt2.SetActive(completedBefore);
 
         // First time means the prefab's name is not in CompletedInspections; only then can the
         // follow-up conversation play on close.
-        _firstTime = !hasComp;
+        _firstTime = !completedBefore;
     }
 
     public void SetComplete()
