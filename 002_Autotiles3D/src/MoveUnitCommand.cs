@@ -63,14 +63,14 @@ public class MoveUnitCommand : SequenceCommand
 	/// </summary>
 	private Vector3[] PositionsToVector3Array()
 	{
-		Vector3[] array = new Vector3[Positions.Count];
-		int num = 0;
+		Vector3[] positions = new Vector3[Positions.Count];
+		int index = 0;
 		foreach (MovePosition item in Positions)
 		{
-			array[num] = item.Position;
-			num++;
+			positions[index] = item.Position;
+			index++;
 		}
-		return array;
+		return positions;
 	}
 
 	private void FinishPath()
