@@ -261,10 +261,10 @@ public class MenuService : HybridInput
         investigateMenu.Setup(_inspectPrefab);
     }
 
-    public void OpenInterrogateMenu(InteractObject npc, InterrogateSO so)
+    public void OpenInterrogateMenu(InteractObject npc, InterrogateSO interrogationSO)
     {
         EnterMenu();
-        interrogateMenu.Setup(so);
+        interrogateMenu.Setup(interrogationSO);
         interrogateMenu.baseObject.SetActive(true);
     }
 
