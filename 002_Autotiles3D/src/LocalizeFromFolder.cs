@@ -43,15 +43,15 @@ public static class LocalizeFromFolder
                 return false;
             }
 
-            string[] s = fileText.Split(":");
+            string[] parts = fileText.Split(":");
 
-            if (s.Length < 2)
+            if (parts.Length < 2)
             {
                 strReader.Close();
                 return false;
             }
 
-            languageData.NameKey = s[1];
+            languageData.NameKey = parts[1];
 
             // Language Id
 
@@ -63,15 +63,15 @@ public static class LocalizeFromFolder
                 return false;
             }
 
-            s = fileText.Split(":");
+            parts = fileText.Split(":");
 
-            if (s.Length < 2)
+            if (parts.Length < 2)
             {
                 strReader.Close();
                 return false;
             }
 
-            languageData.Identifier = s[1];
+            languageData.Identifier = parts[1];
             strReader.Close();
         }
         else
@@ -95,9 +95,7 @@ public static class LocalizeFromFolder
                 return false;
             }
 
-            TextAsset textFile = new TextAsset(fileText);
-
-            languageData.UI = textFile;
+            languageData.UI = new TextAsset(fileText);
         }
         else
         {
@@ -231,13 +229,13 @@ public static class LocalizeFromFolder
         // sprite name used for lookup.
         foreach (FileInfo file in spritesDirectory.GetFiles())
         {
-            var s = GetSpriteFromPath(file.FullName);
-            if (s == null)
+            var sprite = GetSpriteFromPath(file.FullName);
+            if (sprite == null)
             {
                 return false;
             }
-            s.name = file.Name;
-            languageData.LocalizableSprites.Add(s);
+            sprite.name = file.Name;
+            languageData.LocalizableSprites.Add(sprite);
         }
 
         // Inspections
@@ -276,7 +274,7 @@ public static class LocalizeFromFolder
             string imageName = "";
 
             // Stops after 300 lines, so longer files are truncated.
-            for (int b = 0; fileText != null && b < 300; b++)
+            for (int lineIndex = 0; fileText != null && lineIndex < 300; lineIndex++)
             {
                 string[] fileTextArray = fileText.Split(",");
 
@@ -358,8 +356,6 @@ public static class LocalizeFromFolder
             return null;
         }
         // Pivot is centred, and 360 pixels make one world unit.
-        Sprite s = Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(.5f, .5f), 360f);
-
-        return s;
+        return Sprite.Create(tex, new Rect(0f, 0f, tex.width, tex.height), new Vector2(.5f, .5f), 360f);
     }
 }
