@@ -25,11 +25,11 @@ public static class LocalizationService
 	/// </summary>
 	public static void LoadAvailableLanguages()
 	{
-		foreach (LanguageData l in MainService.Instance.LanguageService.Languages)
+		foreach (LanguageData languageData in MainService.Instance.LanguageService.Languages)
 		{
-			AvailableLanguages.Add(l.NameKey);
+			AvailableLanguages.Add(languageData.NameKey);
 			// Dictionary.Add throws if two built-in languages share a NameKey.
-			_languageData.Add(l.NameKey, l);
+			_languageData.Add(languageData.NameKey, languageData);
 		}
 
 		if (SteamManager.Initialized)
@@ -38,24 +38,24 @@ public static class LocalizationService
 
 			foreach (string itemPath in itemPaths)
 			{
-				if (LocalizeFromFolder.TryConvertDirectoryToLanguageData(itemPath, out LanguageData l))
+				if (LocalizeFromFolder.TryConvertDirectoryToLanguageData(itemPath, out LanguageData languageData))
 				{
-					if (!_languageData.ContainsKey(l.NameKey))
+					if (!_languageData.ContainsKey(languageData.NameKey))
 					{
-						Debug.Log("Workshop language added: " + l.NameKey);
-						AvailableLanguages.Add(l.NameKey);
-						_languageData.Add(l.NameKey, l);
-						MainService.Instance.LanguageService.Languages.Add(l);
+						Debug.Log("Workshop language added: " + languageData.NameKey);
+						AvailableLanguages.Add(languageData.NameKey);
+						_languageData.Add(languageData.NameKey, languageData);
+						MainService.Instance.LanguageService.Languages.Add(languageData);
 					}
 					else
 					{
-						Debug.Log("Language already added: " + l.NameKey);
+						Debug.Log("Language already added: " + languageData.NameKey);
 					}
 
 				}
 				else
 				{
-					Debug.Log("Language not valid: " + l.NameKey);
+					Debug.Log("Language not valid: " + languageData.NameKey);
 				}
 			}
 		}
@@ -94,9 +94,9 @@ public static class LocalizationService
 		// entries, which is skipped below.
 		string[] lines = Regex.Split(text, "\n|\r|\r\n");
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
-		string[] trim = new string[]{" = "};
+		string[] separators = new string[]{" = "};
 
-      	if (csv) trim = new string[]{","};
+      	if (csv) separators = new string[]{","};
 		
 
 		foreach (string line in lines)
@@ -107,21 +107,21 @@ public static class LocalizationService
 			}
 
 			// Split with a limit of 2 keeps everything after the first separator as the value.
-			string[] splitLine = line.Split(trim, 2, StringSplitOptions.RemoveEmptyEntries);
+			string[] splitLine = line.Split(separators, 2, StringSplitOptions.RemoveEmptyEntries);
 
-			string final = splitLine[0];
+			string value = splitLine[0];
 
 			if (splitLine.Length > 1)
 			{
-				final = splitLine[1];
+				value = splitLine[1];
 
 				// A quoted CSV value loses its outer quotes and has doubled quotes collapsed, so
 				// "say ""hi""" becomes say "hi".
-				if (final[0] == '"')
+				if (value[0] == '"')
 				{
-					final = final.Remove(0, 1);
-					final = final.Remove(final.Length - 1, 1);
-					final = final.Replace("\"\"", "\"");
+					value = value.Remove(0, 1);
+					value = value.Remove(value.Length - 1, 1);
+					value = value.Replace("\"\"", "\"");
 				}
 
 				// The first definition of a key wins; later duplicates are only logged.
@@ -131,7 +131,7 @@ public static class LocalizationService
 				}
 				else
 				{
-					dictionary.Add(splitLine[0], final);
+					dictionary.Add(splitLine[0], value);
 				}
 			}
 		}
