@@ -18,11 +18,11 @@ public class InterrogateButton : BaseButton
     {
         assetImage.sprite = sprite;
         conversation = conversationFile;
-        var correct = check.Output();
+        var checkPassed = check.Output();
         // The portrait only appears once the check passes; otherwise the question mark stands in
         // its place.
-        assetImage.enabled = correct;
-        questionMark.enabled = !correct;
+        assetImage.enabled = checkPassed;
+        questionMark.enabled = !checkPassed;
         // Finished targets are greyed and ticked.
         assetImage.color = done ? Color.grey : Color.white;
         tickImage.enabled = done;
