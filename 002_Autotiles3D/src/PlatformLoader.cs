@@ -49,18 +49,18 @@ public class PlatformLoader : MonoBehaviour
 
         // The chosen prefab is spawned as a child of the loader and is initialised only after it
         // has been spawned.
-        GameObject spawnedObject = (GameObject)Instantiate(loadedPlatform, this.transform);
+        GameObject spawnedObject = Instantiate(loadedPlatform, this.transform);
         spawnedObject.GetComponent<PlatformManager>().Initialise();
     }
 
     void OnValidate()
     {
-        foreach(GameObject g in platforms)
+        foreach(GameObject platform in platforms)
         {
-            PlatformManager p;
-            if(!g.TryGetComponent(out p))
+            PlatformManager manager;
+            if(!platform.TryGetComponent(out manager))
             {
-                Debug.LogError(g.name + " DOES NOT HAVE A PLATFORM MANAGER SCRIPT");
+                Debug.LogError(platform.name + " DOES NOT HAVE A PLATFORM MANAGER SCRIPT");
             }
         }
 
