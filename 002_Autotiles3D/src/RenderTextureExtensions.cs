@@ -12,12 +12,12 @@ public static class RenderTextureExtensions
     public static void Clear(this RenderTexture rt, Color color)
     {
         // The previous target is restored afterwards so other rendering is not redirected to rt.
-        RenderTexture tmp = RenderTexture.active;
+        RenderTexture previousActive = RenderTexture.active;
 
         RenderTexture.active = rt;
         // Clears both depth and colour.
         GL.Clear(true, true, color );
 
-        RenderTexture.active = tmp;
+        RenderTexture.active = previousActive;
     }    
 }
