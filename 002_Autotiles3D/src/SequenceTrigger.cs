@@ -78,9 +78,8 @@ public class SequenceTrigger : SequenceCommand
                 continue;
             }
 
-            SequenceCommand commandClone = command;
-            _sequence.Append(commandClone.Execute());
-            _inputDisabled |= commandClone is SequenceTrigger nested && nested._inputDisabled;
+            _sequence.Append(command.Execute());
+            _inputDisabled |= command is SequenceTrigger nested && nested._inputDisabled;
         }
         if (end && !SubSequence)
         {
