@@ -18,7 +18,7 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
     public bool isBottle;
     public bool noFallOver;
     bool _fallenOver;
-    Rigidbody rb;
+    Rigidbody _rigidbody;
     public bool InWater;
     public bool InLeaves;
 
@@ -33,7 +33,7 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
 
     void Start()
     {
-        rb = GetComponent<Rigidbody>();
+        _rigidbody = GetComponent<Rigidbody>();
 
         // Bottles that are allowed to tip and spawn lying down start in the fallen state, so Update
         // plays no landing sound on spawn.
@@ -51,8 +51,7 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
 
     public override SaveData Save()
     {
-        var save = new PushableUnitData(transform.localPosition, transform.localEulerAngles);
-        return save;
+        return new PushableUnitData(transform.localPosition, transform.localEulerAngles);
     }
 
     public override void Load(SaveData data)
@@ -94,11 +93,11 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
                 clip.fmodEventEmitter.SetParameter("KickForce", sqrdVelocity >= 25f ? 1 : 0);
                 if (_fallenOver)
                 {
-                    AudioClipPlayer c = AudioService.Instance.PlaySound("audio_bottle_hit_surface", Vector3.zero);
-                    c.fmodEventEmitter.SetParameter("KickForce", rb.linearVelocity.sqrMagnitude >= 25f ? 1 : 0);
+                    AudioClipPlayer hitClip = AudioService.Instance.PlaySound("audio_bottle_hit_surface", Vector3.zero);
+                    hitClip.fmodEventEmitter.SetParameter("KickForce", _rigidbody.linearVelocity.sqrMagnitude >= 25f ? 1 : 0);
                     // Surface 5 is water and 6 is leaves; otherwise the floor type under the
                     // object is cast to its int value.
-                    c.fmodEventEmitter.SetParameter("Surface", InWater ? 5 : InLeaves ? 6 : (int)MovingUnit.GetFloorType(transform));
+                    hitClip.fmodEventEmitter.SetParameter("Surface", InWater ? 5 : InLeaves ? 6 : (int)MovingUnit.GetFloorType(transform));
                     if (InWater)
                     {
                         AudioService.Instance.PlaySound("audio_bottle_water_splatter", Vector3.zero);
@@ -133,7 +132,7 @@ public class PushableUnit : BaseUnit, ISavable, IPushable
                 if (transform.up.y < .2f)
                 {        
                     AudioClipPlayer clip = AudioService.Instance.PlaySound("audio_bottle_hit_surface", Vector3.zero);
-                    clip.fmodEventEmitter.SetParameter("KickForce", rb.linearVelocity.sqrMagnitude >= 25f ? 1 : 0);
+                    clip.fmodEventEmitter.SetParameter("KickForce", _rigidbody.linearVelocity.sqrMagnitude >= 25f ? 1 : 0);
                     clip.fmodEventEmitter.SetParameter("Surface", InWater ? 5 : InLeaves ? 6 : (int)MovingUnit.GetFloorType(transform));
                     _fallenOver = true;
                 }
