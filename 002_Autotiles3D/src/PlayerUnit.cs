@@ -264,10 +264,10 @@ public class PlayerUnit : MovingUnit
 
 	public void TurnToFaceFollower(bool faceAway = false)
 	{
-		var angle = CrocUnit.Instance.transform.position - transform.position;
+		var toFollower = CrocUnit.Instance.transform.position - transform.position;
 		if (faceAway)
-			angle = -angle;
-		var directionToFace = GetDirectionFromVector3(angle);
+			toFollower = -toFollower;
+		var directionToFace = GetDirectionFromVector3(toFollower);
 		
 		SetFacingDirection(directionToFace);
 		LastFacingDirection = directionToFace;
@@ -309,8 +309,7 @@ public class PlayerUnit : MovingUnit
 			
 			if (pushable != null)
 			{
-				float speed = _velocity.sqrMagnitude;
-				pushable.OnPush(speed);
+				pushable.OnPush(_velocity.sqrMagnitude);
 			}
 		}
 	}
