@@ -216,23 +216,21 @@ public static class PlayerInventory
     /// <returns>List of all items of type itemType</returns>
     public static List<InventoryItem> GetAllItemsOfType(InventoryItem.ItemType itemType)
     {
-        List<InventoryItem> emptyList = new List<InventoryItem>();
-        
         // Based on the type of item we are getting, get all items of that type
         switch (itemType)
         {
             case InventoryItem.ItemType.Evidence:
-                return evidenceItems.items.Values.Cast<InventoryItem>().ToList();
+                return evidenceItems.items.Values.ToList();
             case InventoryItem.ItemType.Key:
-                return keyItems.items.Values.Cast<InventoryItem>().ToList();
+                return keyItems.items.Values.ToList();
             case InventoryItem.ItemType.Quest:
-                return questItems.items.Values.Cast<InventoryItem>().ToList();
+                return questItems.items.Values.ToList();
             case InventoryItem.ItemType.Word:
-                return wordItems.items.Values.Cast<InventoryItem>().ToList();                
+                return wordItems.items.Values.ToList();                
         }
 
         // ItemType.None, or any unlisted type, returns an empty list.
-        return emptyList;
+        return new List<InventoryItem>();
     }
     
     /// <summary>
@@ -244,7 +242,7 @@ public static class PlayerInventory
     {
         // Filters on every loaded item, not just words, so any item whose wordType matches is
         // included.
-        return items.Values.ToList().FindAll(x => x.wordType == wordType).ToList().Cast<InventoryItem>().ToList();
+        return items.Values.ToList().FindAll(x => x.wordType == wordType);
     }
 
     /// <summary>
@@ -254,7 +252,7 @@ public static class PlayerInventory
     /// <returns>List of InventoryItems of all words of a given type that the player HAS</returns>
     public static List<InventoryItem> GetAllOwnedWordsOfType(InventoryItem.WordType wordType)
     {
-        var allWordsOfType = items.Values.ToList().FindAll(x => x.wordType == wordType).ToList().Cast<InventoryItem>().ToList();
+        var allWordsOfType = items.Values.ToList().FindAll(x => x.wordType == wordType);
         var ownedWordsOfType = new List<InventoryItem>();
         foreach (var word in allWordsOfType)
         {
