@@ -29,7 +29,7 @@ public static class SaveService
 
             if (settings == "" || settings == null)
             {
-                SaveSettings(SettingsService.Instance.SaveSettings(), (a) =>
+                SaveSettings(SettingsService.Instance.SaveSettings(), (saved) =>
                 {
                 });
             }
@@ -359,7 +359,7 @@ public static class SaveService
         catch (Exception e)
         {
             Debug.Log("Error loading file. (" + e.Message + ") " + id);
-            callback(false, (GameSave)null);
+            callback(false, null);
         }
     }
 
