@@ -230,13 +230,13 @@ public class RebindButton : SettingsMenuButton
 
     void OverrideToEmpty()
     {
-        if (!ResolveActionAndBinding(out var action, out int inputIndex))
+        if (!ResolveActionAndBinding(out var action, out int bindingIndex))
             return;
 
         action.actionMap.Disable();
         // Clearing binds to an unused touch point instead of removing the binding, so the slot
         // keeps its index.
-        action.ApplyBindingOverride(inputIndex, "/Touchscreen/touch9/tap");
+        action.ApplyBindingOverride(bindingIndex, "/Touchscreen/touch9/tap");
         AudioService.Instance.PlaySound("audio_ui_general_click");
         IxviVex.InputSystem.InputService.KeybindingsChanged();
         // The map stays disabled for two frames so the press that triggered the change does not
