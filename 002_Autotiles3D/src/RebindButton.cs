@@ -166,14 +166,14 @@ public class RebindButton : SettingsMenuButton
     // also trigger from changes we made ourselves, it ensures that we react to changes made elsewhere. If
     // the user changes keyboard layout, for example, we will get a BoundControlsChanged notification and
     // will update our UI to reflect the current keyboard layout.
-    static void OnActionChange(object obj, InputActionChange change)
+    static void OnActionChange(object changed, InputActionChange change)
     {
         if (change != InputActionChange.BoundControlsChanged)
             return;
 
-        var action = obj as InputAction;
-        var actionMap = action?.actionMap ?? obj as InputActionMap;
-        var actionAsset = actionMap?.asset ?? obj as InputActionAsset;
+        var action = changed as InputAction;
+        var actionMap = action?.actionMap ?? changed as InputActionMap;
+        var actionAsset = actionMap?.asset ?? changed as InputActionAsset;
 
         for (var i = 0; i < s_RebindActionUIs.Count; ++i)
         {
