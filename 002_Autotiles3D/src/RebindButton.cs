@@ -166,14 +166,14 @@ public class RebindButton : SettingsMenuButton
     // also trigger from changes we made ourselves, it ensures that we react to changes made elsewhere. If
     // the user changes keyboard layout, for example, we will get a BoundControlsChanged notification and
     // will update our UI to reflect the current keyboard layout.
-    static void OnActionChange(object obj, InputActionChange change)
+    static void OnActionChange(object changed, InputActionChange change)
     {
         if (change != InputActionChange.BoundControlsChanged)
             return;
 
-        var action = obj as InputAction;
-        var actionMap = action?.actionMap ?? obj as InputActionMap;
-        var actionAsset = actionMap?.asset ?? obj as InputActionAsset;
+        var action = changed as InputAction;
+        var actionMap = action?.actionMap ?? changed as InputActionMap;
+        var actionAsset = actionMap?.asset ?? changed as InputActionAsset;
 
         for (var i = 0; i < s_RebindActionUIs.Count; ++i)
         {
@@ -230,13 +230,13 @@ public class RebindButton : SettingsMenuButton
 
     void OverrideToEmpty()
     {
-        if (!ResolveActionAndBinding(out var action, out int inputIndex))
+        if (!ResolveActionAndBinding(out var action, out int bindingIndex))
             return;
 
         action.actionMap.Disable();
         // Clearing binds to an unused touch point instead of removing the binding, so the slot
         // keeps its index.
-        action.ApplyBindingOverride(inputIndex, "/Touchscreen/touch9/tap");
+        action.ApplyBindingOverride(bindingIndex, "/Touchscreen/touch9/tap");
         AudioService.Instance.PlaySound("audio_ui_general_click");
         IxviVex.InputSystem.InputService.KeybindingsChanged();
         // The map stays disabled for two frames so the press that triggered the change does not
