@@ -35,7 +35,7 @@ public class SettingsMenuBackButton : SettingsMenuPushButton
         }
     }
 
-    private void CloseMenu(BaseButton burr)
+    private void CloseMenu(BaseButton button)
     {
         if (!_closing)
         {
