@@ -94,9 +94,9 @@ public class SpyglassPosition : UIInput
                     clueSpot.wordClueKeys[clueSpot.wordKeys.Count - 1], false);
             }
 
-            foreach (var t in clueSpots)
+            foreach (var clueSpot in clueSpots)
             {
-                t.enabled = false;
+                clueSpot.enabled = false;
             }
         }
         
@@ -180,9 +180,7 @@ public class SpyglassPosition : UIInput
             }
             else //Controlling
             {
-                float moveSpeed = _moveSpeed;
-
-                Vector2 desiredVelocity = _movementDirection * moveSpeed * Time.unscaledDeltaTime;
+                Vector2 desiredVelocity = _movementDirection * _moveSpeed * Time.unscaledDeltaTime;
 
                 _velocity = Vector2.Lerp(_velocity, desiredVelocity, _drag * Time.unscaledDeltaTime);
 
