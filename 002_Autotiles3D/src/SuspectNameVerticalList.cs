@@ -178,31 +178,31 @@ public class SuspectNameVerticalList : VerticalListMenu
         {
             // Buttons are assumed to be in order: index 0 is the first name, every later one the
             // last name.
-            var word = 0;
+            var index = 0;
             foreach (DeductionWordButton button in buttons)
             {
                 button.SetComplete(true);
-                button.SetWord(word == 0 ? character.firstNameCorrect : character.lastNameCorrect);
+                button.SetWord(index == 0 ? character.firstNameCorrect : character.lastNameCorrect);
                 
-                word++;
+                index++;
             }
         }
         else
         {
-            var correctSuspect = SuspectService.GetSuspect(dialogueCharacter);
+            var suspect = SuspectService.GetSuspect(dialogueCharacter);
             
             // Restores the names the player chose earlier from the inventory.
-            var firstNameItem = PlayerInventory.GetItem<InventoryItem>(correctSuspect.firstName);
-            var lastNameItem = PlayerInventory.GetItem<InventoryItem>(correctSuspect.lastName);
+            var firstNameItem = PlayerInventory.GetItem<InventoryItem>(suspect.firstName);
+            var lastNameItem = PlayerInventory.GetItem<InventoryItem>(suspect.lastName);
             
             
-            var word = 0;
+            var index = 0;
             foreach (DeductionWordButton button in buttons)
             {
                 button.SetIncomplete(true);
-                button.SetWord(word == 0 ? firstNameItem : lastNameItem);
+                button.SetWord(index == 0 ? firstNameItem : lastNameItem);
                 
-                word++;
+                index++;
             }
         }
     }
@@ -212,13 +212,13 @@ public class SuspectNameVerticalList : VerticalListMenu
         
         ((DeductionWordButton)buttons[_currentWordIndex]).SetWord(word, true);
         
-        var correctSuspect = SuspectService.GetSuspect(dialogueCharacter);
+        var suspect = SuspectService.GetSuspect(dialogueCharacter);
         
         // Saving the guess on the suspect record keeps it when the notebook is reopened.
         if (_currentWordIndex == 0)
-            correctSuspect.firstName = word.name;
+            suspect.firstName = word.name;
         else
-            correctSuspect.lastName = word.name;
+            suspect.lastName = word.name;
 
         if (SuspectService.CheckForCorrect(dialogueCharacter))
         {
@@ -241,7 +241,7 @@ public class SuspectNameVerticalList : VerticalListMenu
         {
             // Wrong-pair feedback shows only once both slots are filled; a single wrong word gives
             // none.
-            if (correctSuspect.firstName != "" && correctSuspect.lastName != "")
+            if (suspect.firstName != "" && suspect.lastName != "")
             {
                 var first = (ChangeColorButton)buttons[0];
                 first.image.color = Color.red;
@@ -257,8 +257,8 @@ public class SuspectNameVerticalList : VerticalListMenu
 
                 // Each slot's stroke shows whether that half alone is right, even though the pair
                 // failed.
-                var firstCorrect = (correctSuspect.firstName == dialogueCharacter.firstNameCorrect.name);
-                var lastCorrect = (correctSuspect.lastName == dialogueCharacter.lastNameCorrect.name);
+                var firstCorrect = (suspect.firstName == dialogueCharacter.firstNameCorrect.name);
+                var lastCorrect = (suspect.lastName == dialogueCharacter.lastNameCorrect.name);
                 
                 ((DeductionWordButton)buttons[0]).SetStrokeColor(firstCorrect ? DeductionWordButton.ResultType.Correct :  DeductionWordButton.ResultType.Incorrect);
                 ((DeductionWordButton)buttons[1]).SetStrokeColor(lastCorrect ? DeductionWordButton.ResultType.Correct : DeductionWordButton.ResultType.Incorrect);
