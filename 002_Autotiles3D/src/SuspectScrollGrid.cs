@@ -81,7 +81,7 @@ public class SuspectScrollGrid : BaseScrollGridMenu
 
     public void SetupGrid()
     {
-        // Cells are walked in row-major order with a running character counter.
+        // Cells are walked in row-major order with a running cell index.
         _deselectOnDisable = false;
         
         _isDeductionListMenu = true;
@@ -90,14 +90,14 @@ public class SuspectScrollGrid : BaseScrollGridMenu
 
         slots = new Dictionary<Vector2Int, SuspectNameVerticalList>();
         
-        var character = 0;
+        var cellIndex = 0;
 
         for (int y = 0; y < buttonRows.Count; y++)
         {
             for (int x = 0; x < buttonRows[y].items.Count; x++)
             {
-                // The seventh cell (counter 6) is hidden and given no slot.
-                if (character == 6)
+                // The seventh cell (index 6) is hidden and given no slot.
+                if (cellIndex == 6)
                 {
                     buttonRows[y].items[x].gameObject.SetActive(false);
                 }
@@ -107,9 +107,9 @@ public class SuspectScrollGrid : BaseScrollGridMenu
                     // Unsubscribing first stops repeated setups from adding the handler twice.
                     suspectList.OnCloseByMove -= MovingFromListMenu;
 
-                    // After the hidden cell, each counter takes the character before it (counter 7
+                    // After the hidden cell, each index takes the character before it (index 7
                     // takes character 6), so no character is skipped.
-                    suspectList.Setup(wordPopupMenu, CharactersService.Instance.DialogueCharacters[character > 6 ? character - 1 : character]);
+                    suspectList.Setup(wordPopupMenu, CharactersService.Instance.DialogueCharacters[cellIndex > 6 ? cellIndex - 1 : cellIndex]);
 
                     slots.Add(new Vector2Int(x, y), suspectList);
 
@@ -117,7 +117,7 @@ public class SuspectScrollGrid : BaseScrollGridMenu
                 }
                 
                 
-                character++;
+                cellIndex++;
             }
         }
 
