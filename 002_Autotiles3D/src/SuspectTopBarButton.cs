@@ -22,8 +22,7 @@ public class SuspectTopBarButton : JournalTopBarButton
 
     private void CheckSuspectsExclaimation()
     {
-        bool active = false;
-        active = SuspectService.CanCompleteAnyName();
+        bool active = SuspectService.CanCompleteAnyName();
         this.exclaimation.gameObject.SetActive(active);
     }
 }
