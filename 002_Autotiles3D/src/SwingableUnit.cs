@@ -61,22 +61,20 @@ public class SwingableUnit : MonoBehaviour, IPushable
 
 
         // Hammocks swing about local z, other units about local x.
-        float localEulerAngles = hammock ? transform.localEulerAngles.z : transform.localEulerAngles.x;
+        float swingAngle = hammock ? transform.localEulerAngles.z : transform.localEulerAngles.x;
 
         // Euler angles come back in 0..360, so folding above 180 makes 350 read as -10 and both
         // sides of rest compare against 30.
-        if (localEulerAngles > 180)
+        if (swingAngle > 180)
         {
-            localEulerAngles -= 360;
+            swingAngle -= 360;
         }
 
         if (!_touchingNPC && _canSqueal)
         {
-            var angle = rb.angularVelocity;
-
             // Squeals only when nearly stopped (squared angular speed under 0.1) yet tilted past
             // 30 degrees.
-            if (angle.sqrMagnitude < 0.1f && Mathf.Abs(localEulerAngles) > 30)
+            if (rb.angularVelocity.sqrMagnitude < 0.1f && Mathf.Abs(swingAngle) > 30)
             {
                 AudioService.PlaySound(squealSound);
                 _canSqueal = false;
