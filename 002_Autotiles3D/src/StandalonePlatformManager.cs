@@ -18,8 +18,7 @@ public class StandalonePlatformManager : PlatformManager
 	// Returns true if some data exists for the specified data key
 	public override bool HasData(string fullpath)
 	{
-		bool hasdata=System.IO.File.Exists(fullpath);
-		return hasdata;
+		return System.IO.File.Exists(fullpath);
 	}
 
 	public override void Load(string fullpath, Action<bool, byte[]> callback)
