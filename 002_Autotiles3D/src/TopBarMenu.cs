@@ -38,10 +38,10 @@ public class TopBarMenu : MenuInput
         // Each tab's x index equals its place in the list, which is how a click maps back to a
         // tab.
         int index = 0;
-        foreach (var b in subMenuButtons)
+        foreach (var button in subMenuButtons)
         {
-            b.SetupIndex(new Vector2Int(index, 0));
-            b.OnPressed += ClickedMenuButton;
+            button.SetupIndex(new Vector2Int(index, 0));
+            button.OnPressed += ClickedMenuButton;
             index++;
         }
 
@@ -67,8 +67,8 @@ public class TopBarMenu : MenuInput
     {
         base.OnDisable();
         _switchSequence?.Kill(true);
-        foreach (var b in subMenuButtons)
-            b.OnPressed -= ClickedMenuButton;
+        foreach (var button in subMenuButtons)
+            button.OnPressed -= ClickedMenuButton;
 
         if (leftButton != null)
             leftButton.OnPressed -= GoLeft;
