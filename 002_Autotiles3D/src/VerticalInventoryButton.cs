@@ -40,10 +40,9 @@ public class VerticalInventoryButton : ChangeColorButton
     public override void OnPointerEntered()
     {
         base.OnPointerEntered();
-        Sequence shakeSequence = this._shakeSequence;
-        if (shakeSequence != null)
+        if (this._shakeSequence != null)
         {
-            TweenExtensions.Kill(shakeSequence, true);
+            TweenExtensions.Kill(this._shakeSequence, true);
         }
         this._shakeSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), UpdateType.Normal, true);
         // The hop moves the button's image, not iconImage, and uses the same complete-first kill
