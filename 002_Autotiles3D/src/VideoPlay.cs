@@ -29,16 +29,16 @@ public class VideoPlay : MonoBehaviour
     /// Counts Update frames in which a ghost cutscene reports under 10 fps. After more than 40 such
     /// frames the cutscene stops early. Each Play counts anew.
     /// </summary>
-    private int _droppedFrameRate = 0;
+    private int _slowFrameCount = 0;
 
     private void TryStop()
     {
         if(GhostCutscene && videoPlayer.frameRate < 10)
-            _droppedFrameRate++;
+            _slowFrameCount++;
         
         // _isPlaying is set before the video starts. Checking it alone would stop at once, so the
         // stop depends on the player no longer playing.
-        if ((_isPlaying && !videoPlayer.isPlaying) || _droppedFrameRate > 40)
+        if ((_isPlaying && !videoPlayer.isPlaying) || _slowFrameCount > 40)
             Stop();
     }
 
@@ -94,7 +94,7 @@ public class VideoPlay : MonoBehaviour
         _textAnimatorPlayer.ShowText("");
         _textAnimatorPlayerOutline.ShowText("");
         _currentSubtitleIndex = 0;
-        _droppedFrameRate = 0;
+        _slowFrameCount = 0;
         if (audioClip != null)
         {
             AudioService.PlaySound(audioClip, Vector3.zero);
@@ -124,9 +124,9 @@ public class VideoPlay : MonoBehaviour
             introVideoSubtitles[_currentSubtitleIndex].Frame <= videoPlayer.frame)
         {
             string key = introVideoSubtitles[_currentSubtitleIndex].SubtitleKey;
-            var t = LocalizationService.GetLocalisedText(key);
-            _textAnimatorPlayer.ShowText(t);
-            _textAnimatorPlayerOutline.ShowText(t);
+            var subtitleText = LocalizationService.GetLocalisedText(key);
+            _textAnimatorPlayer.ShowText(subtitleText);
+            _textAnimatorPlayerOutline.ShowText(subtitleText);
             // An empty key still clears the shown text but plays no voice.
             if (key != "" && key != null)
             {
