@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Platform that never activates; ShouldBeActive is false so the loader never picks it.
+/// Stub platform that never activates; ShouldBeActive is false so the loader never picks it.
 /// </summary>
 public class NintendoPlatformManager : PlatformManager
 {
