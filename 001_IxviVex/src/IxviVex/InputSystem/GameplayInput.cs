@@ -40,7 +40,7 @@ namespace IxviVex.InputSystem
         /// <summary>
         /// Last aim value, kept the same way as movement.
         /// </summary>
-        protected Vector2 _directionDirection;
+        protected Vector2 _aimDirection;
         /// <summary>
         /// True between an action's started and canceled callbacks; hooks see the old value in
         /// Early and the new one from the main hook on.
@@ -66,7 +66,7 @@ namespace IxviVex.InputSystem
             // A failed base enable leaves the fields as they were and reports false.
             if (base.EnableInput()) {
                 _movementDirection = new Vector2();
-                _directionDirection = new Vector2();
+                _aimDirection = new Vector2();
                 _interactDown = false;
                 _evidenceDown = false;
                 _inspectDown = false;
@@ -90,7 +90,7 @@ namespace IxviVex.InputSystem
         {
             base.DisableInput();
             _movementDirection = new Vector2();
-            _directionDirection = new Vector2();
+            _aimDirection = new Vector2();
             _interactDown = false;
             _evidenceDown = false;
             _inspectDown = false;
@@ -186,7 +186,7 @@ namespace IxviVex.InputSystem
 
         protected virtual void CheckDirection(InputAction.CallbackContext context)
         {
-            _directionDirection = context.ReadValue<Vector2>();
+            _aimDirection = context.ReadValue<Vector2>();
         }
 
         /// <summary>
