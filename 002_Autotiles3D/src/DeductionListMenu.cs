@@ -100,7 +100,7 @@ public class DeductionListMenu : IxviVex.InputSystem.BaseScrollGridMenu
     public void SetupGrid()
     {
         _deselectOnDisable = false;
-        _isDeductionListMenu = true;
+        _rebuildsButtons = true;
         
         int availableDeductionCount = 0;
         

@@ -137,7 +137,7 @@ public class HintListMenu : BaseScrollGridMenu
         // The list keeps its selection when disabled, so coming back from the area panel lands on
         // the same entry.
         _deselectOnDisable = false;
-        _isDeductionListMenu = true;
+        _rebuildsButtons = true;
         
         int total = 0;
         List<DeductionSO> possibleDeductions = new List<DeductionSO>();

@@ -84,7 +84,7 @@ public class SuspectScrollGrid : BaseScrollGridMenu
         // Cells are walked in row-major order with a running cell index.
         _deselectOnDisable = false;
         
-        _isDeductionListMenu = true;
+        _rebuildsButtons = true;
         
         base.PreSetupGrid(gridCount);
 

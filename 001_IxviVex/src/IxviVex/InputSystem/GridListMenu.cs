@@ -8,11 +8,11 @@ namespace IxviVex.InputSystem
         public List<BaseButtonGroup> buttonRows;
         public GridMenuCursor cursor;
         private int _finalRowLength;
-        protected bool _isDeductionListMenu;
+        protected bool _rebuildsButtons;
 
         protected void SetupButtons()
         {
-            if (_isDeductionListMenu)
+            if (_rebuildsButtons)
             {
                 DeSetupButtons();
             }
@@ -184,7 +184,7 @@ namespace IxviVex.InputSystem
             InputService.OnMovedMouseLate -= ChangedToMouse;
             // Menus that rebuild their grid remove handlers themselves at setup time, so they are
             // left attached here.
-            if (!_isDeductionListMenu)
+            if (!_rebuildsButtons)
             {
                 DeSetupButtons();
             }
