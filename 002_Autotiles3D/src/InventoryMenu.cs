@@ -1,108 +1,95 @@
 using System.Collections.Generic;
-using IxviVex.InputSystem;
+using DG.Tweening;
 using UnityEngine;
 
-
 /// <summary>
-/// Fixed-size grid of gridCount slots. Slots beyond the item list are cleared.
+/// Inventory page of the top-bar menu: slides up into view when opened and drops away when closed,
+/// and it rebuilds the item grid whenever the item-type tab changes.
 /// </summary>
-public class BaseInventoryScrollGrid:DescriptionScrollGrid
+public class InventoryMenu : TopBarMenu
 {
-    public int gridCount = 30;
-    public Dictionary<Vector2Int, InventorySlotButton> inventorySlots;
-    
-    public void SetupGrid(List<InventoryItem> entries)
+    public override void TurnOn()
     {
-        // Builds gridCount slots; the loop below fills them in row order.
-        PreSetupGrid(gridCount);
-        
-        inventorySlots = new Dictionary<Vector2Int, InventorySlotButton>();
-        int count = 0;
-
-        for (int i = 0; i < buttonRows.Count; i++)
+        if (this._turnSequence != null)
         {
-            for (int j = 0; j < buttonRows[i].items.Count; j++)
-            {
-                InventorySlotButton slot = buttonRows[i].items[j].GetComponent<InventorySlotButton>();
+            // Completing the old sequence first (Kill with complete = true) lets any pending
+            // OnComplete run, so a half-finished close still reaches base.TurnOff before the open
+            // starts.
+            TweenExtensions.Kill(this._turnSequence, true);
+        }
+        base.TurnOn();
+        _turningOffOrOn = true;
+        // The panel starts 1060 units below its resting Y of -40, which is the distance the slide
+        // tween then covers.
+        rectTransform.anchoredPosition = new Vector2(-200f, -1100f);
+        scrollGrid.descriptionBox.rectTransform.anchoredPosition = new Vector2(521f, -40f);
+        canvasGroup.alpha = 0f;
+        // SetUpdate(true) ignores time scale, so the animation still plays while the game is
+        // paused behind the menu.
+        this._turnSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
+        TweenSettingsExtensions.AppendInterval(this._turnSequence, 0.3f);
+        TweenSettingsExtensions.Append(this._turnSequence, TweenSettingsExtensions.SetEase<DG.Tweening.Core.TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>>(DG.Tweening.DOTweenModuleUI.DOFade(canvasGroup, 1f, 0.25f), Ease.Linear));
+        TweenSettingsExtensions.Join(this._turnSequence, DG.Tweening.DOTweenModuleUI.DOAnchorPosY(rectTransform, -40f, 0.25f));
+        // Input stays off until the slide finishes, so the grid cannot be used while it is still
+        // moving.
+        TweenSettingsExtensions.OnComplete<Sequence>(this._turnSequence, delegate () { EnableInput(); _turningOffOrOn = false; });
+    }
 
-                if (count >= entries.Count)
-                {
-                    slot.DeSetup();
-                }
-                else
-                {
-                    slot.SetupEntry(entries[count]);
-                }
-                
-                // Key is (column, row), matching _currentPosition. Add throws on duplicate
-                // positions.
-                inventorySlots.Add(new Vector2Int(j, i), slot);
-                count++;
+    public override void TurnOff()
+    {
+        // Input is cut before the animation so nothing can be selected while the panel leaves.
+        DisableInput();
+        if (this._turnSequence != null)
+        {
+            TweenExtensions.Kill(this._turnSequence, true);
+        }
+        _turningOffOrOn = true;
+        this._turnSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
+        TweenSettingsExtensions.Append(this._turnSequence, TweenSettingsExtensions.SetEase<DG.Tweening.Core.TweenerCore<float, float, DG.Tweening.Plugins.Options.FloatOptions>>(DG.Tweening.DOTweenModuleUI.DOFade(canvasGroup, 0f, 0.15f), Ease.Linear));
+        TweenSettingsExtensions.Join(this._turnSequence, DG.Tweening.DOTweenModuleUI.DOAnchorPosY(rectTransform, -1100f, 0.5f));
+        // base.TurnOff runs only after the slide ends; otherwise the panel would vanish before its
+        // fade-out was seen.
+        TweenSettingsExtensions.OnComplete<Sequence>(this._turnSequence, delegate() { _turningOffOrOn = false; base.TurnOff(); });
+    }
+
+    public override void SwitchMenu(int menu, bool playSound = true, int direction = 0)
+    {
+        base.SwitchMenu(menu, playSound, direction);
+        // The tab index is cast directly to ItemType, so the tab order has to match the enum
+        // order.
+        InventoryItem.ItemType itemType = (InventoryItem.ItemType)menu;
+        List<InventoryItem> items = PlayerInventory.GetAllItemsOfType(itemType);
+        // Removal happens in a second pass, because removing from items while the foreach walks it
+        // would throw.
+        List<InventoryItem> usedUpItems = new List<InventoryItem>();
+        foreach (InventoryItem inventoryItem in items)
+        {
+            if (PlayerInventory.GetItemCount(inventoryItem) < 1)
+            {
+                usedUpItems.Add(inventoryItem);
             }
         }
-        
-        PostSetupGrid();
+        foreach (InventoryItem item in usedUpItems)
+        {
+            items.Remove(item);
+        }
+        if (this._switchSequence != null)
+        {
+            TweenExtensions.Kill(this._switchSequence);
+        }
+        this._switchSequence = TweenSettingsExtensions.SetUpdate<Sequence>(DOTween.Sequence(), true);
+        // The zero-delay call lets the rebuild take part in the killable sequence, so a fast tab
+        // switch drops the rebuild still pending from the previous one.
+        TweenSettingsExtensions.Append(this._switchSequence, DOVirtual.DelayedCall(0f, delegate() { scrollGrid.SetupGrid(items); scrollGrid.UpdateDescriptionPage(); }, true));
+        TweenSettingsExtensions.AppendInterval(this._switchSequence, 0.25f);
     }
 
-    public override void UpdateDescriptionPage()
+    protected override bool CloseMenu()
     {
-        // -1 on either axis means nothing is selected, so the panel is hidden.
-        if (_currentPosition.x == -1 || _currentPosition.y == -1)
-        {
-            descriptionBox.gameObject.SetActive(false);
-            return;
-        }
-            
-        
-        InventoryItem entry = inventorySlots[_currentPosition].GetItem();
-        // Empty slots hide the panel.
-        if (entry== null)
-        {
-            descriptionBox.gameObject.SetActive(false);
-            return;
-        }
-            
-        descriptionBox.gameObject.SetActive(true);
-        descriptionBox.UpdateInfo(entry);
+        return base.CloseMenu();
     }
-}
 
-/// <summary>
-/// Vertical list sized to exactly the number of entries, unlike the fixed grid.
-/// </summary>
-public class BaseInventoryVerticalMenu:BaseScrollGridMenu
-{
-    public Dictionary<Vector2Int, VerticalInventoryButton> inventorySlots;
-    
-    public void SetupGrid(List<InventoryItem> entries)
-    {
-        int gridCount = entries.Count;
-        
-        PreSetupGrid(gridCount);
-        
-        inventorySlots = new Dictionary<Vector2Int, VerticalInventoryButton>();
-        int count = 0;
+    private Sequence _turnSequence;
 
-        for (int i = 0; i < buttonRows.Count; i++)
-        {
-            for (int j = 0; j < buttonRows[i].items.Count; j++)
-            {
-                VerticalInventoryButton slot = buttonRows[i].items[j].GetComponent<VerticalInventoryButton>();
-
-                if (count >= entries.Count)
-                {
-                    slot.DeSetup();
-                }
-                else
-                {
-                    slot.SetupEntry(entries[count]);
-                }
-                
-                inventorySlots.Add(new Vector2Int(j, i), slot);
-                count++;
-            }
-        }
-        
-        PostSetupGrid();
-    }
+    public InventoryScrollGrid scrollGrid;
 }
